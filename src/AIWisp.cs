@@ -351,7 +351,7 @@ public class AIWisp : MonoBehaviour
             if (distance < StayAwayDistance * 3)
             {
                 // Samurai tier strafes right, other tiers strafe left.
-                if(enemy.enemyTier == Enemy.EnemyTierType.Samurai)
+                if(enemy.enemyTier == Enemy.etier.Samurai)
                 {
                     transform.position += transform.right * moveSpeed * enemy.speedAI * Time.deltaTime;
                 }
@@ -365,7 +365,7 @@ public class AIWisp : MonoBehaviour
         {
             transform.position -= transform.forward * moveSpeed * enemy.speedAI * Time.deltaTime;
 
-            if (enemy.enemyTier == Enemy.EnemyTierType.Samurai)
+            if (enemy.enemyTier == Enemy.etier.Samurai)
             {
                 transform.position += transform.right * moveSpeed * enemy.speedAI * Time.deltaTime;
             }

@@ -15,6 +15,7 @@ public class Enemy : MonoBehaviour {
         normal,
         elite,
         boss,
+        Samurai,
     }
 
     public etier enemyTier;

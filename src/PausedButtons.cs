@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using theScheme = Controls;
 
 /// <summary>
 /// Pause-menu entry that reacts to pointer events only under the four-controller scheme; other

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-
-public enum States { normal, dying, dead, stunned, climbing, god };
+using ControlSchemes = Controls;
 
 [RequireComponent(typeof(AudioSource))]
 

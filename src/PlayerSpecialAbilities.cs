@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum SpecialAbilityID { DarkMass = 9 } // the "player was hurt by" hook: Echo Barrier
+
 public class PlayerSpecialAbilities : MonoBehaviour
 {
     [HideInInspector] public int editorToolBarInt;
@@ -34,6 +36,7 @@ public class PlayerSpecialAbilities : MonoBehaviour
     //Ability 9 - Echo Barrier
     public GameObject echoBarrierObject;
     public float echoBarrierChance;
+    public static class SpecialAbilities { public const int knockback = 9; } // the same hook, as an int
 
     //Ability 12 - Celebratory Rocket
     public GameObject explosion;

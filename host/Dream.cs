@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// Scene 2, the dream (scene-needs 2.2): everything shared with the town (World.Common), then the
+// timer, the "Falling asleep" caption, the labyrinth generator's prefabs and enemy tables, the
+// death trigger below and the Terror's pit with its boss.
+public static class Dream
+{
+    // The labyrinth: cells of RoomScale on a grid; growth stops at MapSize from the origin, so
+    // about pi * (MapSize / RoomScale)^2 cells grow (some 300 here).
+    public const float RoomScale = 10f;
+    public const float StoreyHeight = 10f;
+    public const float MapSize = 100f;
+    public const float WallThickness = 1f;
+
+    // MainControl's "TransportPlayer LabyrinthCenter" puts the player at (0, 4, 0).
+    public static readonly Vector3 PlayerStart = new Vector3(0f, 3f, 0f);
+
+    public static void Build()
+    {
+        DreamKit.Reset();
+        World.Parts parts = World.Common(PlayerStart);
+
+        Caption(parts);
+        DreamTimer(parts);
+
+        DreamEnemies enemies = DreamEnemies.Make(parts);
+        DreamPrefabs.Fill(parts, enemies);
+        DreamTerror.Build(parts, enemies);
+    }
+
+    // "Loading" (an Image) and its sibling caption with GeneratingText, both direct children of
+    // the Canvas (GeneratingText.cs:15); they hide themselves once generation halts.
+    static void Caption(World.Parts parts)
+    {
+        GameObject loading = DreamKit.Ui("Loading", parts.canvas.transform, Vector2.zero, new Vector2(1920, 1080));
+        loading.AddComponent<Image>().color = Color.black;
+
+        GameObject caption = DreamKit.Ui("GeneratingText", parts.canvas.transform, new Vector2(0, -400), new Vector2(800, 80));
+        Text text = caption.AddComponent<Text>();
+        text.text = "Falling asleep";
+        text.alignment = TextAnchor.MiddleCenter;
+    }
+
+    // Timer on MainControl (Timer.cs:75 finds it there) with its text on the player's HUD.
+    static void DreamTimer(World.Parts parts)
+    {
+        Timer timer = parts.mainControl.GetComponent<Timer>();
+        if (timer == null) timer = parts.mainControl.AddComponent<Timer>();
+        if (timer.timerText == null)
+        {
+            GameObject go = DreamKit.Ui("TimerText", parts.playerHud, new Vector2(0, 500), new Vector2(600, 60));
+            Text text = go.AddComponent<Text>();
+            text.alignment = TextAnchor.MiddleCenter;
+            timer.timerText = text;
+        }
+    }
+}

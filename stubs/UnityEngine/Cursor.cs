@@ -1,0 +1,17 @@
+// Stand-in for Unity: Cursor and CursorLockMode; the values are only kept.
+namespace UnityEngine
+{
+    public enum CursorLockMode { None, Locked, Confined }
+
+    public static class Cursor
+    {
+        public static CursorLockMode lockState { get; set; }
+        public static bool visible { get; set; } = true;
+
+        internal static void Reset()
+        {
+            lockState = CursorLockMode.None;
+            visible = true;
+        }
+    }
+}
