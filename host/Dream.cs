@@ -40,6 +40,7 @@ public static class Dream
         Text text = caption.AddComponent<Text>();
         text.text = "Falling asleep";
         text.alignment = TextAnchor.MiddleCenter;
+        caption.AddComponent<GeneratingText>();
     }
 
     // Timer on MainControl (Timer.cs:75 finds it there) with its text on the player's HUD.

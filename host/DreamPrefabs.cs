@@ -42,18 +42,20 @@ public static class DreamPrefabs
         md.activatedEngravements = 0;
         md.MinibossList = new List<GameObject> { enemies.shadowBeast };
 
-        // Zones are a piece's distance from the origin over the map size (distNormalized): gentle
-        // enemies near the centre, the rest further out. Outer pieces reach a little past 1.
+        // SpawnEnemies gives a piece marked common or elite one entry weighted by chance; any
+        // other piece rolls each entry's chance in turn (elites first), so the chances stay small:
+        // some 30 enemies over 350 cells. Zones are the piece's distance from the origin over the
+        // map size (distNormalized): gentle enemies near the centre, outer pieces reach past 1.
         md.commonEnemies = new List<ObjAndChance>
         {
-            new ObjAndChance(enemies.slime, 0.45f, 0f, 2f),
-            new ObjAndChance(enemies.redWisp, 0.2f, 0.25f, 2f),
-            new ObjAndChance(enemies.arachnid, 0.35f, 0.3f, 2f),
+            new ObjAndChance(enemies.slime, 0.04f, 0f, 2f),
+            new ObjAndChance(enemies.redWisp, 0.015f, 0.25f, 2f),
+            new ObjAndChance(enemies.arachnid, 0.02f, 0.3f, 2f),
         };
         md.eliteEnemies = new List<ObjAndChance>
         {
-            new ObjAndChance(enemies.golem, 0.6f, 0.3f, 2f),
-            new ObjAndChance(enemies.blueWisp, 0.4f, 0.5f, 2f),
+            new ObjAndChance(enemies.golem, 0.01f, 0.3f, 2f),
+            new ObjAndChance(enemies.blueWisp, 0.006f, 0.5f, 2f),
         };
     }
 
@@ -150,20 +152,17 @@ public static class DreamPrefabs
         return chest;
     }
 
-    // The rack in a weapon chamber: a weapon pickup of its tier above "WeaponSpawnLocation".
-    // Pickups exist for every weapon under "Weapon Placement" but the first (the starting one).
+    // The rack in a weapon chamber: a weapon pickup of its tier above "WeaponSpawnLocation". The
+    // player wakes unarmed, so every weapon under "Weapon Placement" has a pickup: the first half
+    // near the centre (tier one), the rest far out (tier two, WeaponRack.cs:20).
     static GameObject WeaponRack(WeaponDatabase wdb)
     {
         int count = wdb != null ? wdb.transform.childCount : 1;
+        int split = Mathf.Max(1, count / 2);
         List<GameObject> tierOne = new List<GameObject>(), tierTwo = new List<GameObject>();
-        int first = count > 1 ? 1 : 0;
-        int split = first + Mathf.Max(1, (count - first) / 2);
-        for (int id = first; id < count; id++)
-        {
-            GameObject pickup = WeaponPickup(id, wdb);
-            if (id < split) tierOne.Add(pickup);
-            if (id >= split || count - first == 1) tierTwo.Add(pickup);
-        }
+        for (int id = 0; id < count; id++)
+            (id < split ? tierOne : tierTwo).Add(WeaponPickup(id, wdb));
+        if (tierTwo.Count == 0) tierTwo.AddRange(tierOne);
 
         GameObject rack = DreamKit.Prefab("WeaponRack");
         DreamKit.Prefab("Stand", rack).At(new Vector3(0f, 0.5f, 0f)).Scaled(new Vector3(2f, 1f, 0.6f)).Visual(new Color(0.4f, 0.3f, 0.2f));

@@ -28,6 +28,7 @@ public class GameHost
         Capture(() =>
         {
             Engine.Reset();
+            GameStatics.Restore();
             UnityEngine.Random.InitState(seed);
             shown = new Dictionary<Text, string>(ReferenceEqualityComparer.Instance);
             hovered = null;
@@ -56,7 +57,7 @@ public class GameHost
                 case "key": Key(args); break;
                 case "axis": Axis(args); break;
                 case "wait": Step(args.Length > 0 ? Int(args[0], 1) : 1); break;
-                case "type": Type(rest); break;
+                case "type": TypeText(rest); break;
                 case "click": Click(rest); break;
                 case "hover": Hover(rest); break;
                 case "find": Find(rest); return;
@@ -115,7 +116,7 @@ public class GameHost
         finally { Input.SetAxis(name, 0f); }
     }
 
-    void Type(string text)
+    void TypeText(string text)
     {
         InputField field = InputField.focused;
         if (field == null || !field.gameObject.activeInHierarchy)
@@ -180,6 +181,12 @@ public class GameHost
 
     void Find(string name)
     {
+        if (!FindAll(name) && (name.IndexOf('_') < 0 || !FindAll(name.Replace('_', ' '))))
+            Console.WriteLine("nothing named or tagged " + name);
+    }
+
+    static bool FindAll(string name)
+    {
         int count = 0;
         foreach (GameObject go in Engine.AllObjects())
         {
@@ -192,7 +199,7 @@ public class GameHost
                 + "  position=" + HostScreen.Vec(go.transform.position)
                 + "  rotation=" + HostScreen.Vec(go.transform.eulerAngles));
         }
-        if (count == 0) Console.WriteLine("nothing named or tagged " + name);
+        return count > 0;
     }
 
     void PrintScreen()
@@ -404,5 +411,59 @@ public class GameHost
         public override void Write(string value) { a.Write(value); b.Write(value); }
         public override void WriteLine(string value) { a.WriteLine(value); b.WriteLine(value); }
         public override void Flush() { a.Flush(); b.Flush(); }
+    }
+
+    // Unity starts every run with the scripts' static fields fresh; here one process may start
+    // several runs (tests). The first Start records them, later ones put them back.
+    static class GameStatics
+    {
+        static List<KeyValuePair<System.Reflection.FieldInfo, Func<object>>> saved;
+
+        public static void Restore()
+        {
+            if (saved == null) { Save(); return; }
+            foreach (var kv in saved)
+            {
+                try
+                {
+                    object v = kv.Value();
+                    if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, v);
+                    else if (kv.Key.GetValue(null) is System.Collections.IList l && !(l is Array)) l.Clear();
+                    else if (kv.Key.GetValue(null) is System.Collections.IDictionary d) d.Clear();
+                }
+                catch (Exception) { }
+            }
+        }
+
+        static void Save()
+        {
+            saved = new List<KeyValuePair<System.Reflection.FieldInfo, Func<object>>>();
+            const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Static
+                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+                | System.Reflection.BindingFlags.DeclaredOnly;
+            foreach (Type t in typeof(MenuCreation).Assembly.GetTypes())
+            {
+                if (t.ContainsGenericParameters) continue;
+                foreach (var f in t.GetFields(all))
+                {
+                    if (f.IsLiteral || f.Name.Contains("<")) continue;
+                    object v;
+                    try { v = f.GetValue(null); } catch (Exception) { continue; }
+                    Func<object> make;
+                    if (v is Array a)
+                    {
+                        Array copy = (Array)a.Clone();
+                        make = () => copy.Clone();
+                    }
+                    else if (v is System.Collections.ICollection c && c.Count == 0 && v.GetType().GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        Type ct = v.GetType();
+                        make = () => Activator.CreateInstance(ct);
+                    }
+                    else make = () => v;
+                    saved.Add(new KeyValuePair<System.Reflection.FieldInfo, Func<object>>(f, make));
+                }
+            }
+        }
     }
 }

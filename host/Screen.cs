@@ -76,6 +76,10 @@ public static class HostScreen
 
     public static string Vec(Vector3 v)
     {
+        // Rounding would print -0 for tiny negatives.
+        if (System.Math.Abs(v.x) < 0.005f) v.x = 0;
+        if (System.Math.Abs(v.y) < 0.005f) v.y = 0;
+        if (System.Math.Abs(v.z) < 0.005f) v.z = 0;
         return "(" + v.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
             + v.y.ToString("0.##", CultureInfo.InvariantCulture) + ", "
             + v.z.ToString("0.##", CultureInfo.InvariantCulture) + ")";

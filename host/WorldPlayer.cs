@@ -128,11 +128,13 @@ public static partial class World
 
     // A weapon: WeaponControl, an Animator whose combo clips fire the swing events, a model, the
     // "HandHolding" hand (skin tone, hand rendering) and the "Hand"/"Hand"/"HandBase" chain that
-    // ToggleHandLock holds still. Rotated so its up axis (the swing direction) is the camera's
-    // forward, since the host's clips do not move it.
+    // ToggleHandLock holds still. The host's clips do not move it, so it is posed once: its up
+    // axis (the swing direction) is the camera's forward, and it sits where the last of its nine
+    // attack rays (the one WeaponControl.RaycastAttack reads the hit from) starts at the camera,
+    // so a swing hits what the player looks at.
     static GameObject Weapon(WeaponSpec s, Transform placement)
     {
-        GameObject w = Obj(s.obj, placement, new Vector3(0.6f, -0.4f, 0.8f));
+        GameObject w = Obj(s.obj, placement, new Vector3(0f, -0.5f, 1f));
         w.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
         Visual(Obj("Model", w.transform));
         GameObject holding = Obj("HandHolding", w.transform);

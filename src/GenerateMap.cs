@@ -431,8 +431,7 @@ public class GenerateMap : MonoBehaviour
         {
             return;
         }
-        List<Wall> candidates = allWalls.FindAll(wall => wall != null && wall.name.Contains("Wall") && wall.transform.parent != null
-            && wall.transform.parent.GetComponent<GeneratedPieceData>() != null && !wall.transform.parent.GetComponent<GeneratedPieceData>().SpecialPiece);
+        List<Wall> candidates = allWalls.FindAll(IsEngravableWall);
 
         for (int i = 0; i < engravementCount && candidates.Count > 0; i++)
         {
@@ -449,6 +448,17 @@ public class GenerateMap : MonoBehaviour
             mapData.engravementList.Add(engravement);
         }
     }
+
+    // A wall of a normal piece that has a floor, so the player can stand in front of it.
+    static bool IsEngravableWall(Wall wall)
+    {
+        if (wall == null || !wall.name.Contains("Wall") || wall.transform.parent == null)
+        {
+            return false;
+        }
+        GeneratedPieceData piece = wall.transform.parent.GetComponent<GeneratedPieceData>();
+        return piece != null && !piece.SpecialPiece && !piece.noLand;
+    }
     #endregion
 
     #region Optimization
@@ -460,8 +470,6 @@ public class GenerateMap : MonoBehaviour
     {
         optimizationScheduled = true;
         yield return new WaitForEndOfFrame();
-        // Objects destroyed in this frame are only gone after it; merge on the next frame.
-        yield return null;
         if (fixWalls)
         {
             MergeWalls();

@@ -92,9 +92,10 @@ namespace UnityEngine
                 RunPhase(onGUIs, ScriptInfo.OnGUI);
             }
             Event.current = null;
+            // Destroyed objects are gone before the frame ends, as Unity removes them before rendering.
+            ProcessDestroys();
             foreach (Coroutine c in coroutines.ToArray())
                 if (!c.done && c.wait == Coroutine.Wait.EndOfFrame) c.Step();
-            ProcessDestroys();
             Time.frameCount++;
             Purge();
         }

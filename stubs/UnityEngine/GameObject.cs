@@ -56,7 +56,8 @@ namespace UnityEngine
             List<GameObject> list;
             if (objectName != null && byName.TryGetValue(objectName, out list))
             {
-                list.Remove(this);
+                for (int i = list.Count - 1; i >= 0; i--)          // usually the newest
+                    if (ReferenceEquals(list[i], this)) { list.RemoveAt(i); break; }
                 if (list.Count == 0) byName.Remove(objectName);
             }
         }
@@ -89,7 +90,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = ownTransform; t != null; t = t.parentTransform)
+                for (Transform t = ownTransform; (object)t != null; t = t.parentTransform)
                 {
                     GameObject g = t.gameObject;
                     if (!g.selfActive || g.prefabRoot) return false;
@@ -103,7 +104,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = ownTransform; t != null; t = t.parentTransform)
+                for (Transform t = ownTransform; (object)t != null; t = t.parentTransform)
                     if (!t.gameObject.selfActive) return false;
                 return true;
             }
@@ -113,7 +114,7 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = ownTransform; t != null; t = t.parentTransform)
+                for (Transform t = ownTransform; (object)t != null; t = t.parentTransform)
                     if (t.gameObject.prefabRoot) return true;
                 return false;
             }

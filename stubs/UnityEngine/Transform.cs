@@ -23,14 +23,14 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
-            set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+            get { return (object)parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
+            set { localPos = (object)parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-            set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+            get { return (object)parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            set { localRot = (object)parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             get
             {
-                if (parentTransform == null) return localScl;
+                if ((object)parentTransform == null) return localScl;
                 Quaternion r = rotation;
                 return new Vector3(
                     Vector3.Dot(r * Vector3.right, TransformVector(Vector3.right)),
@@ -62,20 +62,20 @@ namespace UnityEngine
             get
             {
                 Matrix4x4 m = Matrix4x4.TRS(localPos, localRot, localScl);
-                return parentTransform == null ? m : parentTransform.localToWorldMatrix * m;
+                return (object)parentTransform == null ? m : parentTransform.localToWorldMatrix * m;
             }
         }
 
         internal Vector3 TransformPoint(Vector3 p)
         {
-            for (Transform t = this; t != null; t = t.parentTransform)
+            for (Transform t = this; (object)t != null; t = t.parentTransform)
                 p = t.localRot * Vector3.Scale(t.localScl, p) + t.localPos;
             return p;
         }
 
         internal Vector3 TransformVector(Vector3 v)
         {
-            for (Transform t = this; t != null; t = t.parentTransform)
+            for (Transform t = this; (object)t != null; t = t.parentTransform)
                 v = t.localRot * Vector3.Scale(t.localScl, v);
             return v;
         }
@@ -84,7 +84,7 @@ namespace UnityEngine
 
         internal Vector3 InverseTransformPoint(Vector3 p)
         {
-            if (parentTransform != null) p = parentTransform.InverseTransformPoint(p);
+            if ((object)parentTransform != null) p = parentTransform.InverseTransformPoint(p);
             p = Quaternion.Inverse(localRot) * (p - localPos);
             return new Vector3(Div(p.x, localScl.x), Div(p.y, localScl.y), Div(p.z, localScl.z));
         }
@@ -103,8 +103,9 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            p = Live(p);
             if (p == parentTransform) return;
-            for (Transform t = p; t != null; t = t.parentTransform)
+            for (Transform t = p; (object)t != null; t = t.parentTransform)
                 if (t == this) return;                       // would make a loop; Unity refuses too
             Vector3 pos = position;
             Quaternion rot = rotation;
@@ -125,6 +126,7 @@ namespace UnityEngine
         // Moves this transform under p (null: a root) at the given sibling index (-1: last), nothing else.
         internal void Attach(Transform p, int index)
         {
+            p = Live(p);
             if (parentTransform != null) RemoveRef(parentTransform.children, this);
             parentTransform = p;
             if (p == null) return;
@@ -133,6 +135,12 @@ namespace UnityEngine
         }
 
         internal void Detach() { Attach(null, -1); }
+
+        // A Transform that a RectTransform replaced stands for its object's current one.
+        static Transform Live(Transform p)
+        {
+            return !ReferenceEquals(p, null) && p.destroyed && !p.gameObject.destroyed ? p.gameObject.transform : p;
+        }
 
         // By reference: Object.Equals treats two destroyed objects as equal, as Unity does.
         internal static void RemoveRef<T>(List<T> list, T item) where T : class
