@@ -60,11 +60,12 @@ public class GameHost
                 case "type": TypeText(rest); break;
                 case "click": Click(rest); break;
                 case "hover": Hover(rest); break;
+                case "pad": Pad(rest); break;
                 case "find": Find(rest); return;
                 case "screen": PrintScreen(); return;
                 default:
                     Console.WriteLine("unknown command: " + verb
-                        + " (key NAME [N], axis NAME VALUE [N], wait N, type TEXT, click NAME, hover NAME, find NAME, screen)");
+                        + " (key NAME [N], axis NAME VALUE [N], wait N, type TEXT, click NAME, hover NAME, find NAME, screen, pad NAME|none)");
                     return;
             }
             Report();
@@ -114,6 +115,22 @@ public class GameHost
         Input.SetAxis(name, value);
         try { Step(n); }
         finally { Input.SetAxis(name, 0f); }
+    }
+
+    // Connects a gamepad with that name (underscore = space; "none" unplugs it), then runs a frame.
+    void Pad(string name)
+    {
+        if (name.Length == 0 || name.ToLowerInvariant() == "none")
+        {
+            Input.SetJoystickNames(new string[0]);
+            Console.WriteLine("gamepad: none");
+        }
+        else
+        {
+            Input.SetJoystickNames(new[] { name.Replace('_', ' ') });
+            Console.WriteLine("gamepad: " + name.Replace('_', ' '));
+        }
+        Step(1);
     }
 
     void TypeText(string text)

@@ -25,7 +25,7 @@ public static class Program
             else if (args[i] == "--help" || args[i] == "-h")
             {
                 Console.WriteLine("usage: dotnet run --project host [--seed N] [--scene N] < commands");
-                Console.WriteLine("commands: key NAME [N] | axis NAME VALUE [N] | wait N | type TEXT | click NAME | hover NAME | find NAME | screen");
+                Console.WriteLine("commands: key NAME [N] | axis NAME VALUE [N] | wait N | type TEXT | click NAME | hover NAME | find NAME | screen | pad NAME|none");
                 return 0;
             }
             else

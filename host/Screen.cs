@@ -7,10 +7,11 @@ using UnityEngine.UI;
 // The screen as text: the visible UI texts, their paths, and what changed between two looks.
 public static class HostScreen
 {
-    // Visible = its object is active in the hierarchy, the Text is enabled and its text not empty.
+    // Visible = its object is active in the hierarchy, the Text is enabled, not faded out (alpha 0)
+    // and its text not empty.
     public static bool Visible(Text t)
     {
-        return t != null && t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text);
+        return t != null && t.gameObject.activeInHierarchy && t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text);
     }
 
     // Every visible Text with its current text, in object creation order.
