@@ -14,7 +14,7 @@ namespace UnityEngine
     }
 
     // A collider's world shape is either an oriented box (centre, unit axes, half extents) or a sphere.
-    // It is recomputed when the transform's matrix or the collider's own settings change.
+    // It is recomputed when a local pose up its parent chain, the chain itself or its settings change.
     public class Collider : Component
     {
         bool m_Enabled = true;
@@ -148,6 +148,26 @@ namespace UnityEngine
             }
             for (int j = i; j < chainLen; j++) chain[j] = null;
             chainLen = i;
+        }
+
+        // The quick test done at most queries: still usable, and no pose, parent or setting changed.
+        internal bool Unchanged()
+        {
+            if (dirty || !m_Enabled || destroyed) return false;
+            int i = 0;
+            for (Transform t = transform; t != null; t = t.parentTransform, i++)
+            {
+                if (i >= chainLen || (object)chain[i] != (object)t) return false;
+                GameObject g = t.gameObject;
+                if (!g.activeSelf || g.prefabRoot) return false;
+                Vector3 p = t.localPosition, s = t.localScale;
+                Quaternion r = t.localRotation;
+                Vector3 op = chainPos[i], os = chainScl[i];
+                Quaternion or = chainRot[i];
+                if (p.x != op.x || p.y != op.y || p.z != op.z || r.x != or.x || r.y != or.y || r.z != or.z || r.w != or.w
+                    || s.x != os.x || s.y != os.y || s.z != os.z) return false;
+            }
+            return i == chainLen && !LocalShapeChanged();
         }
 
         // Refreshes the world shape if the transform chain or the settings changed; true when it did.

@@ -70,9 +70,6 @@ namespace UnityEngine
         static bool bodiesChanged;
         static readonly List<Collider> hot = new List<Collider>();
         static int sweptFrame = -1;
-        public static System.Diagnostics.Stopwatch PSweep = new System.Diagnostics.Stopwatch(), PHot = new System.Diagnostics.Stopwatch(), PCast = new System.Diagnostics.Stopwatch(), PSim = new System.Diagnostics.Stopwatch();
-        public static int NSweep, NHot, NCast, NSim, NHotChecks;
-        public static string Prof => $"sweep {NSweep}/{PSweep.ElapsedMilliseconds}ms hot {NHot}/{NHotChecks}/{PHot.ElapsedMilliseconds}ms cast {NCast}/{PCast.ElapsedMilliseconds}ms sim {NSim}/{PSim.ElapsedMilliseconds}ms";
 
         // ---------------------------------------------------------------- registration
 
@@ -106,7 +103,15 @@ namespace UnityEngine
             colliders[i].listIndex = i;
             colliders.RemoveAt(last);
             c.listIndex = -1;
-            if (colliders.Count == 0) sweptFrame = -1;
+            if (colliders.Count == 0)
+            {
+                // Everything is gone (a reset): start the grid afresh.
+                sweptFrame = -1;
+                grid.Clear();
+                big.Clear();
+                gridX0 = gridY0 = gridZ0 = int.MaxValue;
+                gridX1 = gridY1 = gridZ1 = int.MinValue;
+            }
         }
 
         internal static void Register(Rigidbody b)
@@ -212,7 +217,6 @@ namespace UnityEngine
             int frame = Time.frameCount;
             if (frame != sweptFrame || bodiesChanged)
             {
-                NSweep++; PSweep.Start(); try {
                 bool rebind = bodiesChanged;
                 bodiesChanged = false;
                 sweptFrame = frame;
@@ -228,10 +232,8 @@ namespace UnityEngine
                         hot.Add(c);
                     }
                 }
-                } finally { PSweep.Stop(); }
                 return;
             }
-            NHot++; NHotChecks += hot.Count; PHot.Start();
             for (int i = 0; i < hot.Count; i++)
             {
                 Collider c = hot[i];
@@ -245,11 +247,11 @@ namespace UnityEngine
                 }
                 Check(c, false);
             }
-            PHot.Stop();
         }
 
         static void Check(Collider c, bool rebind)
         {
+            if (c.live && !rebind && c.Unchanged()) return;
             if (!c.Usable())
             {
                 if (c.live) { GridRemove(c); c.live = false; c.hotUntil = Time.frameCount + 2; }
@@ -504,9 +506,7 @@ namespace UnityEngine
         // Casts a ray; collects every hit into all (if given), and returns the nearest.
         static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, List<RaycastHit> all, out RaycastHit hitInfo)
         {
-            NCast++; PCast.Start();
             RaycastHit? best = CastCore(origin, direction, maxDistance, layerMask, all);
-            PCast.Stop();
             hitInfo = best ?? default(RaycastHit);
             return best.HasValue;
         }
@@ -693,8 +693,7 @@ namespace UnityEngine
         static bool Dynamic(Rigidbody b) => b != null && !b.isKinematic;
 
         // One fixed step: bodies move, are pushed out of solid colliders, then the contact messages go out.
-        internal static void Simulate(float dt) { NSim++; PSim.Start(); try { SimulateX(dt); } finally { PSim.Stop(); } }
-        static void SimulateX(float dt)
+        internal static void Simulate(float dt)
         {
             Sync();
 
