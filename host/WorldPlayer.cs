@@ -270,11 +270,12 @@ public static partial class World
     }
 
     // "MainControl": MainControl, ItemDatabase (first: its Awake fills the items MainControl.Start
-    // reads) and DreamStatistics. The dream builder adds Timer.
+    // reads), DreamStatistics and ResetScene (R reloads the scene). The dream builder adds Timer.
     internal static GameObject BuildMainControl(CanvasParts c, GameObject item)
     {
         GameObject go = Obj("MainControl");
         go.AddComponent<ItemDatabase>();
+        go.AddComponent<ResetScene>();
 
         MainControl mc = go.AddComponent<MainControl>();
         mc.item = item;

@@ -95,6 +95,7 @@ public class MenuCreation : MonoBehaviour
 
         NewButton(menuButton.menuOccupy.options, "Back to top menu", "Back to main menu.", menuButton.buttonTypes.singleAction, 0);
         NewButton(menuButton.menuOccupy.options, "Visuals/Game", "Graphics, Visual/Game Preferences", menuButton.buttonTypes.singleAction, 0);
+        NewButton(menuButton.menuOccupy.options, "Controls", "Keyboard and gamepad bindings", menuButton.buttonTypes.singleAction, 0);
         NewButton(menuButton.menuOccupy.options, "Audio", "Music and SFX volume", menuButton.buttonTypes.singleAction, 0);
 
         #endregion Options Menu
@@ -842,7 +843,7 @@ public class MenuCreation : MonoBehaviour
                     // Sensitivity stays between 1 and 8, starting from 2.5 when none is saved.
                     // Example: 2.5 moves to 2.6 after one step up.
                     PlayerPrefs.SetFloat("playerSensitivity", Mathf.Clamp(PlayerPrefs.GetFloat("playerSensitivity", 2.5f) + modVal, sensitivityValueClamp[0], sensitivityValueClamp[1]));
-                    FindObjectOfType<Player>().mouseSensitivity = PlayerPrefs.GetFloat("playerSensitivity", 2.5f);
+                    if (player != null) player.mouseSensitivity = PlayerPrefs.GetFloat("playerSensitivity", 2.5f);
                     break;
             }
         }

@@ -2,8 +2,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
+// Job 1: the title menu (scene 0).
 public class TitleMenuTests
 {
+    static bool Visible(string name) { return GameHost.FindByName(name).activeInHierarchy; }
+
     [Fact]
     public void PlayLoadsTheTownWithItsPlayer()
     {
@@ -19,5 +22,50 @@ public class TitleMenuTests
         Assert.NotNull(player);
         Assert.True(player.activeInHierarchy);
         Assert.NotNull(player.GetComponent<Player>());
+    }
+
+    // Quit only asks; No goes back to the title menu (not the pause menu); Yes quits the game.
+    [Fact]
+    public void QuitAsksFirstNoReturnsToTheTitleAndYesQuits()
+    {
+        var host = new GameHost(1);
+        host.Start(0);
+
+        host.Run("click Quit");
+        Assert.True(Visible("QuitMenu"));
+        Assert.False(Visible("TitleMenu"));
+        Assert.False(Application.quitRequested);
+
+        host.Run("click No");
+        Assert.True(Visible("TitleMenu"));
+        Assert.False(Visible("QuitMenu"));
+        Assert.False(Visible("PauseMenu"));
+
+        host.Run("click Quit");
+        Assert.Contains("[Quit]", host.Run("click Yes"));
+        Assert.True(Application.quitRequested);
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+    }
+
+    // Official Discord opens its address and stays on the title; Support Development lists the
+    // three ways to donate, and its Back to top menu returns to the title menu.
+    [Fact]
+    public void DiscordOpensItsAddressAndSupportDevelopmentHasItsOwnMenu()
+    {
+        var host = new GameHost(1);
+        host.Start(0);
+
+        Assert.Contains("[OpenURL] https://discord.gg/", host.Run("click Official_Discord"));
+        Assert.True(Visible("TitleMenu"));
+
+        host.Run("click Support_Development");
+        Assert.True(Visible("SupportMenu"));
+        Assert.False(Visible("TitleMenu"));
+        foreach (string way in new[] { "Patreon", "Ko-fi", "Paypal" })
+            Assert.True(GameHost.FindByName("SupportMenu").transform.Find(way).gameObject.activeInHierarchy);
+
+        host.Run("click Back_to_top_menu");
+        Assert.True(Visible("TitleMenu"));
+        Assert.False(Visible("SupportMenu"));
     }
 }

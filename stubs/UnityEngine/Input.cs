@@ -63,9 +63,25 @@ namespace UnityEngine
             frameHeld.UnionWith(frameDown);
         }
 
-        public static bool GetKey(KeyCode key) { return frameHeld.Contains(key); }
+        public static bool GetKey(KeyCode key) { return Has(frameHeld, key); }
 
-        public static bool GetKeyDown(KeyCode key) { return frameDown.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return Has(frameDown, key); }
+
+        // As in Unity, a pad's button N is both JoystickButtonN (any pad) and JoystickMButtonN (pad
+        // M); a held JoystickButtonN counts as pad 1's.
+        static bool Has(HashSet<KeyCode> set, KeyCode key)
+        {
+            if (set.Contains(key)) return true;
+            int n = key - KeyCode.JoystickButton0;
+            if (n >= 0 && n < 20)
+            {
+                for (int m = 0; m < 8; m++)
+                    if (set.Contains(KeyCode.Joystick1Button0 + 20 * m + n)) return true;
+                return false;
+            }
+            n = key - KeyCode.Joystick1Button0;
+            return n >= 0 && n < 20 && set.Contains(KeyCode.JoystickButton0 + n);
+        }
 
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
