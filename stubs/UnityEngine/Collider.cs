@@ -14,7 +14,7 @@ namespace UnityEngine
     }
 
     // A collider's world shape is either an oriented box (centre, unit axes, half extents) or a sphere.
-    // It is recomputed when a local pose up its parent chain, the chain itself or its settings change.
+    // Physics recomputes it when it is told that the collider's settings or its transform's subtree changed.
     public class Collider : Component
     {
         bool m_Enabled = true;
@@ -24,7 +24,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return m_Enabled; }
-            set { if (m_Enabled != value) { m_Enabled = value; dirty = true; Physics.MarkHot(this); } }
+            set { if (m_Enabled != value) { m_Enabled = value; Physics.MarkDirty(this); } }
         }
 
         public bool isTrigger
@@ -56,7 +56,6 @@ namespace UnityEngine
         // ---- engine bookkeeping (not copied by Instantiate) ----
         [NonSerialized] internal int id;
         [NonSerialized] internal bool registered;
-        [NonSerialized] internal bool dirty = true;
         [NonSerialized] internal bool live;
         [NonSerialized] internal Rigidbody body;
         [NonSerialized] internal int stamp;
@@ -64,15 +63,9 @@ namespace UnityEngine
         [NonSerialized] internal Vector3 wc, ax0, ax1, ax2, ext;
         [NonSerialized] internal float wr;
         [NonSerialized] internal Vector3 bmin, bmax;
-        [NonSerialized] internal bool inGrid, inBig, inHot;
-        [NonSerialized] internal int hotUntil;
+        [NonSerialized] internal bool inGrid, inBig, pending;
         [NonSerialized] internal int cx0, cy0, cz0, cx1, cy1, cz1;
         [NonSerialized] internal int listIndex = -1;
-        [NonSerialized] Transform[] chain = new Transform[4];
-        [NonSerialized] Vector3[] chainPos = new Vector3[4];
-        [NonSerialized] Quaternion[] chainRot = new Quaternion[4];
-        [NonSerialized] Vector3[] chainScl = new Vector3[4];
-        [NonSerialized] int chainLen = -1;
 
         internal override void EngineAwake()
         {
@@ -111,74 +104,11 @@ namespace UnityEngine
             return m_Enabled && !destroyed && go != null && go.activeInHierarchy;
         }
 
-        // Whether this object's or any parent's local pose (or the parent chain) changed since the last
-        // shape was computed: a few field reads per level, much cheaper than the world matrix.
-        bool ChainChanged()
+        // Recomputes the world shape from the transform and the settings.
+        internal void Refresh()
         {
-            int i = 0;
-            for (Transform t = transform; t != null; t = t.parent, i++)
-            {
-                if (i >= chainLen || (object)chain[i] != (object)t) return true;
-                Vector3 p = t.localPosition, s = t.localScale;
-                Quaternion r = t.localRotation;
-                Vector3 op = chainPos[i], os = chainScl[i];
-                Quaternion or = chainRot[i];
-                if (p.x != op.x || p.y != op.y || p.z != op.z || r.x != or.x || r.y != or.y || r.z != or.z || r.w != or.w
-                    || s.x != os.x || s.y != os.y || s.z != os.z) return true;
-            }
-            return i != chainLen;
-        }
-
-        void SaveChain()
-        {
-            int i = 0;
-            for (Transform t = transform; t != null; t = t.parent, i++)
-            {
-                if (i >= chain.Length)
-                {
-                    Array.Resize(ref chain, i * 2);
-                    Array.Resize(ref chainPos, i * 2);
-                    Array.Resize(ref chainRot, i * 2);
-                    Array.Resize(ref chainScl, i * 2);
-                }
-                chain[i] = t;
-                chainPos[i] = t.localPosition;
-                chainRot[i] = t.localRotation;
-                chainScl[i] = t.localScale;
-            }
-            for (int j = i; j < chainLen; j++) chain[j] = null;
-            chainLen = i;
-        }
-
-        // The quick test done at most queries: still usable, and no pose, parent or setting changed.
-        internal bool Unchanged()
-        {
-            if (dirty || !m_Enabled || destroyed) return false;
-            int i = 0;
-            for (Transform t = transform; t != null; t = t.parentTransform, i++)
-            {
-                if (i >= chainLen || (object)chain[i] != (object)t) return false;
-                GameObject g = t.gameObject;
-                if (!g.activeSelf || g.prefabRoot) return false;
-                Vector3 p = t.localPosition, s = t.localScale;
-                Quaternion r = t.localRotation;
-                Vector3 op = chainPos[i], os = chainScl[i];
-                Quaternion or = chainRot[i];
-                if (p.x != op.x || p.y != op.y || p.z != op.z || r.x != or.x || r.y != or.y || r.z != or.z || r.w != or.w
-                    || s.x != os.x || s.y != os.y || s.z != os.z) return false;
-            }
-            return i == chainLen && !LocalShapeChanged();
-        }
-
-        // Refreshes the world shape if the transform chain or the settings changed; true when it did.
-        internal bool Refresh()
-        {
-            if (!dirty && !ChainChanged() && !LocalShapeChanged()) return false;
-            dirty = false;
-            SaveChain();
             Matrix4x4 m = transform.localToWorldMatrix;
             ComputeShape(ref m);
-            return true;
         }
 
         internal virtual bool LocalShapeChanged() => false;
@@ -228,13 +158,13 @@ namespace UnityEngine
         public Vector3 center
         {
             get { return m_Center; }
-            set { m_Center = value; m_Sized = true; dirty = true; Physics.MarkHot(this); }
+            set { m_Center = value; m_Sized = true; Physics.MarkDirty(this); }
         }
 
         public Vector3 size
         {
             get { return m_Size; }
-            set { m_Size = value; m_Sized = true; dirty = true; Physics.MarkHot(this); }
+            set { m_Size = value; m_Sized = true; Physics.MarkDirty(this); }
         }
 
         // Like Unity, a box added to an object with a mesh wraps the mesh.
@@ -257,13 +187,13 @@ namespace UnityEngine
         public Vector3 center
         {
             get { return m_Center; }
-            set { m_Center = value; m_Sized = true; dirty = true; Physics.MarkHot(this); }
+            set { m_Center = value; m_Sized = true; Physics.MarkDirty(this); }
         }
 
         public float radius
         {
             get { return m_Radius; }
-            set { m_Radius = value; m_Sized = true; dirty = true; Physics.MarkHot(this); }
+            set { m_Radius = value; m_Sized = true; Physics.MarkDirty(this); }
         }
 
         // Like Unity, a sphere added to an object with a mesh wraps the mesh.

@@ -125,6 +125,7 @@ namespace UnityEngine
             if (value == selfActive || destroyed) return;
             bool was = activeInHierarchy;
             selfActive = value;
+            Physics.TransformChanged(ownTransform);
             bool now = activeInHierarchy;
             if (was != now) Engine.ActiveChanged(this, now);
         }

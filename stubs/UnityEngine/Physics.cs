@@ -40,12 +40,11 @@ namespace UnityEngine
         public Transform transform => m_Body != null ? m_Body.transform : m_Collider.transform;
     }
 
-    // Colliders live in a uniform hashed grid (plus a list for huge ones). Before each query or step the
-    // colliders are checked for moves (a walk over their local poses) and re-filed: all of them at the
-    // first query of a frame, and at every query the "hot" ones: colliders of non-kinematic bodies and
-    // those created, changed, enabled or moved within the last two frames. So an old static collider
-    // that a script moves (or deactivates) is seen from the next frame on, as with Unity's deferred
-    // transform sync; everything new or recently moved is seen by the very next query.
+    // Colliders live in a uniform hashed grid (plus a list for huge ones), with their world shapes cached.
+    // Transform and GameObject report each subtree that moves, is rescaled, reparented or (de)activated
+    // (TransformChanged: nothing to do when no collider is below it), a collider's settings mark it
+    // (MarkDirty), and before each query or step Sync refreshes and re-files just those colliders. So
+    // every change is seen by the very next query, and a static labyrinth costs nothing per frame.
     public static class Physics
     {
         // Every layer but 2 ("Ignore Raycast"); and every layer.
@@ -67,9 +66,10 @@ namespace UnityEngine
         static int gridX1 = int.MinValue, gridY1 = int.MinValue, gridZ1 = int.MinValue;
         static int nextId = 1;
         static int stamp;
-        static bool bodiesChanged;
-        static readonly List<Collider> hot = new List<Collider>();
-        static int sweptFrame = -1;
+        static readonly List<Transform> changedTrees = new List<Transform>();
+        static readonly List<Collider> pending = new List<Collider>();
+        // Mesh colliders follow their mesh's bounds, which may change with no word to Physics.
+        static readonly List<Collider> meshColliders = new List<Collider>();
 
         // ---------------------------------------------------------------- registration
 
@@ -78,25 +78,46 @@ namespace UnityEngine
             if (c.registered) return;
             c.registered = true;
             c.id = nextId++;
-            c.dirty = true;
             c.listIndex = colliders.Count;
             colliders.Add(c);
-            MarkHot(c);
+            c.transform.CountColliders(1);
+            if (c is MeshCollider) meshColliders.Add(c);
+            MarkDirty(c);
         }
 
-        // A collider that may change soon: checked at every query for the next two frames.
-        internal static void MarkHot(Collider c)
+        // The collider's shape or usability may have changed: Sync looks at it before the next query.
+        internal static void MarkDirty(Collider c)
         {
-            if (!c.registered) return;
-            c.hotUntil = Time.frameCount + 2;
-            if (!c.inHot) { c.inHot = true; hot.Add(c); }
+            if (!c.registered || c.pending) return;
+            c.pending = true;
+            pending.Add(c);
         }
 
+        // The pose, parent or activity of t changed: its colliders and those below it are marked at the
+        // next Sync. Cheap, as the setters call it: nothing when no collider is below t or t waits already.
+        internal static void TransformChanged(Transform t)
+        {
+            if (t.colliderCount == 0 || t.physicsPending) return;
+            t.physicsPending = true;
+            changedTrees.Add(t);
+        }
+
+        static void MarkTree(Transform t)
+        {
+            if (t.colliderCount == 0) return;
+            List<Component> list = t.gameObject.components;
+            for (int i = 0; i < list.Count; i++)
+                if (list[i] is Collider c) MarkDirty(c);
+            List<Transform> children = t.children;
+            for (int i = 0; i < children.Count; i++) MarkTree(children[i]);
+        }
 
         internal static void Unregister(Collider c)
         {
             if (!c.registered) return;
             c.registered = false;
+            c.transform.CountColliders(-1);
+            if (c is MeshCollider) meshColliders.Remove(c);
             if (c.live) { GridRemove(c); c.live = false; }
             int i = c.listIndex, last = colliders.Count - 1;
             colliders[i] = colliders[last];
@@ -106,7 +127,6 @@ namespace UnityEngine
             if (colliders.Count == 0)
             {
                 // Everything is gone (a reset): start the grid afresh.
-                sweptFrame = -1;
                 grid.Clear();
                 big.Clear();
                 gridX0 = gridY0 = gridZ0 = int.MaxValue;
@@ -120,7 +140,7 @@ namespace UnityEngine
             b.registered = true;
             b.listIndex = bodies.Count;
             bodies.Add(b);
-            bodiesChanged = true;
+            TransformChanged(b.transform);
         }
 
         internal static void Unregister(Rigidbody b)
@@ -132,7 +152,7 @@ namespace UnityEngine
             bodies[i].listIndex = i;
             bodies.RemoveAt(last);
             b.listIndex = -1;
-            bodiesChanged = true;
+            TransformChanged(b.transform);
         }
 
         // ---------------------------------------------------------------- grid
@@ -211,67 +231,45 @@ namespace UnityEngine
             GridInsert(c);
         }
 
-        // Brings the colliders' world shapes, usability and rigidbodies up to date (see the class comment).
+        // Brings the changed colliders' world shapes, usability and rigidbodies up to date (see the class comment).
         static void Sync()
         {
-            int frame = Time.frameCount;
-            if (frame != sweptFrame || bodiesChanged)
+            for (int i = 0; i < meshColliders.Count; i++)
+                if (meshColliders[i].LocalShapeChanged()) MarkDirty(meshColliders[i]);
+            if (changedTrees.Count != 0)
             {
-                bool rebind = bodiesChanged;
-                bodiesChanged = false;
-                sweptFrame = frame;
-                foreach (Collider c in hot) c.inHot = false;
-                hot.Clear();
-                for (int i = 0; i < colliders.Count; i++)
+                for (int i = 0; i < changedTrees.Count; i++)
                 {
-                    Collider c = colliders[i];
-                    Check(c, rebind);
-                    if (c.hotUntil >= frame || (c.live && c.body != null && !c.body.isKinematic))
-                    {
-                        c.inHot = true;
-                        hot.Add(c);
-                    }
+                    changedTrees[i].physicsPending = false;
+                    MarkTree(changedTrees[i]);
                 }
-                return;
+                changedTrees.Clear();
             }
-            for (int i = 0; i < hot.Count; i++)
+            if (pending.Count == 0) return;
+            for (int i = 0; i < pending.Count; i++)
             {
-                Collider c = hot[i];
-                if (!c.registered)
-                {
-                    c.inHot = false;
-                    hot[i] = hot[hot.Count - 1];
-                    hot.RemoveAt(hot.Count - 1);
-                    i--;
-                    continue;
-                }
-                Check(c, false);
+                Collider c = pending[i];
+                c.pending = false;
+                if (c.registered) Check(c);
             }
+            pending.Clear();
         }
 
-        static void Check(Collider c, bool rebind)
+        static void Check(Collider c)
         {
-            if (c.live && !rebind && c.Unchanged()) return;
             if (!c.Usable())
             {
-                if (c.live) { GridRemove(c); c.live = false; c.hotUntil = Time.frameCount + 2; }
+                if (c.live) { GridRemove(c); c.live = false; }
                 return;
             }
-            bool changed = c.Refresh();
-            if (!c.live)
+            c.Refresh();
+            c.body = c.attachedRigidbody;
+            if (c.live) GridUpdate(c);
+            else
             {
                 c.live = true;
-                c.body = c.attachedRigidbody;
                 GridInsert(c);
-                c.hotUntil = Time.frameCount + 2;
             }
-            else if (changed)
-            {
-                c.body = c.attachedRigidbody;
-                GridUpdate(c);
-                c.hotUntil = Time.frameCount + 2;
-            }
-            else if (rebind) c.body = c.attachedRigidbody;
         }
 
         // Calls f for each live collider whose box may touch [lo, hi], once each.
@@ -724,6 +722,7 @@ namespace UnityEngine
                 Step(rb, own, dt);
             }
 
+            Sync();
             Contacts(active);
         }
 
@@ -761,17 +760,11 @@ namespace UnityEngine
                 if (w.sqrMagnitude > 1e-12f)
                     t.rotation = Quaternion.AngleAxis(w.magnitude * h * Mathf.Rad2Deg, w) * t.rotation;
                 if (own == null) continue;
-                RefreshOwn(own);
+                Sync();
                 v = Resolve(rb, own, v);
             }
             rb.m_Velocity = v;
             rb.m_AngularVelocity = w;
-        }
-
-        static void RefreshOwn(List<Collider> own)
-        {
-            foreach (Collider c in own)
-                if (c.live && c.Refresh()) GridUpdate(c);
         }
 
         // Pushes the body out of the solid colliders it overlaps, removing the velocity into them.
@@ -813,7 +806,7 @@ namespace UnityEngine
                             float sm = slide.magnitude;
                             if (mu > 0f && sm > 0f) v -= slide * Math.Min(1f, mu * -into / sm);
                         }
-                        RefreshOwn(own);
+                        Sync();
                         moved = true;
                     }
                 }

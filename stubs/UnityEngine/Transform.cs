@@ -14,23 +14,35 @@ namespace UnityEngine
         Vector3 localScl = Vector3.one;
         [NonSerialized] internal Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        // For Physics: the registered colliders on this object and below, and whether this subtree waits
+        // in its list of changed ones (see Physics.TransformChanged).
+        [NonSerialized] internal int colliderCount;
+        [NonSerialized] internal bool physicsPending;
 
         internal Transform() { }
 
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; Physics.TransformChanged(this); } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; Physics.TransformChanged(this); } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; Physics.TransformChanged(this); } }
 
         public Vector3 position
         {
             get { return (object)parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
-            set { localPos = (object)parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+            set
+            {
+                localPos = (object)parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+                Physics.TransformChanged(this);
+            }
         }
 
         public Quaternion rotation
         {
             get { return (object)parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-            set { localRot = (object)parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+            set
+            {
+                localRot = (object)parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+                Physics.TransformChanged(this);
+            }
         }
 
         public Vector3 eulerAngles
@@ -127,6 +139,12 @@ namespace UnityEngine
         internal void Attach(Transform p, int index)
         {
             p = Live(p);
+            if (colliderCount != 0)
+            {
+                Physics.TransformChanged(this);
+                if ((object)parentTransform != null) parentTransform.CountColliders(-colliderCount);
+                if ((object)p != null) p.CountColliders(colliderCount);
+            }
             if (parentTransform != null) RemoveRef(parentTransform.children, this);
             parentTransform = p;
             if (p == null) return;
@@ -135,6 +153,12 @@ namespace UnityEngine
         }
 
         internal void Detach() { Attach(null, -1); }
+
+        // Adds n to the collider counts of this transform and its parents.
+        internal void CountColliders(int n)
+        {
+            for (Transform t = this; (object)t != null; t = t.parentTransform) t.colliderCount += n;
+        }
 
         // A Transform that a RectTransform replaced stands for its object's current one.
         static Transform Live(Transform p)
@@ -169,6 +193,9 @@ namespace UnityEngine
             }
             old.children.Clear();
             old.parentTransform = null;
+            colliderCount = old.colliderCount;
+            old.colliderCount = 0;
+            Physics.TransformChanged(this);
         }
 
         public int childCount { get { return children.Count; } }
@@ -219,7 +246,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRot = localRot * q;
+            if (relativeTo == Space.Self) localRotation = localRot * q;
             else rotation = q * rotation;
         }
 
