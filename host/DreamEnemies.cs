@@ -108,7 +108,7 @@ public class DreamEnemies
         root.Visual(green);
         root.Ball(0.5f);
         root.Body(true).freezeRotation = true;
-        Enemy e = Base(root, "Slime", 60, 8, 2, green, Enemy.DeathOptions.Flatten, Enemy.etier.normal);
+        Enemy e = Base(root, "Slime", 60, 8, 2, green, Enemy.DeathOptions.Shrink, Enemy.etier.normal);
         e.edible = true;
         Drops(e, 2, 20);
 
@@ -172,8 +172,10 @@ public class DreamEnemies
     }
 
     // An arachnid (AIArachnid): walks walls and floors, lays eggs, leaps. Child 0 "ArachnidModel"
-    // holds the Animator and its events; "Hitboxes" child 0 is the leap hitbox. The hatchling is
-    // the player's own small spider (PlayerSpecialAbilities.spiderHatchling).
+    // holds the Animator and its events; "Hitboxes" child 0 is the leap hitbox. It dies "Custom":
+    // its "CommitDeathpacito" clip fires Die, which webs and ends it. The hatchling is the
+    // player's own small spider (PlayerSpecialAbilities.spiderHatchling); nothing sets its death
+    // trigger (AIArachnid.cs:107 is the enemy branch only), so it shrinks away.
     GameObject Arachnid(bool isHatchling)
     {
         Color color = isHatchling ? new Color(0.8f, 0.8f, 0.8f) : new Color(0.35f, 0.15f, 0.4f);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public static class DreamTerror
 {
     public static readonly Vector3 PitCentre = new Vector3(0f, -160f, 0f);
-    const float PlatformTop = -157f;     // platforms: 100 x 100 around the centre, in 5 x 5 pieces
+    const float PlatformTop = -157f;     // platforms: 140 x 140 around the centre, in 7 x 7 pieces
     const float FleshTop = -171f;        // the Terror does no contact damage below -166 (AITerror.cs:513)
     const float ArenaHalf = 80f;
 
@@ -20,10 +20,14 @@ public static class DreamTerror
     }
 
     // A wide trigger far below everything (ColliderEffects.TLabyrinthDeathTrigger): it hurts the
-    // player who falls in and removes enemies. SpawnPillar's ray recognises it by name.
+    // player who falls in and removes enemies. It stays on the default layer although scene-needs
+    // 0 asks for layer 2: the code expects rays to reach it. SpawnPillar's 3000-unit ray names it
+    // (GeneratedPieceData.cs:652-654), and a wisp's downward RaycastAll (AIWisp.cs:189-190) throws
+    // when it finds nothing under mines that flew off the labyrinth. At 300 below, it blocks no
+    // ground, interact or weapon ray.
     static void DeathTrigger()
     {
-        GameObject dt = DreamKit.Scene("DeathTrigger").Tagged("Untagged", DreamKit.IgnoreRaycast).At(new Vector3(0f, -300f, 0f));
+        GameObject dt = DreamKit.Scene("DeathTrigger").At(new Vector3(0f, -300f, 0f));
         dt.Box(new Vector3(4000f, 20f, 4000f), default(Vector3), true);
         dt.AddComponent<ColliderEffects>().TriggerOption = ColliderEffects.TriggerEnter.TLabyrinthDeathTrigger;
     }
@@ -39,8 +43,8 @@ public static class DreamTerror
 
         GameObject lands = DreamKit.Scene("IndividualLand", pit);
         float piece = 20f;
-        for (int x = -2; x <= 2; x++)
-            for (int z = -2; z <= 2; z++)
+        for (int x = -3; x <= 3; x++)
+            for (int z = -3; z <= 3; z++)
             {
                 GameObject land = DreamKit.Scene("Land", lands)
                     .At(new Vector3(x * piece, PlatformTop - 1f - PitCentre.y, z * piece))
@@ -114,7 +118,7 @@ public static class DreamTerror
     {
         Color flesh = new Color(0.55f, 0.1f, 0.15f);
         GameObject terror = DreamKit.Scene("Terror").Tagged("Enemy", DreamKit.EnemyLayer)
-            .At(PitCentre + new Vector3(0f, 18f, 0f));
+            .At(PitCentre + new Vector3(0f, 8f, 0f));
         terror.Ball(4f);
         Rigidbody rb = terror.Body(false, false, 50f);
         rb.freezeRotation = true;

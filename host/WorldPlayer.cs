@@ -6,9 +6,9 @@ using UnityEngine.UI;
 // ability prefabs, the item pickup prefab and "MainControl" (scene-needs 1.1, 1.7, 1.8, 3.3, 3.5).
 public static partial class World
 {
-    // Player.playerheight: the camera sits half of it above the body's centre. The body's box is
-    // 2 high with its bottom 1 below the centre, so a player standing on y = 0 is at y = 1 and the
-    // camera (y = 2) is just above the box top (1.8).
+    // Player.playerheight: the camera sits half of it above the body's centre. The body's box has
+    // its bottom 1 below the centre, so a player standing on y = 0 is at y = 1, and its top at 2.2,
+    // so the camera (y = 2) is inside it and its rays never hit the player's own body.
     public const float PlayerHeight = 2f;
     public const float PlayerSpeed = 12f;
 
@@ -80,8 +80,8 @@ public static partial class World
         rb.useGravity = true;
         rb.freezeRotation = true;
         BoxCollider body = player.AddComponent<BoxCollider>();
-        body.size = new Vector3(1f, 1.8f, 1f);
-        body.center = new Vector3(0f, -0.1f, 0f);
+        body.size = new Vector3(1f, 2.2f, 1f);
+        body.center = new Vector3(0f, 0.1f, 0f);
         player.AddComponent<AudioSource>();
 
         Player p = player.AddComponent<Player>();

@@ -77,6 +77,7 @@ public class GenerateMap : MonoBehaviour
     private List<GeneratedPieceData> growing = new List<GeneratedPieceData>();
     private int quietFrames;
     private bool mapFilled;
+    private bool treasureRoomsFilled;
     private Dictionary<string, GameObject> wallSections = new Dictionary<string, GameObject>();
     private Dictionary<string, GameObject> landSections = new Dictionary<string, GameObject>();
     #endregion
@@ -312,11 +313,19 @@ public class GenerateMap : MonoBehaviour
         }
         foreach (GameObject piece in gm.allPieces)
         {
-            if (piece != null)
+            if (piece == null)
             {
-                piece.GetComponent<GeneratedPieceData>().SpawnTreasure();
+                continue;
+            }
+            GeneratedPieceData data = piece.GetComponent<GeneratedPieceData>();
+            // A treasure room's chest is not recorded on its piece (GeneratedPieceData.SpawnTreasure),
+            // so only the first run fills it; a rerun would put a second chest in the same place.
+            if (!(gm.treasureRoomsFilled && data.SpecialPiece && data.treasure))
+            {
+                data.SpawnTreasure();
             }
         }
+        gm.treasureRoomsFilled = true;
     }
 
     /// <summary>
@@ -441,10 +450,22 @@ public class GenerateMap : MonoBehaviour
 
             // Walls face the centre of their piece, so forward leads out of the wall into the room.
             Vector3 position = wall.position + wall.forward * (wall.lossyScale.z / 2f + 0.05f);
-            position.y = wall.parent.position.y + Mathf.Min(height / 2f, 3f);
+            // Player only offers an engraving within 1.5 of its own centre in height
+            // (Player.cs:659), and a player standing on a floor has its centre about 1.4 above
+            // the piece and its eyes about 2.4: at 3 the marking could never be examined.
+            position.y = wall.parent.position.y + Mathf.Min(height / 2f, 2.25f);
             GameObject engravement = Instantiate(mapData.wallEngravement, position, wall.rotation);
             engravement.name = "WallEngravement";
             engravement.transform.SetParent(wall, true);
+            // A ray answers with the transform of the nearest rigidbody, here the wall's (Wall.Start
+            // adds one) half a storey up, and Player compares that height: a body of its own keeps
+            // the engraving the thing that is hit.
+            if (engravement.GetComponent<Rigidbody>() == null)
+            {
+                Rigidbody body = engravement.AddComponent<Rigidbody>();
+                body.isKinematic = true;
+                body.useGravity = false;
+            }
             mapData.engravementList.Add(engravement);
         }
     }
