@@ -9,7 +9,9 @@ public static class Dream
     // The labyrinth: cells of RoomScale on a grid; growth stops at MapSize from the origin, so
     // about pi * (MapSize / RoomScale)^2 cells grow (some 300 here).
     public const float RoomScale = 10f;
-    public const float StoreyHeight = 10f;
+    // A chamber's ladder ends three quarters of a storey above its floor; at 9 a standing jump
+    // still reaches it.
+    public const float StoreyHeight = 9f;
     public const float MapSize = 100f;
     public const float WallThickness = 1f;
 

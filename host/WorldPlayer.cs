@@ -153,6 +153,7 @@ public static partial class World
         wc.maxCombo = s.maxCombo;
         wc.shakeIntensity = s.shake;
         wc.wallBuster = s.wallBuster;
+        wc.canSmashTreasure = s.type == WeaponType.Hammer;
         wc.fireElement = s.fire;
         wc.iceElement = s.ice;
         wc.poisonElement = s.poison;

@@ -1,0 +1,219 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Dreamer;
+
+// Fighting in the dream (scene 2): job 18 melee attacks, 19 breaking walls and ceilings, 36 timed
+// bombs and spider eggs. Weapons come from the developer console ("GiveWeapon ID"; ids are the
+// children of "Weapon Placement": 0 Basic Sword, 7 Wall Breaker).
+public class CombatTests
+{
+    // Job 18: a swing of the sword at the slime in front strikes it once: it loses the sword's
+    // damage plus the player's attack less its defense (twice that on a critical hit), credited
+    // to the player, and is pushed along the player's facing.
+    [Fact]
+    public void SwingingASwordHurtsTheEnemyInFront()
+    {
+        var host = Dream(3);
+        Dreamer.Console(host, "GiveWeapon 0");
+        Enemy slime = Nearest("Slime");
+        Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
+        int before = slime.health;
+        float z = slime.transform.position.z;
+
+        host.Run("key Mouse0 10");
+
+        int dealt = Sword.damage + Stats.final[2] - slime.defense;
+        Assert.Contains(before - slime.health, new[] { dealt, 2 * dealt });
+        Assert.Equal("player", slime.lastHitBy);
+        Assert.True(slime.transform.position.z > z + 0.2f);
+    }
+
+    // Job 18, the rules: holding the button chains the sword's three swings, each striking the
+    // slime once however many of its nine rays meet it; then the chain ends. With luck past 100
+    // every strike is critical: double damage, the crit flash and "Critical Hit!".
+    [Fact]
+    public void AHeldButtonChainsTheCombosAndLuckMakesEveryStrikeCritical()
+    {
+        var host = Dream(3);
+        Dreamer.Console(host, "GiveWeapon 0");
+        Enemy slime = Nearest("Slime");
+        Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
+        int dealt = Sword.damage + Stats.final[2] - slime.defense;
+
+        int before = slime.health;
+
+        host.Run("key Mouse0 35");
+        host.Run("wait 30");
+        Assert.Equal(before - 3 * dealt, slime.health);
+
+        Dreamer.Console(host, "GiveItem 27 200");
+        Assert.True(Stats.final[4] > 100);
+        int left = slime.health;
+        string shown = host.Run("key Mouse0 10");
+
+        Assert.Equal(left - 2 * dealt, slime.health);
+        Assert.Contains("Critical Hit!", shown);
+        Assert.True(GameHost.FindByName("CritFlash").GetComponent<UnityEngine.UI.Image>().color.a > 0f);
+    }
+
+    // Job 19: one blow of the Wall Breaker (wall buster 3: 4 damage, a wall's whole durability)
+    // breaks the wall in front: it goes, the ceiling of its piece falls, and the merged wall
+    // sections are rebuilt without it (8 vertices fewer).
+    [Fact]
+    public void TheWallBreakerBringsDownAWallAndItsCeiling()
+    {
+        var host = Dream(3);
+        Dreamer.Console(host, "GiveWeapon 7");
+        Wall wall = NearestRoomWall();
+        GeneratedPieceData piece = wall.transform.parent.GetComponent<GeneratedPieceData>();
+        GameObject ceiling = piece.respectiveCeiling;
+        int vertices = MergedWallVertices();
+        Face(host, wall.transform.position, -wall.transform.forward, 3f, piece.transform.position.y);
+
+        host.Run("key Mouse0 12");
+        host.Run("wait 2");
+
+        Assert.True(wall == null);
+        Assert.Equal(vertices - 8, MergedWallVertices());
+        Assert.Null(piece.respectiveCeiling);
+        Assert.Null(ceiling.transform.parent);
+        Assert.False(ceiling.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(ceiling.transform.position.y < piece.transform.position.y + Generator.height - 1f);
+    }
+
+    // Job 19, the rules: a sword blow takes 1 of the wall's 4 durability: it flashes, the crack
+    // planes appear once on both faces and take the breakage material of the damage done; the
+    // fourth blow breaks it, and the compressor dropped on it knocks the ceiling across the wall
+    // loose too.
+    [Fact]
+    public void ASwordCracksAWallBlowByBlow()
+    {
+        var host = Dream(3);
+        Dreamer.Console(host, "GiveWeapon 0");
+        Wall wall = NearestRoomWall();
+        Vector3 across = 2f * wall.transform.position - wall.transform.parent.position;
+        GeneratedPieceData neighbour = Generator.allPieces.Select(p => p.GetComponent<GeneratedPieceData>())
+            .Single(p => Mathf.Abs(p.transform.position.x - across.x) < 0.1f && Mathf.Abs(p.transform.position.z - across.z) < 0.1f && p.transform.position.y == 0f);
+        GameObject farCeiling = neighbour.respectiveCeiling;
+        Face(host, wall.transform.position, -wall.transform.forward, 3f, wall.transform.parent.position.y);
+
+        for (int blow = 1; blow <= 3; blow++)
+        {
+            host.Run("key Mouse0 5");
+            Assert.Equal(4 - blow, wall.durability);
+            Assert.Contains(Map.wallFilmList, film => film.activeSelf);
+            Assert.Equal("BreakageRight", wall.transform.GetChild(0).name);
+            Assert.Equal(2, Enumerable.Range(0, wall.transform.childCount).Count(i => wall.transform.GetChild(i).name.StartsWith("Breakage") || wall.transform.GetChild(i).name.StartsWith("WallDetail")));
+            Assert.Same(Map.wallBreakageMaterials[blow], wall.transform.GetChild(0).GetComponent<Renderer>().sharedMaterial);
+            Assert.Same(Map.wallBreakageMaterials[blow], wall.transform.GetChild(1).GetComponent<Renderer>().sharedMaterial);
+            host.Run("wait 30");
+            Assert.DoesNotContain(Map.wallFilmList, film => film.activeSelf);
+        }
+        Assert.True(farCeiling.GetComponent<Rigidbody>().isKinematic);
+
+        host.Run("key Mouse0 5");
+        host.Run("wait 30");
+
+        Assert.True(wall == null);
+        Assert.False(farCeiling.GetComponent<Rigidbody>().isKinematic);
+        Assert.Null(farCeiling.transform.parent);
+    }
+
+    // Job 36: a woken mimic throws a timed bomb (its damage the mimic's attack); after its three
+    // ticks the bomb bursts, and the blast hurts the player beside it once: the attack less half
+    // the player's defense.
+    [Fact]
+    public void AMimicsBombBurstsAndHurtsThePlayerBesideIt()
+    {
+        var host = Dream(14);
+        AIMimic mimic = Object.FindObjectsOfType<AIMimic>().Where(m => Mathf.Abs(m.transform.position.y - 1f) < 0.1f)
+            .OrderBy(m => m.transform.position.magnitude).First();
+        int attack = mimic.GetComponent<Enemy>().attack;
+        Face(host, mimic.transform.position, Vector3.forward, 3f, 0f, 20f);
+        host.Run("key E");
+
+        GameObject bomb = Until(host, 300, () => Named("Bomb(Clone)").FirstOrDefault());
+        Assert.Equal(attack, bomb.GetComponent<ColliderEffects>().damage);
+        Assert.Equal("enemy", bomb.GetComponent<ColliderEffects>().chainString);
+        Until(host, 60, () => bomb.transform.position.y > 3f ? bomb : null);
+        Until(host, 120, () => bomb.GetComponent<Rigidbody>().velocity.magnitude < 0.5f && bomb.transform.position.y < 2f ? bomb : null);
+        Vector3 at = bomb.transform.position;
+        Put(at + new Vector3(2f, Standing - 0.5f, 0f));
+        int health = Stats.final[1];
+
+        GameObject blast = Until(host, 150, () => Named("BombExplosion(Clone)").FirstOrDefault());
+        Assert.True((blast.transform.position - at).magnitude < 0.5f);
+        Assert.Equal(attack, blast.GetComponent<ColliderEffects>().damage);
+        host.Run("wait 5");
+
+        Assert.True(bomb == null);
+        Assert.Equal(health - (attack - Stats.final[3] / 2), Stats.final[1]);
+        host.Run("wait 10");
+        Assert.Equal(health - (attack - Stats.final[3] / 2), Stats.final[1]);
+    }
+
+    // Job 36, the rules: an egg laid by an arachnid (AIArachnid.LayEgg, its "LayEgg" animation
+    // event) hatches after its last tick at 6 s into an arachnid that hunts at once and may lay
+    // one egg fewer than its parent (here none).
+    [Fact]
+    public void ASpiderEggHatchesAnArachnidThatLaysFewerEggs()
+    {
+        var host = Dream(3);
+        AIArachnid parent = Nearest("Arachnid").GetComponent<AIArachnid>();
+        int arachnids = Object.FindObjectsOfType<AIArachnid>().Length;
+
+        parent.LayEgg();
+        host.Run("wait 1");
+        GameObject egg = Named("SpiderEggProjectile(Clone)").Single();
+        Assert.Equal(parent.maxEggs, egg.GetComponent<TimedEvent>().extraVariableStorage);
+        host.Run("wait 350");
+        Assert.True(egg != null);
+        Vector3 at = egg.transform.position;
+
+        host.Run("wait 30");
+
+        Assert.True(egg == null);
+        AIArachnid[] now = Object.FindObjectsOfType<AIArachnid>();
+        Assert.Equal(arachnids + 1, now.Length);
+        AIArachnid hatched = now.OrderBy(a => (a.transform.position - at).magnitude).First();
+        Assert.Equal(parent.maxEggs - 1, hatched.maxEggs);
+        Assert.True(hatched.inRange);
+    }
+
+    static WeaponControl Sword { get { return GameHost.FindByName("BasicSword").GetComponent<WeaponControl>(); } }
+
+    static Enemy Nearest(string inGameName)
+    {
+        return Object.FindObjectsOfType<Enemy>().Where(e => e.inGameName == inGameName && e.transform.position.y > 0f)
+            .OrderBy(e => e.transform.position.magnitude).First();
+    }
+
+    // The wall nearest the centre that stands on a normal ground-floor piece; its forward leads
+    // into that piece's room.
+    static Wall NearestRoomWall()
+    {
+        return Generator.allWalls.Where(w => w != null && w.name == "Wall(Clone)" && w.transform.parent.position.y == 0f
+                && !w.transform.parent.GetComponent<GeneratedPieceData>().SpecialPiece)
+            .OrderBy(w => w.transform.position.magnitude).First();
+    }
+
+    static int MergedWallVertices()
+    {
+        return Generator.allWallSectionParents.Sum(s => s.GetComponent<MeshFilter>().mesh.vertices.Length);
+    }
+
+    // Runs frames one at a time until found gives an object, at most frames of them.
+    static GameObject Until(GameHost host, int frames, System.Func<GameObject> found)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            GameObject go = found();
+            if (go != null) return go;
+            host.Run("wait 1");
+        }
+        GameObject last = found();
+        Assert.NotNull(last);
+        return last;
+    }
+}
