@@ -322,7 +322,7 @@ public class DreamEnemies
         GameObject sticks = DreamKit.Prefab("Sticks", ring);
         for (int i = 0; i < 8; i++)
         {
-            float a = i * Mathf.PI / 4f;
+            float a = i * (float)System.Math.PI / 4f;
             GameObject stick = DreamKit.Prefab("Stick", sticks).Tagged("Untagged", DreamKit.IgnoreRaycast)
                 .At(new Vector3(Mathf.Cos(a) * 2f, 0.5f, Mathf.Sin(a) * 2f));
             stick.Box(new Vector3(1.5f, 1f, 1.5f), default(Vector3), true);

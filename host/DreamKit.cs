@@ -99,7 +99,7 @@ internal static class DreamKit
         ParticleSystem.MainModule main = ps.main;
         main.loop = loop;
         main.duration = duration;
-        main.startLifetime = 1f;
+        main.startLifetime = new ParticleSystem.MinMaxCurve(1f);
         return ps;
     }
 

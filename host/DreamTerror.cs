@@ -67,7 +67,7 @@ public static class DreamTerror
 
         for (int i = 0; i < 4; i++)
         {
-            Vector3 side = Quaternion.Euler(0f, 90f * i, 0f) * Vector3.forward;
+            Vector3 side = Quaternion.Euler(0f, 90f * i, 0f).Rotate(Vector3.forward);
             GameObject wall = DreamKit.Scene("PitWall", pit)
                 .At(side * (ArenaHalf + 2f))
                 .Scaled(i % 2 == 0 ? new Vector3(2f * ArenaHalf, 80f, 2f) : new Vector3(2f, 80f, 2f * ArenaHalf));
@@ -81,7 +81,7 @@ public static class DreamTerror
         // AITerror.cs:508: the despair fallback fires when the Terror enters one of these.
         for (int i = 0; i < 4; i++)
         {
-            Vector3 side = Quaternion.Euler(0f, 90f * i, 0f) * Vector3.forward;
+            Vector3 side = Quaternion.Euler(0f, 90f * i, 0f).Rotate(Vector3.forward);
             GameObject b = DreamKit.Scene("TerrorBoundary", pit).Tagged("Untagged", DreamKit.IgnoreRaycast)
                 .At(side * (ArenaHalf - 4f))
                 .Scaled(i % 2 == 0 ? new Vector3(2f * ArenaHalf, 120f, 4f) : new Vector3(4f, 120f, 2f * ArenaHalf));

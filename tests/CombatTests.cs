@@ -92,7 +92,7 @@ public class CombatTests
         var host = Dream(3);
         Dreamer.Console(host, "GiveWeapon 0");
         Wall wall = NearestRoomWall();
-        Vector3 across = 2f * wall.transform.position - wall.transform.parent.position;
+        Vector3 across = wall.transform.position * 2f - wall.transform.parent.position;
         GeneratedPieceData neighbour = Generator.allPieces.Select(p => p.GetComponent<GeneratedPieceData>())
             .Single(p => Mathf.Abs(p.transform.position.x - across.x) < 0.1f && Mathf.Abs(p.transform.position.z - across.z) < 0.1f && p.transform.position.y == 0f);
         GameObject farCeiling = neighbour.respectiveCeiling;

@@ -47,7 +47,7 @@ static class Dreamer
         Vector3 at = target - facing * distance;
         at.y = floorY + Standing;
         Put(at);
-        float yaw = Mathf.Atan2(facing.x, facing.z) * Mathf.Rad2Deg;
+        float yaw = (float)System.Math.Atan2(facing.x, facing.z) * Mathf.Rad2Deg;
         return Look(host, yaw, pitch);
     }
 

@@ -27,9 +27,9 @@ namespace UnityEngine
             public object argument;
         }
 
-        public readonly string key;
-        public readonly string tag;
-        public readonly float length;
+        internal readonly string key;
+        internal readonly string tag;
+        internal readonly float length;
         // Optional: a float parameter that scales the clip's speed (like a state's speed multiplier).
         public string speedParameter;
         internal readonly List<ClipEvent> events = new List<ClipEvent>();

@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
 
     public class Sprite : Object
     {
         // Host-facing: Unity makes sprites from textures; here a name is enough.
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 

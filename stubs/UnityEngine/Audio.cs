@@ -6,10 +6,9 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; private set; } = 1f;
+        internal float length { get; private set; } = 1f;
 
         // Host-facing: Unity loads clips from assets; here a name and a length in seconds.
-        public AudioClip() { }
         public AudioClip(string name, float length = 1f)
         {
             this.name = name;

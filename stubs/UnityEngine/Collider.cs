@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public float dynamicFriction { get; set; } = 0.6f;
         public float staticFriction { get; set; } = 0.6f;
-        public float bounciness { get; set; }
-
         public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
     }
 
     // A collider's world shape is either an oriented box (centre, unit axes, half extents) or a sphere.
@@ -183,12 +180,6 @@ namespace UnityEngine
         Vector3 m_Center;
         float m_Radius = 0.5f;
         bool m_Sized;
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; m_Sized = true; Physics.MarkDirty(this); }
-        }
 
         public float radius
         {

@@ -11,10 +11,10 @@ namespace UnityEngine
 
         public bool isKey { get; internal set; }
         public bool isMouse { get; internal set; }
-        public KeyCode keyCode { get; set; }
-        public int button { get; set; }
+        public KeyCode keyCode { get; internal set; }
+        public int button { get; internal set; }
 
-        public Event() { }
+        internal Event() { }
 
         internal static Event Key(KeyCode key) { return new Event { isKey = true, keyCode = key }; }
 

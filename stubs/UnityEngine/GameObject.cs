@@ -132,8 +132,6 @@ namespace UnityEngine
 
         internal void SetActiveSilently(bool value) { selfActive = value; }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         internal Component AddComponent(Type type)

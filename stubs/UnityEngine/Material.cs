@@ -12,7 +12,7 @@ namespace UnityEngine
         // Host-facing: Unity makes materials from shaders; here a plain white one.
         public Material() { color = Color.white; }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);

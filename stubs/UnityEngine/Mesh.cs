@@ -126,7 +126,7 @@ namespace UnityEngine
         public Mesh sharedMesh
         {
             get { return shared; }
-            set { shared = value; ownsMesh = false; }
+            internal set { shared = value; ownsMesh = false; }
         }
 
         // The filter's own copy of the shared mesh, made on first use; a mesh assigned here is used as is.

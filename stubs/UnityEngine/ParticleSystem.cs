@@ -8,17 +8,15 @@ namespace UnityEngine
         bool loop = true;
         bool playOnAwake = true;
         MinMaxGradient startColor = Color.white;
-        MinMaxCurve startLifetime = 5f;
-        MinMaxCurve startSpeed = 5f;
-        MinMaxCurve startSize = 1f;
+        MinMaxCurve startLifetime = new MinMaxCurve(5f);
+        MinMaxCurve startSpeed = new MinMaxCurve(5f);
+        MinMaxCurve startSize = new MinMaxCurve(1f);
         Mesh shapeMesh;
         Vector3 shapePosition;
         Vector3 shapeScale = new Vector3(1f, 1f, 1f);
 
         [System.NonSerialized] bool playing;
         [System.NonSerialized] float playTime;
-
-        public bool isPlaying { get { return playing; } }
 
         public MainModule main { get { return new MainModule(this); } }
 
@@ -54,12 +52,11 @@ namespace UnityEngine
 
             public float duration { get { return ps.duration; } set { ps.duration = value; } }
             public bool loop { get { return ps.loop; } set { ps.loop = value; } }
-            public bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
+            internal bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
-            public MinMaxCurve startLifetime { get { return ps.startLifetime; } set { ps.startLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return ps.startSpeed; } set { ps.startSpeed = value; } }
+            public MinMaxCurve startLifetime { get { return ps.startLifetime; } internal set { ps.startLifetime = value; } }
+            public MinMaxCurve startSpeed { get { return ps.startSpeed; } }
             public float startSpeedMultiplier { get { return ps.startSpeed.constantMax; } set { ps.startSpeed.constantMax = value; } }
-            public MinMaxCurve startSize { get { return ps.startSize; } set { ps.startSize = value; } }
             public float startSizeMultiplier { get { return ps.startSize.constantMax; } set { ps.startSize.constantMax = value; } }
         }
 
@@ -77,33 +74,22 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public float constantMin;
-            public float constantMax;
+            internal float constantMax;
 
-            public MinMaxCurve(float constant)
+            internal MinMaxCurve(float constant)
             {
                 constantMin = 0f;
                 constantMax = constant;
             }
 
-            public float constant { get { return constantMax; } set { constantMax = value; } }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+            public float constant { get { return constantMax; } }
         }
 
         public struct MinMaxGradient
         {
-            public Color colorMin;
-            public Color colorMax;
+            internal Color colorMax;
 
-            public MinMaxGradient(Color color)
-            {
-                colorMin = color;
-                colorMax = color;
-            }
-
-            public Color color { get { return colorMax; } set { colorMax = value; } }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient { colorMax = color }; }
         }
     }
 }

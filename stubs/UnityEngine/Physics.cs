@@ -590,12 +590,6 @@ namespace UnityEngine
             return Cast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers, null, out hit);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            RaycastHit hit;
-            return Cast(origin, direction, maxDistance, DefaultRaycastLayers, null, out hit);
-        }
-
         public static bool Raycast(Ray ray, float maxDistance)
         {
             RaycastHit hit;
@@ -653,7 +647,7 @@ namespace UnityEngine
         // Every layer by default, as in Unity.
         public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, AllLayers);
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        internal static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             Sync();
             var result = new List<Collider>();
@@ -758,7 +752,7 @@ namespace UnityEngine
             {
                 if (v.sqrMagnitude > 0f) t.position = t.position + v * h;
                 if (w.sqrMagnitude > 1e-12f)
-                    t.rotation = Quaternion.AngleAxis(w.magnitude * h * Mathf.Rad2Deg, w) * t.rotation;
+                    t.rotation = Quaternion.Mul(Quaternion.AngleAxis(w.magnitude * h * Mathf.Rad2Deg, w), t.rotation);
                 if (own == null) continue;
                 Sync();
                 v = Resolve(rb, own, v);

@@ -12,7 +12,7 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return shared; }
-            set { shared = value; ownsMaterial = false; }
+            internal set { shared = value; ownsMaterial = false; }
         }
 
         public Material material

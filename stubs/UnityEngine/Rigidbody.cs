@@ -118,18 +118,7 @@ namespace UnityEngine
         }
 
         // Inertia is taken as the mass (a plain stand-in for the inertia tensor).
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: angAccel += torque / m_Mass; break;
-                case ForceMode.Acceleration: angAccel += torque; break;
-                case ForceMode.Impulse: deltaW += torque / m_Mass; break;
-                case ForceMode.VelocityChange: deltaW += torque; break;
-            }
-        }
+        public void AddTorque(Vector3 torque) { angAccel += torque / m_Mass; }
 
         internal override void EngineAwake()
         {

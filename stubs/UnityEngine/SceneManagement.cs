@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal int handle;           // 0: not a loaded scene; a new value at every load
         int index;
@@ -24,8 +24,6 @@ namespace UnityEngine.SceneManagement
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
 
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
-
-        public bool Equals(Scene other) { return handle == other.handle; }
 
         public override bool Equals(object other) { return other is Scene s && s.handle == handle; }
 

@@ -37,10 +37,10 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get { return (object)parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            get { return (object)parentTransform == null ? localRot : Quaternion.Mul(parentTransform.rotation, localRot); }
             set
             {
-                localRot = (object)parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+                localRot = (object)parentTransform == null ? value : Quaternion.Mul(Quaternion.Inverse(parentTransform.rotation), value);
                 Physics.TransformChanged(this);
             }
         }
@@ -59,49 +59,49 @@ namespace UnityEngine
                 if ((object)parentTransform == null) return localScl;
                 Quaternion r = rotation;
                 return new Vector3(
-                    Vector3.Dot(r * Vector3.right, TransformVector(Vector3.right)),
-                    Vector3.Dot(r * Vector3.up, TransformVector(Vector3.up)),
-                    Vector3.Dot(r * Vector3.forward, TransformVector(Vector3.forward)));
+                    Vector3.Dot(r.Rotate(Vector3.right), TransformVector(Vector3.right)),
+                    Vector3.Dot(r.Rotate(Vector3.up), TransformVector(Vector3.up)),
+                    Vector3.Dot(r.Rotate(Vector3.forward), TransformVector(Vector3.forward)));
             }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation.Rotate(Vector3.forward); } }
+        public Vector3 right { get { return rotation.Rotate(Vector3.right); } }
+        public Vector3 up { get { return rotation.Rotate(Vector3.up); } }
 
         public Matrix4x4 localToWorldMatrix
         {
             get
             {
                 Matrix4x4 m = Matrix4x4.TRS(localPos, localRot, localScl);
-                return (object)parentTransform == null ? m : parentTransform.localToWorldMatrix * m;
+                return (object)parentTransform == null ? m : Matrix4x4.Multiply(parentTransform.localToWorldMatrix, m);
             }
         }
 
         internal Vector3 TransformPoint(Vector3 p)
         {
             for (Transform t = this; (object)t != null; t = t.parentTransform)
-                p = t.localRot * Vector3.Scale(t.localScl, p) + t.localPos;
+                p = t.localRot.Rotate(Vector3.Scale(t.localScl, p)) + t.localPos;
             return p;
         }
 
         internal Vector3 TransformVector(Vector3 v)
         {
             for (Transform t = this; (object)t != null; t = t.parentTransform)
-                v = t.localRot * Vector3.Scale(t.localScl, v);
+                v = t.localRot.Rotate(Vector3.Scale(t.localScl, v));
             return v;
         }
 
-        internal Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        internal Vector3 TransformDirection(Vector3 d) { return rotation.Rotate(d); }
 
         internal Vector3 InverseTransformPoint(Vector3 p)
         {
             if ((object)parentTransform != null) p = parentTransform.InverseTransformPoint(p);
-            p = Quaternion.Inverse(localRot) * (p - localPos);
+            p = Quaternion.Inverse(localRot).Rotate(p - localPos);
             return new Vector3(Div(p.x, localScl.x), Div(p.y, localScl.y), Div(p.z, localScl.z));
         }
 
-        internal Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        internal Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation).Rotate(d); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
@@ -246,8 +246,8 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRot * q;
-            else rotation = q * rotation;
+            if (relativeTo == Space.Self) localRotation = Quaternion.Mul(localRot, q);
+            else rotation = Quaternion.Mul(q, rotation);
         }
 
         public IEnumerator GetEnumerator()

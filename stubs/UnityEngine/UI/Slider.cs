@@ -1,14 +1,10 @@
-// Stand-in for Unity: UI Slider; the value is kept within its range.
+// Stand-in for Unity: UI Slider; the value is kept within its range, 0 to 1.
 namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        [SerializeField] float m_MinValue = 0f;
-        [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
-        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
     }
 }
