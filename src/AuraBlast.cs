@@ -57,8 +57,8 @@ public class AuraBlast : MonoBehaviour
             lightningInstance.transform.LookAt(targets[i].transform.position, Vector3.up);
             lightningInstance.transform.position = midpt;
             Enemy script = Enemy.GetEnemyScript( targets[i].GetComponent < Collider> ());
-            damage += script.defense;
-            script.TakeDamage(damage, 15, false, targets[i].transform.position, false, "player");
+            // The foe's defense is added back for each foe alone, so every one takes the same.
+            script.TakeDamage(damage + script.defense, 15, false, targets[i].transform.position, false, "player");
         }
     }
 }

@@ -964,7 +964,9 @@ public class Player : MonoBehaviour
                     ps.TakeDamage(Mathf.RoundToInt(_set.damage), 3, 1.0F, true, _set.nameOfObject);
                 }
 
-                ps.TakeDamage(Mathf.RoundToInt(_set.damage), 3, 1.0F, true, _set.nameOfObject);
+                // A floor without damage (a conveyor, the flesh once the Terror is dead) hurts no one.
+                if (_set.damage > 0)
+                    ps.TakeDamage(Mathf.RoundToInt(_set.damage), 3, 1.0F, true, _set.nameOfObject);
 
                 if (_set.nameOfObject.Contains("Fire"))
                 {
@@ -1198,7 +1200,9 @@ public class Player : MonoBehaviour
             RevertStatusEffect();
             status = newStatus;
 
-            // The end of the effect is scheduled with Invoke, after duration seconds.
+            // The end of the effect is scheduled with Invoke, after duration seconds; the end of
+            // an effect a burn replaced is dropped first.
+            CancelInvoke("RevertStatusEffect");
             Invoke("RevertStatusEffect", duration);
 
             StatusEffectOverlayOptions seo = statusObject.GetComponent<StatusEffectOverlayOptions>();

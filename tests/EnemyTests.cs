@@ -1,0 +1,271 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static EnemyKit;
+
+// The dream's enemies as the player meets them (jobs 20-24, 26, 27) and the player's blows on
+// them (job 28). The player wakes at the labyrinth's centre facing north; an enemy of the
+// dream's own tables is spawned on the piece to the south, the way the generator fills a piece,
+// and its own scripts run. The player's defense is 10, so a hit of attack A takes A - 5.
+public class EnemyTests
+{
+    // Job 20: a slime hops toward the player and lobs slime balls; one hits him for its attack.
+    [Fact]
+    public void SlimeHopsToThePlayerAndItsSlimeBallHurtsHim()
+    {
+        var host = Dream();
+        AISlime slime = Meet<AISlime>(host, Prefab<AISlime>());
+
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Slime", 1500));
+
+        Assert.True(Vector3.Distance(slime.transform.position, PlayerObject.transform.position) < 5f);
+        Assert.Equal(100 - (slime.GetComponent<Enemy>().attack - 5), Health);
+    }
+
+    // Job 21: a red wisp keeps its distance; 9 s after it first sees the player it rings him
+    // with six mines that burst, 1.75 s later, into one heat area burning with its attack.
+    [Fact]
+    public void RedWispRingsThePlayerWithMinesThatBurstIntoAFireArea()
+    {
+        var host = Dream();
+        AIWisp wisp = Meet<AIWisp>(host, Prefab<AIWisp>("Red Wisp"));
+
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<FireMine>().Length > 0, 700));
+        Assert.Equal(6, Object.FindObjectsOfType<FireMine>().Length);
+        Assert.True(Vector3.Distance(wisp.transform.position, PlayerObject.transform.position) > 5f);
+
+        host.Run("wait 110");
+        Assert.Empty(Object.FindObjectsOfType<FireMine>());
+        SpecialEffectWhileStanding fire = Object.FindObjectsOfType<SpecialEffectWhileStanding>().Single(s => s.name == "FireMineHeatArea");
+        Assert.Equal("Red Wisp Fire", fire.nameOfObject);
+        Assert.Equal(wisp.GetComponent<Enemy>().attack, fire.damage);
+        Assert.Same(wisp.gameObject, fire.obj);
+    }
+
+    // Job 22: an arachnid walks at the player, lays an egg that hatches into another arachnid,
+    // and leaps at him.
+    [Fact]
+    public void ArachnidLaysAnEggThatHatchesAndLeapsAtThePlayer()
+    {
+        var host = Dream();
+        AIArachnid spider = Meet<AIArachnid>(host, Prefab<AIArachnid>());
+
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<TimedEvent>().Length == 1, 900));
+        Assert.True(spider.inRange);
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<AIArachnid>().Length == 2, 400));
+        AIArachnid hatched = Object.FindObjectsOfType<AIArachnid>().Single(a => a != spider);
+        Assert.True(hatched.inRange);
+        Assert.Equal(spider.maxEggs - 1, hatched.maxEggs);
+
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Arachnid", 900));
+        Assert.Equal(100 - (spider.GetComponent<Enemy>().attack - 5), Health);
+    }
+
+    // Job 23: a golem 10 away slams: its shockwave reaches the player for a third of its
+    // attack; close by it punches him for its full attack.
+    [Fact]
+    public void GolemSlamsFromAfarAndPunchesUpClose()
+    {
+        var host = Dream();
+        AIGolem golem = Meet<AIGolem>(host, Prefab<AIGolem>());
+        int attack = golem.GetComponent<Enemy>().attack;
+
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Golem Shockwave", 1500));
+        Assert.Equal(100 - System.Math.Max(1, (int)System.Math.Round(attack / 3f) - 5), Health);
+        int before = Health;
+
+        // Once the slam has played out, the player steps up to it.
+        host.Run("wait 60");
+        Put(golem.transform.position + new Vector3(0f, 1.4f, 3.5f));
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Golem", 600));
+        Assert.Equal(before - (attack - 5), Health);
+    }
+
+    // Job 24: E on a chest that rolled a mimic startles it: it flees, throws timed bombs of its
+    // attack that burst, and after 8 s of flight settles back into a chest.
+    [Fact]
+    public void OpeningAMimicStartlesItIntoFleeingAndBombing()
+    {
+        var host = Dream();
+        GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, new Vector3(0f, 1f, 3f), Quaternion.identity);
+        host.Run("wait 2");
+        Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y 2 3"));
+
+        host.Run("key E");
+        Assert.Equal("Enemy", mimic.name);
+        Assert.True(RunUntil(host, () => Object.FindObjectOfType<TimedEvent>() != null, 300));
+        ColliderEffects bomb = Object.FindObjectOfType<TimedEvent>().GetComponent<ColliderEffects>();
+        Assert.Equal(mimic.GetComponent<Enemy>().attack, bomb.damage);
+        Assert.Equal("enemy", bomb.chainString);
+        Assert.True(RunUntil(host, () => GameHost.FindByName("BombExplosion(Clone)") != null, 300, 1));
+        Assert.NotEqual(new Vector3(0f, 1f, 3f), mimic.transform.position);
+
+        Assert.True(RunUntil(host, () => mimic.name == "Treasure", 600));
+    }
+
+    // Job 26: the fifth engraving wakes the Shadow Beast 4 below its piece; it shrinks, travels
+    // under the floor hauling pieces out of its way, regrows and attacks: its eye laser hurts
+    // and curses the player it reaches (the curse shows on the status overlay).
+    [Fact]
+    public void FifthEngravingWakesTheShadowBeastWhoseLaserCursesThePlayer()
+    {
+        var host = Dream();
+        // What E on a marking does (Player.Interact).
+        for (int i = 0; i < 4; i++) Map.engravementList[i].GetComponent<WallEngravement>().ActivateMark(true, true);
+        Assert.Null(Object.FindObjectOfType<AIShadowBeast>());
+
+        GameObject fifth = Map.engravementList[4];
+        fifth.GetComponent<WallEngravement>().ActivateMark(true, true);
+        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
+        Assert.Equal(fifth.transform.parent.parent.position + Vector3.down * 4f, beast.transform.position);
+        Assert.All(Map.engravementList, g => Assert.True(g.GetComponent<WallEngravement>().activated));
+
+        Vector3 woke = beast.transform.position;
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<Haul>().Length > 0, 900));
+        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EyeLaser>() != null, 1200));
+        Assert.NotEqual(woke, beast.transform.position);
+
+        // The player steps into the beast's piece, before its eye.
+        Put(beast.transform.position + new Vector3(0f, 5.4f, 0f) + beast.transform.GetChild(0).forward * 4f);
+        Assert.Equal(Effects.normal, PlayerObject.GetComponent<Player>().status);
+        Assert.True(RunUntil(host, () => PlayerObject.GetComponent<Player>().status == Effects.shadowed, 120, 1));
+        Assert.True(Health <= 100 - (beast.GetComponent<Enemy>().attack - 5));
+        Assert.True(PlayerObject.transform.Find("PlayerCam").Find("StatusOverlay").gameObject.activeSelf);
+    }
+
+    // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open);
+    // a hit that kills it drops item 25 before the player, and taking it ends the dream in
+    // victory.
+    [Fact]
+    public void KillingTheTerrorDropsTheItemThatWinsTheDream()
+    {
+        var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
+        Console(host, "GiveWeapon 0");
+        AITerror terror = Object.FindObjectOfType<AITerror>();
+        Enemy body = terror.GetComponent<Enemy>();
+        host.Run("wait 30");
+        Assert.False(GameHost.FindByName("TerrorHud").activeSelf);
+        Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
+
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Assert.Equal(BossState.insight, terror.state);
+        Assert.True(GameHost.FindByName("TerrorHud").activeSelf);
+        Assert.Equal(3000 - (10 + 10 - body.defense), body.health);
+        Assert.All(terror.transform.Find("EyeballParent").Cast<Transform>(), eye => Assert.True(eye.gameObject.activeSelf));
+
+        // The blow staggers it for 0.75 s (its opened eyes lift it a little); six of the
+        // developers' 5000% attack items make the next blow, aimed up at it, kill it.
+        Console(host, "GiveItem 10 6");
+        host.Run("axis Mouse_Y -4 4");
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Assert.True(terror == null);
+        ItemValues drop = Object.FindObjectsOfType<ItemValues>().Single(i => i.ItemID == 25);
+        Assert.Equal(0f, GameHost.FindByName("FleshFloor").GetComponent<SpecialEffectWhileStanding>().damage);
+
+        LookAt(host, drop.transform.position);
+        Assert.Equal("'E' to interact with Item", GameHost.FindByName("InteractText").GetComponent<Text>().text);
+        host.Run("key E");
+        Assert.True(drop == null);
+        host.Run("wait 300");
+        DreamStatistics stats = GameHost.FindByName("MainControl").GetComponent<DreamStatistics>();
+        Assert.True(stats.endCard.gameObject.activeSelf);
+        Assert.True(stats.victoryVar);
+        Assert.Same(stats.victorySprite, stats.endCard.sprite);
+        host.Run("wait 400");
+        Assert.StartsWith("Completed in: ", stats.endCard.transform.Find("EndText").GetComponent<Text>().text);
+        Assert.True(stats.endCard.transform.Find("ButtonsWin").gameObject.activeSelf);
+    }
+
+    // Job 28: a sword blow takes the weapon's damage plus the player's attack, less the
+    // slime's defense; the Ember Blade's blow sets it burning, the burn finishes it, it shrinks
+    // away and counts as the player's kill of a normal foe.
+    [Fact]
+    public void SwordBlowsAndTheEmberBladesBurnKillASlimeForTheKillCount()
+    {
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
+        AISlime slime = Meet<AISlime>(host, Prefab<AISlime>());
+        Enemy enemy = slime.GetComponent<Enemy>();
+        Assert.True(RunUntil(host, () => Vector3.Distance(slime.transform.position, PlayerObject.transform.position) < 3f, 900, 15));
+
+        LookAt(host, slime.transform.position);
+        host.Run("key Mouse0 3");
+        host.Run("wait 30");
+        Assert.Equal(60 - (10 + 10 - enemy.defense), enemy.health);
+        Assert.Equal(Enemy.StatusEffect.normal, enemy.status);
+
+        Console(host, "GiveWeapon 4");
+        LookAt(host, slime.transform.position);
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => enemy.status == Enemy.StatusEffect.burned, 30, 1));
+        Assert.Equal(60 - (10 + 10 - enemy.defense) - (11 + 10 - enemy.defense), enemy.health);
+        Assert.True(enemy.transform.Find("EnemyBurningEffect(Clone)") != null);
+        Assert.True(RunUntil(host, () => enemy.health <= 0, 30, 1));
+        Assert.Equal(0, DreamStatistics.enemiesKilledNormal);
+        Assert.True(RunUntil(host, () => slime == null, 60, 1));
+        Assert.Equal(1, DreamStatistics.enemiesKilledNormal);
+        Assert.Equal(0, DreamStatistics.enemiesKilledElite);
+    }
+
+    // Job 28, the rules of enemy status effects: the Frost Blade freezes a slime (a third of
+    // its speed; it does not hop); a burn replaces a freeze (the freeze's slowing is undone, the
+    // burn doubles the speed), and the freeze's effect object goes.
+    [Fact]
+    public void FrostHoldsASlimeStillUntilABurnReplacesIt()
+    {
+        var host = Dream();
+        Console(host, "GiveWeapon 5");
+        Enemy slime = Object.Instantiate(Prefab<AISlime>(), new Vector3(0f, 2f, -3f), Quaternion.identity).GetComponent<Enemy>();
+        host.Run("wait 20");
+
+        LookAt(host, slime.transform.position);
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => slime.status == Enemy.StatusEffect.frozen, 30, 1));
+        Assert.Equal(1f / 3f, slime.speedAI, 4);
+        Assert.NotNull(slime.transform.Find("EnemyFreezingEffect(Clone)"));
+        // Settled from the blow, it stays down for 3 s: a hop would lift it to some 3.
+        float highest = 0f;
+        for (int i = 0; i < 200; i++)
+        {
+            host.Run("wait 1");
+            if (i >= 20) highest = System.Math.Max(highest, slime.transform.position.y);
+        }
+        Assert.True(highest < 1.5f);
+        Assert.Equal(Enemy.StatusEffect.frozen, slime.status);
+
+        Console(host, "GiveWeapon 4");
+        LookAt(host, slime.transform.position);
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => slime.status == Enemy.StatusEffect.burned, 30, 1));
+        Assert.Equal(2f, slime.speedAI, 4);
+        host.Run("wait 1");
+        Assert.Null(slime.transform.Find("EnemyFreezingEffect(Clone)"));
+    }
+
+    // Job 28, death and loot: a blow that kills a mimic counts an elite kill, and a mimic always
+    // leaves one item of the unique tier, never one of those kept out of finds.
+    [Fact]
+    public void AKilledMimicCountsAsAnEliteAndLeavesAUniqueItem()
+    {
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 10 1");
+        ItemDatabase items = GameHost.FindByName("MainControl").GetComponent<ItemDatabase>();
+        var before = Object.FindObjectsOfType<ItemValues>().ToList();
+        GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, new Vector3(0f, 1f, 3f), Quaternion.identity);
+        host.Run("wait 2");
+
+        LookAt(host, mimic.transform.position);
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => mimic == null, 30, 1));
+        Assert.Equal(1, DreamStatistics.enemiesKilledElite);
+        Assert.Equal(0, DreamStatistics.enemiesKilledNormal);
+        ItemValues loot = Object.FindObjectsOfType<ItemValues>().Except(before).Single();
+        Assert.Contains(items.itemsUnique, i => i.itemid == loot.ItemID);
+        Assert.DoesNotContain(loot.ItemID, items.NoFindItemList);
+    }
+}

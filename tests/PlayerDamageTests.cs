@@ -1,0 +1,119 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static EnemyKit;
+
+// Job 29: what hurts the player in the dream: hazard floors, status effects with their overlay,
+// and death with its card. The player's defense is 10: a hit of D takes D - 5, at least 1.
+public class PlayerDamageTests
+{
+    // The flesh floor of the Terror's pit hurts whoever stands on it once a second, in its
+    // name; a fall off the labyrinth into its death trigger kills the player, and the death
+    // card tells what did.
+    [Fact]
+    public void FleshFloorHurtsEverySecondAndTheLabyrinthsDeathTriggerKills()
+    {
+        var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
+        host.Run("wait 30");
+        Put(new Vector3(70f, -168f, 0f));
+
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Flesh", 120, 1));
+        Assert.Equal(99, Health);
+        host.Run("wait 130");
+        Assert.Equal(97, Health);
+
+        Put(new Vector3(70f, -280f, 0f));
+        Assert.True(RunUntil(host, () => PlayerObject.GetComponent<Player>().state == States.dead, 120, 1));
+        Assert.Equal(0, Health);
+        Assert.Equal("The Labyrinth", DreamStatistics.lastHitBy);
+        DreamStatistics stats = GameHost.FindByName("MainControl").GetComponent<DreamStatistics>();
+        Assert.True(stats.endCard.gameObject.activeSelf);
+        Assert.False(stats.victoryVar);
+        host.Run("wait 400");
+        Assert.StartsWith("Killed by: The Labyrinth", stats.endCard.transform.Find("EndText").GetComponent<Text>().text);
+        Assert.True(stats.endCard.transform.Find("Buttons").gameObject.activeSelf);
+    }
+
+    // A dying arachnid leaves its web: the player in it is hurt, webbed for 2 s (he cannot
+    // walk, the webbed overlay covers his view), then freed and the overlay goes.
+    [Fact]
+    public void DyingArachnidsWebHoldsThePlayerUnderTheWebbedOverlay()
+    {
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 10 1");
+        AIArachnid spider = Meet<AIArachnid>(host, Prefab<AIArachnid>());
+        Assert.True(RunUntil(host, () => Vector3.Distance(spider.transform.position, PlayerObject.transform.position) < 3f, 300));
+        Player player = PlayerObject.GetComponent<Player>();
+        Renderer overlay = player.cam.transform.Find("StatusOverlay").GetComponent<Renderer>();
+        StatusEffectOverlayOptions looks = overlay.GetComponent<StatusEffectOverlayOptions>();
+        Assert.False(overlay.gameObject.activeSelf);
+
+        LookAt(host, spider.transform.position);
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => player.status == Effects.webbed, 60, 1));
+        Assert.True(spider == null);
+        Assert.Equal("Arachnid Web", DreamStatistics.lastHitBy);
+        Assert.Equal(100 - (15 - 5), Health);
+        Assert.True(player.prohibitMovement);
+        Assert.True(overlay.gameObject.activeSelf);
+        Assert.Equal(looks.webbedMaterial.name, overlay.sharedMaterial.name);
+
+        Vector3 at = PlayerObject.transform.position;
+        host.Run("key W 60");
+        Assert.Equal(at, PlayerObject.transform.position);
+        Assert.True(RunUntil(host, () => player.status == Effects.normal, 90, 1));
+        Assert.False(player.prohibitMovement);
+        Assert.False(overlay.gameObject.activeSelf);
+    }
+
+    // Once the Terror is dead its flesh floor is made harmless (damage 0): standing on it no
+    // longer costs health.
+    [Fact]
+    public void FleshFloorStopsHurtingOnceTheTerrorIsDead()
+    {
+        var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 10 6");
+        AITerror terror = Object.FindObjectOfType<AITerror>();
+        Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
+        host.Run("key Mouse0 1");
+        Assert.True(RunUntil(host, () => terror == null, 30, 1));
+        Assert.Equal(0f, GameHost.FindByName("FleshFloor").GetComponent<SpecialEffectWhileStanding>().damage);
+
+        Put(new Vector3(70f, -168f, 0f));
+        host.Run("wait 180");
+        Assert.Equal(100, Health);
+        Assert.NotEqual("Flesh", DreamStatistics.lastHitBy);
+    }
+
+    // Status effects do not stack: while one lasts another is refused, except a burn, which
+    // replaces a frost. The frost's own end, still pending, must not cut short the effect that
+    // follows the burn.
+    [Fact]
+    public void ABurnThatEndsAFrostEarlyLeavesTheNextEffectItsFullTime()
+    {
+        var host = Dream();
+        Player player = PlayerObject.GetComponent<Player>();
+
+        player.ApplyStatusEffect(Effects.slow, 3f);
+        host.Run("wait 30");
+        player.ApplyStatusEffect(Effects.poison, 10f);
+        Assert.Equal(Effects.slow, player.status);
+        Assert.True(player.prohibitAttack);
+
+        player.ApplyStatusEffect(Effects.burned, 1.5f);
+        Assert.Equal(Effects.burned, player.status);
+        Assert.False(player.prohibitAttack);
+        player.ApplyStatusEffect(Effects.poison, 10f);
+        Assert.Equal(Effects.burned, player.status);
+
+        Assert.True(RunUntil(host, () => player.status == Effects.normal, 100, 1));
+        player.ApplyStatusEffect(Effects.webbed, 2f);
+        host.Run("wait 90");
+        Assert.Equal(Effects.webbed, player.status);
+        Assert.True(RunUntil(host, () => player.status == Effects.normal, 60, 1));
+    }
+}
