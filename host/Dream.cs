@@ -18,6 +18,9 @@ public static class Dream
     // MainControl's "TransportPlayer LabyrinthCenter" puts the player at (0, 4, 0).
     public static readonly Vector3 PlayerStart = new Vector3(0f, 3f, 0f);
 
+    // The room of the labyrinth where the serpents lie.
+    public static readonly Vector3 SerpentRoom = new Vector3(30f, 1f, 30f);
+
     public static void Build()
     {
         DreamKit.Reset();
@@ -25,10 +28,12 @@ public static class Dream
 
         Caption(parts);
         DreamTimer(parts);
+        DreamLight();
 
         DreamEnemies enemies = DreamEnemies.Make(parts);
         DreamPrefabs.Fill(parts, enemies);
         DreamTerror.Build(parts, enemies);
+        enemies.Serpents(SerpentRoom);
     }
 
     // "Loading" (an Image) and its sibling caption with GeneratingText, both direct children of
@@ -43,6 +48,20 @@ public static class Dream
         text.text = "Falling asleep";
         text.alignment = TextAnchor.MiddleCenter;
         caption.AddComponent<GeneratingText>();
+    }
+
+    // The pale light over the labyrinth, slowly brightening and dimming (LightGradual).
+    static void DreamLight()
+    {
+        GameObject go = DreamKit.Scene("Dream Light").At(new Vector3(0f, 50f, 0f));
+        go.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
+        Light light = go.AddComponent<Light>();
+        light.type = LightType.Directional;
+        light.color = new Color(0.6f, 0.65f, 0.9f);
+        LightGradual pulse = go.AddComponent<LightGradual>();
+        pulse.min = 0.2f;
+        pulse.max = 0.6f;
+        pulse.speed = 0.25f;
     }
 
     // Timer on MainControl (Timer.cs:75 finds it there) with its text on the player's HUD.

@@ -6,7 +6,7 @@ using UnityEngine;
 // (a mimic "Treasure"), so the prefab names only show in `find` before they wake.
 public class DreamEnemies
 {
-    public GameObject slime, redWisp, blueWisp, arachnid, hatchling, golem, mimic, shadowBeast;
+    public GameObject slime, redWisp, blueWisp, arachnid, hatchling, golem, mimic, shadowBeast, serpentPack;
 
     // Shared by every Enemy: the hit and death particles and the four status effects, which
     // Enemy.CureStatusEffect finds again by their clone names.
@@ -25,6 +25,7 @@ public class DreamEnemies
         kit.golem = kit.Golem();
         kit.mimic = kit.Mimic();
         kit.shadowBeast = kit.ShadowBeast();
+        kit.serpentPack = SerpentPack();
 
         // The Arachnid Ovum item (PlayerSpecialAbilities.cs:202) hatches these for the player.
         PlayerSpecialAbilities psa = parts.player.GetComponent<PlayerSpecialAbilities>();
@@ -140,11 +141,21 @@ public class DreamEnemies
         Enemy e = Base(root, inGameName, tier == Enemy.etier.elite ? 120 : 70, 6, 3, color,
             Enemy.DeathOptions.Shrink, tier, DreamKit.WispLayer);
         Drops(e, 18, 10);
+        // Its flame burns upward (the emitter's forward up) however the wisp turns to face the
+        // player (AIWisp.cs:341): Static resets its world rotation every frame.
+        GameObject flame = DreamKit.Prefab("Flame", root).At(new Vector3(0f, 0.4f, 0f));
+        flame.Particles(true, 1f);
+        Static upright = flame.AddComponent<Static>();
+        upright.rotation = true;
+        upright.rotValues = new Vector3(-90f, 0f, 0f);
 
+        // The mines fly out level, without gravity: the heat area's mesh is built from their
+        // offsets to the wisp's launch point and laid on the ground below them (AIWisp.cs:153,
+        // 212), so mines that fell would put it under the floor.
         GameObject mine = DreamKit.Prefab("FireMine").Tagged("Untagged", DreamKit.WispLayer).Scaled(new Vector3(0.5f, 0.5f, 0.5f));
         mine.Visual(color);
         mine.Ball(0.5f);
-        mine.Body(true);
+        mine.Body(false);
         mine.AddComponent<FireMine>();
 
         GameObject gate = DreamKit.Prefab("ParticleGate");
@@ -449,5 +460,37 @@ public class DreamEnemies
         pull.alteration = 1f;
         ai.shadowBallBlackHole = hole;
         return root;
+    }
+
+    // The pack two serpents make (AISerpentPack): no body of its own, it sums its serpents'
+    // health; packs within 10 combine into a new one from packTie. Named so that its clones
+    // carry "PackManager" before their Start names them (AISerpent.cs:44 reads AISerpent from
+    // any other "Serpent"). Tag "Enemy", by which serpents and packs find each other; no
+    // collider, since every collider tagged "Enemy" is taken for an Enemy (Enemy.cs:746).
+    static GameObject SerpentPack()
+    {
+        GameObject pack = DreamKit.Prefab("Serpent PackManager").Tagged("Enemy");
+        pack.AddComponent<AISerpentPack>().packTie = pack;
+        return pack;
+    }
+
+    // Serpents, scene objects in one room of the labyrinth (job 25): nothing spawns them. Two
+    // pairs 3 apart pair off into packs (within 5, AISerpent.cs:13), the pairs more than 5 apart
+    // but their packs within 10, so the packs then combine. Tag "Enemy", no collider (as above).
+    public void Serpents(Vector3 room)
+    {
+        Vector3[] at =
+        {
+            new Vector3(-3.5f, 0f, -3.5f), new Vector3(-3.5f, 0f, -0.5f),
+            new Vector3(3.5f, 0f, 0.5f), new Vector3(3.5f, 0f, 3.5f),
+        };
+        for (int i = 0; i < at.Length; i++)
+        {
+            GameObject serpent = DreamKit.Scene("Serpent").Tagged("Enemy").At(room + at[i]).Scaled(new Vector3(0.5f, 0.5f, 2f));
+            serpent.Visual(new Color(0.2f, 0.5f, 0.3f));
+            AISerpent ai = serpent.AddComponent<AISerpent>();
+            ai.packTie = serpentPack;
+            ai.health = 30 + 10 * i;
+        }
     }
 }

@@ -26,7 +26,7 @@ public static class DreamPrefabs
         gm.supportPillar = Pillar();
         gm.AltarCore = AltarCore(parts.itemPrefab);
 
-        md.zeroFrictionMaterial = new PhysicMaterial();
+        md.zeroFrictionMaterial = new PhysicMaterial { dynamicFriction = 0f };
         md.compressor = Compressor();
         md.treasure = Chest(parts.itemPrefab, enemies.mimic);
         md.weaponSpawn = WeaponRack(parts.weaponDatabase);

@@ -120,16 +120,10 @@ public class GameHost
     // Connects a gamepad with that name (underscore = space; "none" unplugs it), then runs a frame.
     void Pad(string name)
     {
-        if (name.Length == 0 || name.ToLowerInvariant() == "none")
-        {
-            Input.SetJoystickNames(new string[0]);
-            Console.WriteLine("gamepad: none");
-        }
-        else
-        {
-            Input.SetJoystickNames(new[] { name.Replace('_', ' ') });
-            Console.WriteLine("gamepad: " + name.Replace('_', ' '));
-        }
+        bool none = name.Length == 0 || name.ToLowerInvariant() == "none";
+        string pad = name.Replace('_', ' ');
+        Input.SetJoystickNames(none ? new string[0] : new[] { pad });
+        Console.WriteLine("gamepad: " + (none ? "none" : pad));
         Step(1);
     }
 
@@ -208,9 +202,7 @@ public class GameHost
         foreach (GameObject go in Engine.AllObjects())
         {
             if (go == null) continue;
-            string tag = null;
-            try { tag = go.tag; } catch (Exception) { }
-            if (go.name != name && tag != name) continue;
+            if (go.name != name && go.tag != name) continue;
             count++;
             Console.WriteLine(HostScreen.Path(go) + "  active=" + (go.activeInHierarchy ? "yes" : "no")
                 + "  position=" + HostScreen.Vec(go.transform.position)
@@ -443,8 +435,7 @@ public class GameHost
             {
                 try
                 {
-                    object v = kv.Value();
-                    if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, v);
+                    if (!kv.Key.IsInitOnly) kv.Key.SetValue(null, kv.Value());
                     else if (kv.Key.GetValue(null) is System.Collections.IList l && !(l is Array)) l.Clear();
                     else if (kv.Key.GetValue(null) is System.Collections.IDictionary d) d.Clear();
                 }

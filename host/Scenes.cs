@@ -36,24 +36,19 @@ public static class Scenes
     // UIManager (MenuCreation + ControlScheme), AudioManager, MapOptions and EveryWallMesh.
     public static void Title()
     {
-        GameObject cam = New("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
+        GameObject cam = MainCamera();
         cam.AddComponent<TitleCameraScript>();
         cam.transform.position = new Vector3(0, 5, -10);
 
-        GameObject canvas = NewCanvas();
+        Transform canvas = World.NewCanvas().transform;
 
         // ControlScheme writes the gamepad line here every frame.
-        Text controlSchemeText = NewText("ControlScheme", canvas.transform, "", new Vector2(0, -480));
+        Text controlSchemeText = World.Label("ControlScheme", canvas, "", 0, -480, 800, 100);
 
         // MenuCreation.ShowCursor switches this Image (the "Cursor" option).
-        GameObject cursor = New("Cursor");
-        cursor.transform.SetParent(canvas.transform, false);
-        cursor.AddComponent<RectTransform>().sizeDelta = new Vector2(32, 32);
-        cursor.AddComponent<Image>();
+        World.Ui("Cursor", canvas, 32, 32).AddComponent<Image>();
 
-        World.UIManager(canvas.transform, controlSchemeText);
+        World.UIManager(canvas, controlSchemeText);
         World.AudioManager();
         World.MapOptions();
     }
@@ -61,39 +56,15 @@ public static class Scenes
     // Scene 3, loaded by the end card's Proceed after a victory: no code reads it.
     public static void Proceed()
     {
-        GameObject cam = New("Main Camera");
+        MainCamera();
+        World.Label("EndingText", World.NewCanvas().transform, "You wake up. The terror is gone.", 0, 0, 800, 100);
+    }
+
+    static GameObject MainCamera()
+    {
+        GameObject cam = World.Obj("Main Camera");
         cam.tag = "MainCamera";
         cam.AddComponent<Camera>();
-
-        GameObject canvas = NewCanvas();
-        NewText("EndingText", canvas.transform, "You wake up. The terror is gone.", Vector2.zero);
-    }
-
-    static GameObject New(string name)
-    {
-        GameObject go = new GameObject();
-        go.name = name;
-        return go;
-    }
-
-    static GameObject NewCanvas()
-    {
-        GameObject canvas = New("Canvas");
-        RectTransform rt = canvas.AddComponent<RectTransform>();
-        rt.sizeDelta = new Vector2(1920, 1080);
-        rt.position = new Vector3(960, 540, 0);
-        return canvas;
-    }
-
-    static Text NewText(string name, Transform parent, string text, Vector2 at)
-    {
-        GameObject go = New(name);
-        go.transform.SetParent(parent, false);
-        RectTransform rt = go.AddComponent<RectTransform>();
-        rt.sizeDelta = new Vector2(800, 100);
-        rt.localPosition = new Vector3(at.x, at.y, 0);
-        Text t = go.AddComponent<Text>();
-        t.text = text;
-        return t;
+        return cam;
     }
 }

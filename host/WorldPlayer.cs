@@ -63,6 +63,13 @@ public static partial class World
         GameObject weaponCam = Obj("WeaponCam", cam.transform);
         weaponCam.AddComponent<Camera>().fieldOfView = 60f;
         GameObject placement = Obj("Weapon Placement", weaponCam.transform);
+        // The light on the weapon in hand: on only while the weapon camera draws (off on a
+        // ladder, in death), DisableWithWeaponVisual.
+        GameObject weaponLight = Obj("Weapon Light", weaponCam.transform, new Vector3(0.5f, 0.5f, 0.5f));
+        Light wl = weaponLight.AddComponent<Light>();
+        wl.type = LightType.Point;
+        wl.intensity = 0.8f;
+        weaponLight.AddComponent<DisableWithWeaponVisual>();
         placement.AddComponent<AudioSource>();
         GameObject[] array = new GameObject[weapons.Length];
         for (int i = 0; i < weapons.Length; i++) array[i] = Weapon(weapons[i], placement.transform);
@@ -114,8 +121,10 @@ public static partial class World
         psa.FangHeal = 10f;
         psa.FangChance = 10;
         psa.consumePercentageVB = 0.1f;
-        psa.echoBarrierChance = 10f;
-        psa.AuraEffectiveness = 10f;
+        // A fraction (PlayerItemManager.cs:222 makes it a percentage) and a percentage
+        // (PlayerSpecialAbilities.cs:191): the items' texts say 5% each.
+        psa.echoBarrierChance = 0.05f;
+        psa.AuraEffectiveness = 5f;
         psa.spiderEggIncrements = 1;
         psa.shadowEssenceKillIncrease = 1;
         psa.explosion = ExplosionPrefab();

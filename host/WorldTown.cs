@@ -28,13 +28,17 @@ public static partial class World
         // The dream journal: an "NPC" with value 6 whose interaction name is "journal".
         Townsperson(6, "journal", 18f);
 
-        // E toggles the Light on the lamp itself.
+        // E toggles the Light on the lamp itself; now and then it flickers down to 0.4 for 0.1 s
+        // (LightFlicker: a 5% chance each frame).
         GameObject lamp = Box("Lamp", new Vector3(21f, 1.5f, TownRowZ), new Vector3(2f, 3f, 1f));
         Visual(lamp);
         Light light = lamp.AddComponent<Light>();
         light.type = LightType.Point;
         light.intensity = 1.5f;
         light.color = new Color(1f, 0.85f, 0.6f);
+        LightFlicker flicker = lamp.AddComponent<LightFlicker>();
+        flicker.flickerChance = 0.05f;
+        flicker.flickerIntensity = 0.4f;
 
         Door(new Vector3(25f, 0f, TownRowZ));
 
@@ -44,11 +48,20 @@ public static partial class World
         Visual(bed);
     }
 
+    // The townspeople's clothes, by npcValue: one body, tinted on its own material copy
+    // (ChangeMaterial).
+    static readonly Color[] clothes =
+    {
+        new Color(0.2f, 0.4f, 0.8f), new Color(0.8f, 0.3f, 0.2f), new Color(0.3f, 0.6f, 0.3f), new Color(0.6f, 0.5f, 0.2f),
+        new Color(0.5f, 0.3f, 0.6f), new Color(0.3f, 0.3f, 0.3f), new Color(0.55f, 0.4f, 0.25f),
+    };
+
     // A townsperson: named "NPC" (Player dispatches on the collider name), with NPCValues.
     static void Townsperson(int value, string displayName, float x)
     {
         GameObject npc = Box("NPC", new Vector3(x, 1.5f, TownRowZ), new Vector3(2f, 3f, 1f));
         Visual(npc);
+        npc.AddComponent<ChangeMaterial>().col = clothes[value];
         NPCValues nv = npc.AddComponent<NPCValues>();
         nv.npcValue = value;
         nv.name = displayName;

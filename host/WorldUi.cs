@@ -27,10 +27,8 @@ public static partial class World
     internal static CanvasParts BuildCanvas()
     {
         CanvasParts c = new CanvasParts();
-        GameObject root = Ui("Canvas", null, 1920, 1080);
-        root.transform.position = new Vector3(960, 540, 0);
-        c.root = root;
-        Transform t = root.transform;
+        c.root = NewCanvas();
+        Transform t = c.root.transform;
 
         // The stat box (Player.Start) and its mirror with the weapon details (MainControl).
         GameObject hud = Ui("Hud", t, 400, 600, -1100, 0);
@@ -118,6 +116,14 @@ public static partial class World
         return c;
     }
 
+    // A Canvas of 1920 x 1080 whose centre is at (960, 540).
+    internal static GameObject NewCanvas()
+    {
+        GameObject root = Ui("Canvas", null, 1920, 1080);
+        root.transform.position = new Vector3(960, 540, 0);
+        return root;
+    }
+
     static void EndButton(string name, Transform parent, string text, float x)
     {
         Image img = Img(name, parent, 300, 80, x, 0);
@@ -141,11 +147,12 @@ public static partial class World
 
         GameObject go = Obj("UIManager");
         MenuCreation mc = go.AddComponent<MenuCreation>();
-        mc.buttonTextObject = MenuButtonPrefab();
+        mc.buttonTextObject = ButtonPrefab("MenuButton", 680, "Text");
+        mc.buttonTextObject.GetComponent<Image>().color = new Color(1, 1, 1, 0);
         mc.toggleBoxObject = CheckboxPrefab();
         mc.sliderBoxObject = ArrowsPrefab("SliderBox");
         mc.multipleOptionsBoxObject = ArrowsPrefab("MultipleOptionsBox");
-        mc.keybindingBoxObject = KeybindPrefab();
+        mc.keybindingBoxObject = ButtonPrefab("KeybindBox", 160, "Key");
         mc.selectionImage = selection;
         mc.subText = subText;
         mc.menuParentObjects = parents;
@@ -159,14 +166,14 @@ public static partial class World
         return go;
     }
 
-    // A menu row: Image, Button, child 0 "Text".
-    static GameObject MenuButtonPrefab()
+    // A menu row or a key slot: Image, Button, child 0 a Text named label.
+    static GameObject ButtonPrefab(string name, float w, string label)
     {
-        GameObject p = Prefab("MenuButton");
-        p.AddComponent<RectTransform>().sizeDelta = new Vector2(680, 50);
-        p.AddComponent<Image>().color = new Color(1, 1, 1, 0);
+        GameObject p = Prefab(name);
+        p.AddComponent<RectTransform>().sizeDelta = new Vector2(w, 50);
+        p.AddComponent<Image>();
         p.AddComponent<Button>();
-        Label("Text", p.transform, "", 0, 0, 680, 50);
+        Label(label, p.transform, "", 0, 0, w, 50);
         return p;
     }
 
@@ -188,17 +195,6 @@ public static partial class World
         Label("Display", p.transform, "", 0, 0, 200, 50);
         Img("Left", p.transform, 40, 40, -130, 0).gameObject.AddComponent<Button>();
         Img("Right", p.transform, 40, 40, 130, 0).gameObject.AddComponent<Button>();
-        return p;
-    }
-
-    // A key slot: Image, Button, child 0 a Text.
-    static GameObject KeybindPrefab()
-    {
-        GameObject p = Prefab("KeybindBox");
-        p.AddComponent<RectTransform>().sizeDelta = new Vector2(160, 50);
-        p.AddComponent<Image>();
-        p.AddComponent<Button>();
-        Label("Key", p.transform, "", 0, 0, 160, 50);
         return p;
     }
 }

@@ -126,7 +126,7 @@ public class CombatTests
     [Fact]
     public void AMimicsBombBurstsAndHurtsThePlayerBesideIt()
     {
-        var host = Dream(14);
+        var host = Dream(7);
         AIMimic mimic = Object.FindObjectsOfType<AIMimic>().Where(m => Mathf.Abs(m.transform.position.y - 1f) < 0.1f)
             .OrderBy(m => m.transform.position.magnitude).First();
         int attack = mimic.GetComponent<Enemy>().attack;

@@ -24,7 +24,8 @@ public class EnemyTests
     }
 
     // Job 21: a red wisp keeps its distance; 9 s after it first sees the player it rings him
-    // with six mines that burst, 1.75 s later, into one heat area burning with its attack.
+    // with six mines that burst, 1.75 s later, into one heat area burning with its attack: the
+    // player standing in it is hurt by the fire and set burning.
     [Fact]
     public void RedWispRingsThePlayerWithMinesThatBurstIntoAFireArea()
     {
@@ -35,12 +36,16 @@ public class EnemyTests
         Assert.Equal(6, Object.FindObjectsOfType<FireMine>().Length);
         Assert.True(Vector3.Distance(wisp.transform.position, PlayerObject.transform.position) > 5f);
 
-        host.Run("wait 110");
-        Assert.Empty(Object.FindObjectsOfType<FireMine>());
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<FireMine>().Length == 0, 110, 1));
         SpecialEffectWhileStanding fire = Object.FindObjectsOfType<SpecialEffectWhileStanding>().Single(s => s.name == "FireMineHeatArea");
         Assert.Equal("Red Wisp Fire", fire.nameOfObject);
         Assert.Equal(wisp.GetComponent<Enemy>().attack, fire.damage);
         Assert.Same(wisp.gameObject, fire.obj);
+        // The player steps onto the area (if it did not open under him).
+        Put(fire.transform.position + Vector3.up * 3f);
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Red Wisp Fire", 30, 1));
+        Assert.Equal(100 - (wisp.GetComponent<Enemy>().attack - 5), Health);
+        Assert.Equal(Effects.burned, PlayerObject.GetComponent<Player>().status);
     }
 
     // Job 22: an arachnid walks at the player, lays an egg that hatches into another arachnid,
@@ -110,7 +115,7 @@ public class EnemyTests
     [Fact]
     public void FifthEngravingWakesTheShadowBeastWhoseLaserCursesThePlayer()
     {
-        var host = Dream();
+        var host = Dream(1);
         // What E on a marking does (Player.Interact).
         for (int i = 0; i < 4; i++) Map.engravementList[i].GetComponent<WallEngravement>().ActivateMark(true, true);
         Assert.Null(Object.FindObjectOfType<AIShadowBeast>());

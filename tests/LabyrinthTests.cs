@@ -257,7 +257,7 @@ public class LabyrinthTests
     [Fact]
     public void ChestTiersFollowDistanceAndAMimicWakesInsteadOfOpening()
     {
-        var host = Dream(14);
+        var host = Dream(7);
         ItemDatabase idb = Object.FindObjectOfType<ItemDatabase>();
         Vector3 start = PlayerObject.transform.position;
         TreasureChest[] chests = Object.FindObjectsOfType<TreasureChest>();

@@ -6,7 +6,7 @@ using static EnemyKit;
 // Job 38: the small visual helpers as the dream uses them. In the Terror's pit: the acid flesh
 // scrolls (textureManipulation), the walls redden and the pit's particles start once the Terror
 // wakes, its HUD profile pulses (ScaleLerping), and a blow's impact particles remove themselves
-// (AutoDestroy).
+// (AutoDestroy). The lights, tints and upright flames of the town and the dream.
 public class VisualTests
 {
     [Fact]
@@ -39,5 +39,50 @@ public class VisualTests
         host.Run("wait 30");
         Assert.Null(GameHost.FindByName("SwordImpact(Clone)"));
         Assert.True(wall.material.color.r > wallRed);
+    }
+
+    // In the town the lamp flickers down for 0.1 s now and then (LightFlicker), each townsperson
+    // wears a tint of their own (ChangeMaterial, once, then off), and the weapon light is on. In
+    // the dream its light brightens and dims between 0.2 and 0.6 at 0.25 a second (LightGradual),
+    // a wisp's flame stays upright while the wisp turns to face the player (Static), and on a
+    // ladder, the weapon camera off, the weapon light goes out (DisableWithWeaponVisual).
+    [Fact]
+    public void LightsFlickerAndPulseTintsHoldFlamesStandAndTheWeaponLightFollowsItsCamera()
+    {
+        var host = new GameHost(1);
+        host.Start(1);
+        Light lamp = GameHost.FindByName("Lamp").GetComponent<Light>();
+        Assert.True(RunUntil(host, () => lamp.intensity == 0.4f, 200, 1));
+        Assert.True(RunUntil(host, () => lamp.intensity == 1.5f, 7, 1));
+        ChangeMaterial[] tints = Object.FindObjectsOfType<ChangeMaterial>();
+        Assert.Equal(7, tints.Length);
+        Assert.All(tints, t => Assert.Equal(t.col, t.GetComponent<Renderer>().material.color));
+        Assert.All(tints, t => Assert.False(t.enabled));
+        Assert.Equal(7, tints.Select(t => t.col).Distinct().Count());
+        Assert.True(GameHost.FindByName("Weapon Light").GetComponent<Light>().enabled);
+
+        host = Dream();
+        Light sky = GameHost.FindByName("Dream Light").GetComponent<Light>();
+        var seen = new System.Collections.Generic.List<float>();
+        for (int i = 0; i < 240; i++)
+        {
+            host.Run("wait 1");
+            seen.Add(sky.intensity);
+        }
+        Assert.All(seen.Zip(seen.Skip(1), (a, b) => System.Math.Abs(b - a)), step => Assert.Equal(0.25f / 60f, step, 4));
+        Assert.InRange(seen.Min(), 0.19f, 0.21f);
+        Assert.InRange(seen.Max(), 0.59f, 0.61f);
+
+        AIWisp wisp = Object.Instantiate(Prefab<AIWisp>("Red Wisp"), new Vector3(-3f, 3f, -3f), Quaternion.identity).GetComponent<AIWisp>();
+        Assert.True(RunUntil(host, () => wisp.transform.forward.x > 0.3f, 60, 1));
+        Assert.True(Vector3.Distance(wisp.transform.Find("Flame").forward, Vector3.up) < 0.001f);
+
+        Transform ladder = Dreamer.Named("Ladder")[0].transform;
+        Light weaponLight = GameHost.FindByName("Weapon Light").GetComponent<Light>();
+        Assert.True(weaponLight.enabled);
+        Dreamer.Face(host, ladder.position, ladder.forward, 1.7f, ladder.position.y - Dreamer.Standing);
+        host.Run("wait 5");
+        Assert.Equal(States.climbing, PlayerObject.GetComponent<Player>().state);
+        Assert.False(weaponLight.enabled);
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
         public PhysicMaterial() { }
     }
 
@@ -15,8 +14,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         bool m_Enabled = true;
-        bool m_IsTrigger;
-        PhysicMaterial m_Material;
 
         public bool enabled
         {
@@ -24,17 +21,8 @@ namespace UnityEngine
             set { if (m_Enabled != value) { m_Enabled = value; Physics.MarkDirty(this); } }
         }
 
-        public bool isTrigger
-        {
-            get { return m_IsTrigger; }
-            set { m_IsTrigger = value; }
-        }
-
-        public PhysicMaterial material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
+        public bool isTrigger { get; set; }
+        public PhysicMaterial material { get; set; }
 
         // The nearest Rigidbody on this object or up its parents.
         internal Rigidbody attachedRigidbody

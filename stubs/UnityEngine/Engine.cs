@@ -100,22 +100,13 @@ namespace UnityEngine
             Purge();
         }
 
-        public static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++) Frame();
-        }
-
         // Forgets every object, scene, timer and saved value, so a run can start over.
         public static void Reset()
         {
             foreach (GameObject go in objects)
             {
                 foreach (Component c in go.components)
-                {
-                    if (c.destroyed) continue;
-                    try { c.EngineDestroy(); } catch (Exception e) { Report(c, "EngineDestroy", e); }
-                    c.destroyed = true;
-                }
+                    if (!c.destroyed) EngineDestroy(c);
                 go.destroyed = true;
             }
             objects.Clear();
@@ -182,16 +173,32 @@ namespace UnityEngine
             try { c.EngineAwake(); } catch (Exception e) { Report(c, "EngineAwake", e); }
         }
 
+        static void EngineDestroy(Component c)
+        {
+            try { c.EngineDestroy(); } catch (Exception e) { Report(c, "EngineDestroy", e); }
+            c.destroyed = true;
+        }
+
+        // A new script: held back while a scene builds, else woken if its object is active.
+        static void Arrive(MonoBehaviour mb)
+        {
+            if (building) held.Add(mb);
+            else if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
+        }
+
+        // Calls a lifecycle method (ScriptInfo.Awake...) if the script has it.
+        static void Message(MonoBehaviour mb, int which)
+        {
+            MethodInfo m = mb.info.methods[which];
+            if (m != null) Call(mb, m, null);
+        }
+
         // AddComponent: the new component is in place on its object.
         internal static void Attached(Component c)
         {
             Prepare(c);
             EngineAwake(c);
-            if (c is MonoBehaviour mb)
-            {
-                if (building) held.Add(mb);
-                else if (!mb.destroyed && mb.gameObject.activeInHierarchy) Wake(mb);
-            }
+            if (c is MonoBehaviour mb) Arrive(mb);
         }
 
         // Instantiate: a copied hierarchy (objects in creation order) has its fields; it comes alive.
@@ -205,11 +212,7 @@ namespace UnityEngine
                 }
             foreach (GameObject go in created)
                 foreach (Component c in go.components.ToArray())
-                {
-                    if (!(c is MonoBehaviour mb)) continue;
-                    if (building) held.Add(mb);
-                    else if (!mb.destroyed && go.activeInHierarchy) Wake(mb);
-                }
+                    if (c is MonoBehaviour mb) Arrive(mb);
         }
 
         // Awake, then OnEnable if enabled; from then on the script is in the frame's lists.
@@ -223,16 +226,14 @@ namespace UnityEngine
             if (m[ScriptInfo.FixedUpdate] != null) fixedUpdates.Add(mb);
             if (m[ScriptInfo.OnGUI] != null) onGUIs.Add(mb);
             toStart.Add(mb);
-            if (m[ScriptInfo.Awake] != null) Call(mb, m[ScriptInfo.Awake], null);
-            if (m[ScriptInfo.OnEnable] != null && !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy)
-                Call(mb, m[ScriptInfo.OnEnable], null);
+            Message(mb, ScriptInfo.Awake);
+            if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Message(mb, ScriptInfo.OnEnable);
         }
 
         internal static void EnabledChanged(MonoBehaviour mb)
         {
             if (building || !mb.awoken || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
-            MethodInfo m = mb.info.methods[mb.enabled ? ScriptInfo.OnEnable : ScriptInfo.OnDisable];
-            if (m != null) Call(mb, m, null);
+            Message(mb, mb.enabled ? ScriptInfo.OnEnable : ScriptInfo.OnDisable);
         }
 
         static void CollectTree(GameObject go, List<GameObject> list, bool activeOnly)
@@ -256,13 +257,11 @@ namespace UnityEngine
                     {
                         if (!g.activeInHierarchy) continue;
                         if (!mb.awoken) Wake(mb);
-                        else if (mb.enabled && mb.info.methods[ScriptInfo.OnEnable] != null)
-                            Call(mb, mb.info.methods[ScriptInfo.OnEnable], null);
+                        else if (mb.enabled) Message(mb, ScriptInfo.OnEnable);
                     }
                     else if (mb.awoken)
                     {
-                        if (mb.enabled && mb.info.methods[ScriptInfo.OnDisable] != null)
-                            Call(mb, mb.info.methods[ScriptInfo.OnDisable], null);
+                        if (mb.enabled) Message(mb, ScriptInfo.OnDisable);
                         mb.StopAllCoroutines();
                     }
                 }
@@ -411,8 +410,7 @@ namespace UnityEngine
                     {
                         if (!g.activeInHierarchy) continue;
                         foreach (Component c in g.components.ToArray())
-                            if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed && mb.info.methods[ScriptInfo.OnDisable] != null)
-                                Call(mb, mb.info.methods[ScriptInfo.OnDisable], null);
+                            if (c is MonoBehaviour mb && mb.awoken && mb.enabled && !mb.destroyed) Message(mb, ScriptInfo.OnDisable);
                     }
                 foreach (GameObject g in list)
                     foreach (Component c in g.components.ToArray()) DestroyComponent(c);
@@ -422,8 +420,7 @@ namespace UnityEngine
             else if (o is Component c)
             {
                 if (c is Transform) return;                // Unity refuses to destroy a Transform
-                if (c is MonoBehaviour mb && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy && mb.info.methods[ScriptInfo.OnDisable] != null)
-                    Call(mb, mb.info.methods[ScriptInfo.OnDisable], null);
+                if (c is MonoBehaviour mb && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy) Message(mb, ScriptInfo.OnDisable);
                 DestroyComponent(c);
                 Transform.RemoveRef(c.gameObject.components, c);
             }
@@ -435,11 +432,10 @@ namespace UnityEngine
             if (c.destroyed) return;
             if (c is MonoBehaviour mb)
             {
-                if (mb.awoken && mb.info.methods[ScriptInfo.OnDestroy] != null) Call(mb, mb.info.methods[ScriptInfo.OnDestroy], null);
+                if (mb.awoken) Message(mb, ScriptInfo.OnDestroy);
                 mb.StopAllCoroutines();
             }
-            try { c.EngineDestroy(); } catch (Exception e) { Report(c, "EngineDestroy", e); }
-            c.destroyed = true;
+            EngineDestroy(c);
         }
 
         static void Purge()
@@ -479,8 +475,6 @@ namespace UnityEngine
                     if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
-
-        internal static List<Object> FindAll(Type type) { return new List<Object>(Found(type)); }
 
         // A method by name (any access, base classes too) taking no parameter, or one the argument fits.
         internal static MethodInfo FindMessage(Type type, string name, Type argType)

@@ -76,9 +76,6 @@ namespace UnityEngine
             }
         }
 
-        // Host-facing (Unity has it too; the scripts only use the plain one).
-        public GameObject(string name) : this() { this.name = name; }
-
         public Transform transform { get { return ownTransform; } }
 
         public GameObject gameObject { get { return this; } }

@@ -23,21 +23,15 @@ namespace UnityEngine
         // Host-facing: an axis value; for "Horizontal" and "Vertical" it adds to the keys' value.
         public static void SetAxis(string name, float value) { axes[name] = value; }
 
-        // Host-facing: releases every key and zeroes every axis.
-        public static void ReleaseAll()
-        {
-            held.Clear();
-            pressed.Clear();
-            axes.Clear();
-        }
-
         // Host-facing: the connected pads' names (none by default).
         public static void SetJoystickNames(string[] names) { joystickNames = names ?? new string[0]; }
 
         // Engine.Reset: back to no keys, no axes, no pads, no pending events.
         internal static void Reset()
         {
-            ReleaseAll();
+            held.Clear();
+            pressed.Clear();
+            axes.Clear();
             frameHeld.Clear();
             frameDown.Clear();
             joystickNames = new string[0];

@@ -9,10 +9,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size;
-
-        public Vector3 extents { get { return size * 0.5f; } }
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
     }
 
     public struct CombineInstance

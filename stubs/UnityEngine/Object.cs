@@ -39,16 +39,15 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in Engine.FindAll(typeof(T))) return (T)o;
+            foreach (Object o in Engine.Found(typeof(T))) return (T)o;
             return null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            List<Object> found = Engine.FindAll(typeof(T));
-            T[] result = new T[found.Count];
-            for (int i = 0; i < result.Length; i++) result[i] = (T)found[i];
-            return result;
+            var found = new List<T>();
+            foreach (Object o in Engine.Found(typeof(T))) found.Add((T)o);
+            return found.ToArray();
         }
 
         public static T Instantiate<T>(T original) where T : Object

@@ -293,7 +293,6 @@ namespace UnityEngine
                     { c.stamp = s; f(c); }
                 return;
             }
-            var found = new List<Collider>();
             for (int x = x0; x <= x1; x++)
                 for (int y = y0; y <= y1; y++)
                     for (int z = z0; z <= z1; z++)
@@ -303,9 +302,8 @@ namespace UnityEngine
                         foreach (Collider c in list)
                             if (c.stamp != s && c.bmax.x >= lo.x && c.bmin.x <= hi.x && c.bmax.y >= lo.y
                                 && c.bmin.y <= hi.y && c.bmax.z >= lo.z && c.bmin.z <= hi.z)
-                            { c.stamp = s; found.Add(c); }
+                            { c.stamp = s; f(c); }
                     }
-            foreach (Collider c in found) f(c);
         }
 
         static bool InMask(Collider c, int mask) => (mask & (1 << (c.gameObject.layer & 31))) != 0;
@@ -517,7 +515,7 @@ namespace UnityEngine
             if (float.IsNaN(maxDistance) || maxDistance < 0f) return null;
             Sync();
             int s = ++stamp;
-                        float bestT = maxDistance;
+            float bestT = maxDistance;
 
             void Test(Collider c)
             {
@@ -725,17 +723,12 @@ namespace UnityEngine
             RigidbodyConstraints k = rb.constraints;
             Vector3 v = rb.m_Velocity + rb.deltaV + rb.accel * dt;
             if (rb.useGravity) v += gravity * dt;
-            v *= Mathf.Clamp01(1f - rb.drag * dt);
-            if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-            if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
+            v = Unfrozen(v * Mathf.Clamp01(1f - rb.drag * dt), (int)k >> 1);
 
             Vector3 w = rb.m_AngularVelocity + rb.deltaW + rb.angAccel * dt;
-            w *= Mathf.Clamp01(1f - rb.angularDrag * dt);
+            w *= Mathf.Clamp01(1f - Rigidbody.AngularDrag * dt);
             if (w.magnitude > 7f) w = w.normalized * 7f;
-            if ((k & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
-            if ((k & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
-            if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
+            w = Unfrozen(w, (int)k >> 4);
             rb.accel = rb.deltaV = rb.angAccel = rb.deltaW = Vector3.zero;
 
             Transform t = rb.transform;
@@ -761,6 +754,16 @@ namespace UnityEngine
             rb.m_AngularVelocity = w;
         }
 
+        // v with the axes whose bits (1 x, 2 y, 4 z) are set in frozen zeroed: the constraints shifted
+        // by 1 for the position's, by 4 for the rotation's.
+        static Vector3 Unfrozen(Vector3 v, int frozen)
+        {
+            if ((frozen & 1) != 0) v.x = 0f;
+            if ((frozen & 2) != 0) v.y = 0f;
+            if ((frozen & 4) != 0) v.z = 0f;
+            return v;
+        }
+
         // Pushes the body out of the solid colliders it overlaps, removing the velocity into them.
         static Vector3 Resolve(Rigidbody rb, List<Collider> own, Vector3 v)
         {
@@ -784,10 +787,7 @@ namespace UnityEngine
                         if (!Penetration(c, o, 0f, out normal, out depth) || depth <= 1e-5f) continue;
                         float share = 1f;
                         if (Dynamic(o.body)) share = o.body.mass / (o.body.mass + rb.mass);
-                        Vector3 push = normal * (depth * share);
-                        if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) push.x = 0f;
-                        if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) push.y = 0f;
-                        if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) push.z = 0f;
+                        Vector3 push = Unfrozen(normal * (depth * share), (int)rb.constraints >> 1);
                         if (push.sqrMagnitude == 0f) continue;
                         t.position = t.position + push;
                         float into = Vector3.Dot(v, normal);
@@ -846,23 +846,23 @@ namespace UnityEngine
             {
                 bool stay = beforeKeys.Contains(PairKey(p.a, p.b));
                 if (p.trigger)
-                    Send(p, stay ? "OnTriggerStay" : "OnTriggerEnter", true);
+                    Send(p, stay ? "OnTriggerStay" : "OnTriggerEnter");
                 else if (!stay)
-                    Send(p, "OnCollisionEnter", false);
+                    Send(p, "OnCollisionEnter");
             }
             // Pairs that came apart; a disabled or destroyed side leaves silently.
             foreach (Pair p in before)
             {
                 if (nowKeys.Contains(PairKey(p.a, p.b)) || !p.trigger) continue;
                 if (!p.a.Usable() || !p.b.Usable()) continue;
-                Send(p, "OnTriggerExit", true);
+                Send(p, "OnTriggerExit");
             }
         }
 
-        static void Send(Pair p, string message, bool trigger)
+        static void Send(Pair p, string message)
         {
-            Deliver(p.a, p.b, message, trigger);
-            Deliver(p.b, p.a, message, trigger);
+            Deliver(p.a, p.b, message, p.trigger);
+            Deliver(p.b, p.a, message, p.trigger);
         }
 
         // To the scripts of the collider's object and of its rigidbody's object.

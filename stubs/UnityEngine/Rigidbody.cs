@@ -31,10 +31,8 @@ namespace UnityEngine
     {
         float m_Mass = 1f;
         float m_Drag;
-        float m_AngularDrag = 0.05f;
-        bool m_UseGravity = true;
-        bool m_IsKinematic;
-        RigidbodyConstraints m_Constraints;
+        // Unity's default; no script sets it.
+        internal const float AngularDrag = 0.05f;
 
         [NonSerialized] internal Vector3 m_Velocity;
         [NonSerialized] internal Vector3 m_AngularVelocity;
@@ -51,12 +49,6 @@ namespace UnityEngine
             set { m_Velocity = value; }
         }
 
-        internal Vector3 angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set { m_AngularVelocity = value; }
-        }
-
         public float mass
         {
             get { return m_Mass; }
@@ -69,37 +61,17 @@ namespace UnityEngine
             set { m_Drag = Math.Max(value, 0f); }
         }
 
-        internal float angularDrag
-        {
-            get { return m_AngularDrag; }
-            set { m_AngularDrag = Math.Max(value, 0f); }
-        }
-
-        public bool useGravity
-        {
-            get { return m_UseGravity; }
-            set { m_UseGravity = value; }
-        }
-
-        public bool isKinematic
-        {
-            get { return m_IsKinematic; }
-            set { m_IsKinematic = value; }
-        }
-
-        public RigidbodyConstraints constraints
-        {
-            get { return m_Constraints; }
-            set { m_Constraints = value; }
-        }
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
 
         public bool freezeRotation
         {
-            get { return (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
+            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
             set
             {
-                if (value) m_Constraints |= RigidbodyConstraints.FreezeRotation;
-                else m_Constraints &= ~RigidbodyConstraints.FreezeRotation;
+                if (value) constraints |= RigidbodyConstraints.FreezeRotation;
+                else constraints &= ~RigidbodyConstraints.FreezeRotation;
             }
         }
 

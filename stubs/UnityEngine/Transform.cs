@@ -92,16 +92,12 @@ namespace UnityEngine
             return v;
         }
 
-        internal Vector3 TransformDirection(Vector3 d) { return rotation.Rotate(d); }
-
         internal Vector3 InverseTransformPoint(Vector3 p)
         {
             if ((object)parentTransform != null) p = parentTransform.InverseTransformPoint(p);
             p = Quaternion.Inverse(localRot).Rotate(p - localPos);
             return new Vector3(Div(p.x, localScl.x), Div(p.y, localScl.y), Div(p.z, localScl.z));
         }
-
-        internal Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation).Rotate(d); }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
