@@ -123,6 +123,10 @@ public static class DreamPrefabs
         Altar altar = core.AddComponent<Altar>();
         altar.itemDrop = itemPrefab;
         altar.DestroyedObj = DreamKit.Effect("AltarBurst", 2f);
+        // A glow that turns slowly about the core (AutoRotate).
+        AutoRotate spin = DreamKit.Prefab("AltarGlow", core).AddComponent<AutoRotate>();
+        spin.RotationValues = new Vector3(0f, 45f, 0f);
+        spin.useDeltaScaling = true;
         return core;
     }
 

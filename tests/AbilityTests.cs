@@ -28,6 +28,20 @@ public class AbilityTests
         Assert.Equal(60 - (2 * Stats.final[2] - enemy.defense), enemy.health);
     }
 
+    // A golem's punch reaches the player through its hitbox (ColliderEffects), which calls the
+    // same "hurt by" hook under the name knockback: the barrier answers the golem too.
+    [Fact]
+    public void EchoBarrierAlsoAnswersAGolemsHitbox()
+    {
+        var host = Dream();
+        Console(host, "GiveItem 9 20");
+        AIGolem golem = Meet<AIGolem>(host, Prefab<AIGolem>());
+
+        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EchoBarrier>() != null, 1500, 1));
+        Assert.StartsWith("Golem", DreamStatistics.lastHitBy);
+        Assert.Same(golem.gameObject, Object.FindObjectOfType<EchoBarrier>().target);
+    }
+
     // Unstable Aura (item 30): a blow on one foe sends a bolt to every other live foe within 30
     // for the aura's share of the blow, whatever their number: the same to each.
     [Fact]

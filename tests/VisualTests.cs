@@ -44,7 +44,7 @@ public class VisualTests
     // In the town the lamp flickers down for 0.1 s now and then (LightFlicker), each townsperson
     // wears a tint of their own (ChangeMaterial, once, then off), and the weapon light is on. In
     // the dream its light brightens and dims between 0.2 and 0.6 at 0.25 a second (LightGradual),
-    // a wisp's flame stays upright while the wisp turns to face the player (Static), and on a
+    // the altar's glow turns (AutoRotate), a wisp's flame stays upright while the wisp turns to face the player (Static), and on a
     // ladder, the weapon camera off, the weapon light goes out (DisableWithWeaponVisual).
     [Fact]
     public void LightsFlickerAndPulseTintsHoldFlamesStandAndTheWeaponLightFollowsItsCamera()
@@ -63,6 +63,8 @@ public class VisualTests
 
         host = Dream();
         Light sky = GameHost.FindByName("Dream Light").GetComponent<Light>();
+        Transform glow = GameHost.FindByName("AltarGlow").transform;
+        float glowAt = glow.eulerAngles.y;
         var seen = new System.Collections.Generic.List<float>();
         for (int i = 0; i < 240; i++)
         {
@@ -72,6 +74,8 @@ public class VisualTests
         Assert.All(seen.Zip(seen.Skip(1), (a, b) => System.Math.Abs(b - a)), step => Assert.Equal(0.25f / 60f, step, 4));
         Assert.InRange(seen.Min(), 0.19f, 0.21f);
         Assert.InRange(seen.Max(), 0.59f, 0.61f);
+        // Over those 4 s the altar's glow turned 180 degrees about y (AutoRotate).
+        Assert.Equal(180f, (glow.eulerAngles.y - glowAt + 360f) % 360f, 0);
 
         AIWisp wisp = Object.Instantiate(Prefab<AIWisp>("Red Wisp"), new Vector3(-3f, 3f, -3f), Quaternion.identity).GetComponent<AIWisp>();
         Assert.True(RunUntil(host, () => wisp.transform.forward.x > 0.3f, 60, 1));
