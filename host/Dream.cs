@@ -40,10 +40,10 @@ public static class Dream
     // the Canvas (GeneratingText.cs:15); they hide themselves once generation halts.
     static void Caption(World.Parts parts)
     {
-        GameObject loading = DreamKit.Ui("Loading", parts.canvas.transform, Vector2.zero, new Vector2(1920, 1080));
+        GameObject loading = World.Ui("Loading", parts.canvas.transform, 1920, 1080);
         loading.AddComponent<Image>().color = Color.black;
 
-        GameObject caption = DreamKit.Ui("GeneratingText", parts.canvas.transform, new Vector2(0, -400), new Vector2(800, 80));
+        GameObject caption = World.Ui("GeneratingText", parts.canvas.transform, 800, 80, 0, -400);
         Text text = caption.AddComponent<Text>();
         text.text = "Falling asleep";
         text.alignment = TextAnchor.MiddleCenter;
@@ -71,7 +71,7 @@ public static class Dream
         if (timer == null) timer = parts.mainControl.AddComponent<Timer>();
         if (timer.timerText == null)
         {
-            GameObject go = DreamKit.Ui("TimerText", parts.playerHud, new Vector2(0, 500), new Vector2(600, 60));
+            GameObject go = World.Ui("TimerText", parts.playerHud, 600, 60, 0, 500);
             Text text = go.AddComponent<Text>();
             text.alignment = TextAnchor.MiddleCenter;
             timer.timerText = text;

@@ -6,7 +6,8 @@ using UnityEngine;
 // (a mimic "Treasure"), so the prefab names only show in `find` before they wake.
 public class DreamEnemies
 {
-    public GameObject slime, redWisp, blueWisp, arachnid, hatchling, golem, mimic, shadowBeast, serpentPack;
+    public GameObject slime, redWisp, blueWisp, arachnid, golem, mimic, shadowBeast;
+    GameObject serpentPack;
 
     // Shared by every Enemy: the hit and death particles and the four status effects, which
     // Enemy.CureStatusEffect finds again by their clone names.
@@ -21,15 +22,12 @@ public class DreamEnemies
         kit.redWisp = kit.Wisp("Red Wisp", new Color(1f, 0.35f, 0.1f), Enemy.etier.normal);
         kit.blueWisp = kit.Wisp("Blue Wisp", new Color(0.2f, 0.5f, 1f), Enemy.etier.elite);
         kit.arachnid = kit.Arachnid(false);
-        kit.hatchling = kit.Arachnid(true);
+        // The Arachnid Ovum item (PlayerSpecialAbilities.cs:202) hatches these for the player.
+        parts.player.GetComponent<PlayerSpecialAbilities>().spiderHatchling = kit.Arachnid(true);
         kit.golem = kit.Golem();
         kit.mimic = kit.Mimic();
         kit.shadowBeast = kit.ShadowBeast();
         kit.serpentPack = SerpentPack();
-
-        // The Arachnid Ovum item (PlayerSpecialAbilities.cs:202) hatches these for the player.
-        PlayerSpecialAbilities psa = parts.player.GetComponent<PlayerSpecialAbilities>();
-        if (psa != null && psa.spiderHatchling == null) psa.spiderHatchling = kit.hatchling;
         return kit;
     }
 
@@ -72,8 +70,8 @@ public class DreamEnemies
         Equip(e);
         e.scaleAcceleration = 0.05f;
         e.edibleScaleY = 0.35f;
-        e.hit = DreamKit.Clip(inGameName + " Hit", 0.3f);
-        e.deathSnd = DreamKit.Clip(inGameName + " Death", 0.6f);
+        e.hit = World.Clip(inGameName + " Hit", 0.3f);
+        e.deathSnd = World.Clip(inGameName + " Death", 0.6f);
         return e;
     }
 
@@ -228,9 +226,9 @@ public class DreamEnemies
         ai.moveSpd = isHatchling ? 8f : 4f;
         ai.sightRange = 35f;
         ai.maxEggs = isHatchling ? 0 : 1;
-        ai.alerted = DreamKit.Clip("Arachnid Alerted");
-        ai.leapCueSound = DreamKit.Clip("Arachnid Leap");
-        ai.turnSound = DreamKit.Clip("Arachnid Turn");
+        ai.alerted = World.Clip("Arachnid Alerted");
+        ai.leapCueSound = World.Clip("Arachnid Leap");
+        ai.turnSound = World.Clip("Arachnid Turn");
         if (!isHatchling)
         {
             ai.spiderEgg = SpiderEgg(root);
@@ -251,7 +249,7 @@ public class DreamEnemies
         te.execution = TimedEvent.Execution.HatchSpider;
         te.timeArray = new float[] { 2f, 4f, 6f };
         te.explosion = arachnidPrefab;
-        te.bombSFX = DreamKit.Clip("Egg Hatch");
+        te.bombSFX = World.Clip("Egg Hatch");
         return egg;
     }
 
@@ -363,7 +361,7 @@ public class DreamEnemies
 
         AIMimic ai = root.AddComponent<AIMimic>();
         ai.movementSpeed = 6f;
-        ai.disturbed = DreamKit.Clip("Mimic Disturbed");
+        ai.disturbed = World.Clip("Mimic Disturbed");
         ai.projectiles = new GameObject[] { Bomb() };
         return root;
     }
@@ -387,7 +385,7 @@ public class DreamEnemies
         te.execution = TimedEvent.Execution.BombExplode;
         te.timeArray = new float[] { 0.75f, 1.5f, 2.25f };
         te.explosion = blast;
-        te.bombSFX = DreamKit.Clip("Bomb");
+        te.bombSFX = World.Clip("Bomb");
         return bomb;
     }
 
@@ -418,9 +416,9 @@ public class DreamEnemies
 
         AIShadowBeast ai = root.AddComponent<AIShadowBeast>();
         body.GetComponent<AIShadowBeastAnimationEvents>().shadowBeast = ai;
-        ai.awakenSnd = DreamKit.Clip("Beast Awakens", 2f);
-        ai.eyeLaserSnd = DreamKit.Clip("Eye Laser", 1f);
-        ai.shadowBallSnd = DreamKit.Clip("Shadow Ball", 1f);
+        ai.awakenSnd = World.Clip("Beast Awakens", 2f);
+        ai.eyeLaserSnd = World.Clip("Eye Laser", 1f);
+        ai.shadowBallSnd = World.Clip("Shadow Ball", 1f);
 
         // Haul lifts a cell parented under it: no children of its own (Haul.cs:20 reads child 0).
         GameObject haul = DreamKit.Prefab("HaulParticles");

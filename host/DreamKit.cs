@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // Small builders shared by the dream's files: prefab and scene objects, blank art (a cube mesh,
-// plain materials, silent clips, particle systems that only count as playing) and colliders.
+// plain materials, particle systems that only count as playing) and colliders. UI objects and
+// clips come from World.Ui and World.Clip.
 internal static class DreamKit
 {
     public const int IgnoreRaycast = 2;   // trigger volumes (scene-needs 0)
@@ -25,18 +26,6 @@ internal static class DreamKit
         GameObject go = new GameObject();
         go.name = name;
         if (parent != null) go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-
-    // A UI object under parent with a RectTransform of that size at that anchored position.
-    public static GameObject Ui(string name, Transform parent, Vector2 at, Vector2 size)
-    {
-        GameObject go = new GameObject();
-        go.name = name;
-        go.transform.SetParent(parent, false);
-        RectTransform rt = go.AddComponent<RectTransform>();
-        rt.sizeDelta = size;
-        rt.anchoredPosition = at;
         return go;
     }
 
@@ -108,7 +97,7 @@ internal static class DreamKit
     {
         GameObject go = Prefab(name);
         go.Particles(false, lifetime);
-        go.AddComponent<AutoDestroy>().time = lifetime;
+        go.DiesAfter(lifetime);
         return go;
     }
 
@@ -127,12 +116,7 @@ internal static class DreamKit
         return m;
     }
 
-    public static AudioClip Clip(string name, float length = 0.5f)
-    {
-        return new AudioClip(name, length);
-    }
-
-    public static Mesh Cube()
+    static Mesh Cube()
     {
         if (cube != null) return cube;
         Vector3[] v =

@@ -31,7 +31,6 @@ public static class DreamPrefabs
         md.treasure = Chest(parts.itemPrefab, enemies.mimic);
         md.weaponSpawn = WeaponRack(parts.weaponDatabase);
         md.wallFilmList = Films(16);
-        md.wallBreakageMaterials = new Material[4];
         for (int i = 0; i < 4; i++)
             md.wallBreakageMaterials[i] = DreamKit.Mat(Color.Lerp(Color.white, Color.black, 0.2f * (i + 1)), "Breakage" + i);
         md.wallDetailPlane = DetailPlane();
@@ -39,7 +38,6 @@ public static class DreamPrefabs
         md.hitParticles = DreamKit.Effect("WallHit", 0.5f).GetComponent<ParticleSystem>();
         md.markingActivated = DreamKit.Effect("MarkingActivated", 2f).GetComponent<ParticleSystem>();
         md.wallEngravement = Engraving();
-        md.activatedEngravements = 0;
         md.MinibossList = new List<GameObject> { enemies.shadowBeast };
 
         // SpawnEnemies gives a piece marked common or elite one entry weighted by chance; any
@@ -152,7 +150,7 @@ public static class DreamPrefabs
         tc.itemDrop = itemPrefab;
         tc.mimicEnemy = mimic;
         tc.openParticle = DreamKit.Effect("ChestOpen", 1f).GetComponent<ParticleSystem>();
-        tc.treasureOpen = DreamKit.Clip("Chest Open");
+        tc.treasureOpen = World.Clip("Chest Open");
         return chest;
     }
 
@@ -161,7 +159,7 @@ public static class DreamPrefabs
     // near the centre (tier one), the rest far out (tier two, WeaponRack.cs:20).
     static GameObject WeaponRack(WeaponDatabase wdb)
     {
-        int count = wdb != null ? wdb.transform.childCount : 1;
+        int count = wdb.transform.childCount;
         int split = Mathf.Max(1, count / 2);
         List<GameObject> tierOne = new List<GameObject>(), tierTwo = new List<GameObject>();
         for (int id = 0; id < count; id++)
@@ -180,8 +178,7 @@ public static class DreamPrefabs
     // WeaponValues.Start names it "Weapon", the name the interact ray answers (Player.cs:614).
     static GameObject WeaponPickup(int id, WeaponDatabase wdb)
     {
-        string label = wdb != null ? wdb.transform.GetChild(id).name : "Weapon" + id;
-        GameObject pickup = DreamKit.Prefab("Pickup " + label);
+        GameObject pickup = DreamKit.Prefab("Pickup " + wdb.transform.GetChild(id).name);
         pickup.Box(new Vector3(1f, 2.5f, 1f), default(Vector3), true);
         pickup.AddComponent<WeaponValues>().weaponID = id;
         DreamKit.Prefab("Blade", pickup).Scaled(new Vector3(0.2f, 2f, 0.1f)).Visual(new Color(0.8f, 0.8f, 0.85f));
@@ -217,7 +214,7 @@ public static class DreamPrefabs
         GameObject mark = DreamKit.Prefab("WallEngravement");
         mark.Visual(Color.white);
         mark.Box(Vector3.one);
-        mark.AddComponent<WallEngravement>().activationSound = DreamKit.Clip("Engraving");
+        mark.AddComponent<WallEngravement>().activationSound = World.Clip("Engraving");
         return mark;
     }
 }

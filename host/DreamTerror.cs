@@ -146,14 +146,14 @@ public static class DreamTerror
         e.deathExplosion = DreamKit.Effect("TerrorDeath", 2f).GetComponent<ParticleSystem>();
         e.itemDropList.Add(25);
         e.itemDropChance.Add(100f);
-        e.hit = DreamKit.Clip("Terror Hit", 0.3f);
-        e.deathSnd = DreamKit.Clip("Terror Death", 2f);
+        e.hit = World.Clip("Terror Hit", 0.3f);
+        e.deathSnd = World.Clip("Terror Death", 2f);
 
         AITerror ai = terror.AddComponent<AITerror>();
         ai.terrorPit = pit;
-        ai.screech = DreamKit.Clip("Screech", 1.5f);
-        ai.vomitClip = DreamKit.Clip("Vomit", 1f);
-        ai.EyeballExplosionAudio = DreamKit.Clip("Eyeball Pop", 0.3f);
+        ai.screech = World.Clip("Screech", 1.5f);
+        ai.vomitClip = World.Clip("Vomit", 1f);
+        ai.EyeballExplosionAudio = World.Clip("Eyeball Pop", 0.3f);
         ai.invicible = invPs;
         GameObject landBurst = DreamKit.Effect("LandDestruction", 2f);
         ai.landDestructionSystem = landBurst.GetComponent<ParticleSystem>();
@@ -221,22 +221,22 @@ public static class DreamTerror
     // it, the first hit shows it): the pulsing profile and the health slider with "Fill Area"/"Fill".
     static void Hud(World.Parts parts, AITerror ai)
     {
-        GameObject hud = DreamKit.Ui("TerrorHud", parts.playerHud, new Vector2(0, 420), new Vector2(900, 120));
-        GameObject title = DreamKit.Ui("TerrorName", hud.transform, new Vector2(0, 40), new Vector2(600, 40));
+        GameObject hud = World.Ui("TerrorHud", parts.playerHud, 900, 120, 0, 420);
+        GameObject title = World.Ui("TerrorName", hud.transform, 600, 40, 0, 40);
         Text name = title.AddComponent<Text>();
         name.text = "The Terror";
         name.alignment = TextAnchor.MiddleCenter;
 
-        GameObject profile = DreamKit.Ui("TerrorProfile", hud.transform, new Vector2(-400, 0), new Vector2(100, 100));
+        GameObject profile = World.Ui("TerrorProfile", hud.transform, 100, 100, -400, 0);
         profile.AddComponent<Image>().color = new Color(0.55f, 0.1f, 0.15f);
         profile.AddComponent<ScaleLerping>();
         ai.terrorProfileHud = profile.GetComponent<Image>();
 
-        GameObject bar = DreamKit.Ui("TerrorHealth", hud.transform, new Vector2(50, 0), new Vector2(700, 30));
+        GameObject bar = World.Ui("TerrorHealth", hud.transform, 700, 30, 50, 0);
         Slider slider = bar.AddComponent<Slider>();
         slider.value = 1f;
-        GameObject fillArea = DreamKit.Ui("Fill Area", bar.transform, Vector2.zero, new Vector2(700, 30));
-        GameObject fill = DreamKit.Ui("Fill", fillArea.transform, Vector2.zero, new Vector2(700, 30));
+        GameObject fillArea = World.Ui("Fill Area", bar.transform, 700, 30);
+        GameObject fill = World.Ui("Fill", fillArea.transform, 700, 30);
         fill.AddComponent<Image>().color = new Color(0.8f, 0.1f, 0.1f);
         ai.terrorHealthHud = slider;
     }

@@ -34,12 +34,6 @@ public static partial class World
         new WeaponSpec { obj = "WallBreaker", title = "Wall Breaker", type = WeaponType.Hammer, damage = 16, knockback = 30, reach = 5f, maxCombo = 2, alteration = 2, wallBuster = 3, shake = 1.5f },
     };
 
-    // The number of weapons: valid WeaponValues.weaponID values are 0 .. WeaponCount - 1.
-    public static int WeaponCount { get { return weapons.Length; } }
-
-    // The weapon object names by id ("BasicSword" is id 0).
-    public static string WeaponName(int id) { return weapons[id].obj; }
-
     internal static GameObject BuildPlayer(Vector3 start, CanvasParts canvas)
     {
         GameObject player = Obj("Player");

@@ -76,7 +76,6 @@ public class GenerateMap : MonoBehaviour
     // Cells spawned and not yet grown; each disables itself once grown.
     private List<GeneratedPieceData> growing = new List<GeneratedPieceData>();
     private int quietFrames;
-    private bool mapFilled;
     private bool treasureRoomsFilled;
     private Dictionary<string, GameObject> wallSections = new Dictionary<string, GameObject>();
     private Dictionary<string, GameObject> landSections = new Dictionary<string, GameObject>();
@@ -94,10 +93,6 @@ public class GenerateMap : MonoBehaviour
     void Start()
     {
         mapData = GetComponent<MapData>();
-        if (mapData == null)
-        {
-            mapData = FindObjectOfType<MapData>();
-        }
         wdb = FindObjectOfType<WeaponDatabase>();
 
         if (cellPrefab == null)
@@ -119,7 +114,7 @@ public class GenerateMap : MonoBehaviour
 
     void Update()
     {
-        if (haltAllGeneration || mapFilled)
+        if (haltAllGeneration)
         {
             return;
         }
@@ -136,14 +131,6 @@ public class GenerateMap : MonoBehaviour
             FinishGeneration();
         }
     }
-
-    void OnDestroy()
-    {
-        if (current == this)
-        {
-            current = null;
-        }
-    }
     #endregion
 
     #region Spawning cells
@@ -154,7 +141,7 @@ public class GenerateMap : MonoBehaviour
     /// </summary>
     public static GeneratedPieceData SpawnRoom(Vector3 position, GameObject prefab, bool rotate, Quaternion rotation, bool special = false, string code = "", GameObject originatedFrom = null)
     {
-        GenerateMap gm = current != null ? current : FindObjectOfType<GenerateMap>();
+        GenerateMap gm = current;
         if (gm == null || haltAllGeneration)
         {
             return null;
@@ -256,7 +243,6 @@ public class GenerateMap : MonoBehaviour
     #region Filling the map
     void FinishGeneration()
     {
-        mapFilled = true;
         haltAllGeneration = true;
 
         // Pieces only build their own ceilings in the first two scenes. A piece under another
