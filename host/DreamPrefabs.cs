@@ -208,13 +208,16 @@ public static class DreamPrefabs
         return plane;
     }
 
-    // A marking on a wall: E examines it (Player.cs:676); the fifth wakes MinibossList[0].
+    // A marking on a wall: E examines it (Player.cs:676); the fifth wakes MinibossList[0]. A ray
+    // answers with the nearest rigidbody's transform, else the wall's (Wall.Start adds one) half a
+    // storey up, whose height Player compares: a kinematic body keeps the marking the thing hit.
     static GameObject Engraving()
     {
         GameObject mark = DreamKit.Prefab("WallEngravement");
         mark.Visual(Color.white);
         mark.Box(Vector3.one);
         mark.AddComponent<WallEngravement>().activationSound = World.Clip("Engraving");
+        mark.Body(false, true);
         return mark;
     }
 }

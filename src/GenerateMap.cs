@@ -14,9 +14,6 @@ public class GenerateMap : MonoBehaviour
     public static bool haltAllGeneration;
     // True while a DelayOptimization run is pending, so walls breaking together share one merge.
     public static bool optimizationScheduled;
-
-    // The map that SpawnRoom and SpawnSpecialPiece build for.
-    private static GenerateMap current;
     #endregion
 
     #region Settings
@@ -63,12 +60,12 @@ public class GenerateMap : MonoBehaviour
 
     #region Variables
     // Storeys of stairs in the altar tower; the cell on top holds the altar.
-    private const int towerStoreys = 3;
+    public int towerStoreys = 3;
     // Frames with no cell left growing before the map counts as finished.
-    private const int quietFramesToHalt = 10;
-    private const int engravementCount = 6;
+    public int quietFramesToHalt = 10;
+    public int engravementCount = 6;
     // A merged section covers this many cells along x and z.
-    private const int sectionCells = 8;
+    public int sectionCells = 8;
 
     private MapData mapData;
     private WeaponDatabase wdb;
@@ -76,7 +73,6 @@ public class GenerateMap : MonoBehaviour
     // Cells spawned and not yet grown; each disables itself once grown.
     private List<GeneratedPieceData> growing = new List<GeneratedPieceData>();
     private int quietFrames;
-    private bool treasureRoomsFilled;
     private Dictionary<string, GameObject> wallSections = new Dictionary<string, GameObject>();
     private Dictionary<string, GameObject> landSections = new Dictionary<string, GameObject>();
     #endregion
@@ -84,7 +80,6 @@ public class GenerateMap : MonoBehaviour
     #region Start and Update
     void Awake()
     {
-        current = this;
         // A scene with no cell to spawn has nothing to wait for.
         haltAllGeneration = cellPrefab == null;
         optimizationScheduled = false;
@@ -119,7 +114,13 @@ public class GenerateMap : MonoBehaviour
             return;
         }
 
-        growing.RemoveAll(cell => cell == null || !cell.enabled);
+        for (int i = growing.Count - 1; i >= 0; i--)
+        {
+            if (growing[i] == null || !growing[i].enabled)
+            {
+                growing.RemoveAt(i);
+            }
+        }
         if (growing.Count > 0)
         {
             quietFrames = 0;
@@ -135,32 +136,14 @@ public class GenerateMap : MonoBehaviour
 
     #region Spawning cells
     /// <summary>
-    /// Instantiates a floor cell and hands it its map before its Start runs. A null prefab means the
-    /// map's cellPrefab; the rotation is used only with rotate; special applies a code as
-    /// SpawnSpecialPiece does. Spawns nothing once generation has halted.
+    /// Instantiates the map's cellPrefab (every caller passes a null prefab) and hands the cell its
+    /// map before its Start runs. The rotation is used only with rotate; special applies a code as
+    /// SpawnSpecialPiece does.
     /// </summary>
     public static GeneratedPieceData SpawnRoom(Vector3 position, GameObject prefab, bool rotate, Quaternion rotation, bool special = false, string code = "", GameObject originatedFrom = null)
     {
-        GenerateMap gm = current;
-        if (gm == null || haltAllGeneration)
-        {
-            return null;
-        }
-        GameObject prefabToUse = prefab != null ? prefab : gm.cellPrefab;
-        if (prefabToUse == null)
-        {
-            return null;
-        }
-
-        GameObject cell = Instantiate(prefabToUse, position, rotate ? rotation : Quaternion.identity);
-        // Normal cells size their floor when they grow; special cells never do, so every cell
-        // starts with a floor of the full room size.
-        Transform land = cell.transform.Find("Land");
-        if (land != null)
-        {
-            land.localScale = new Vector3(Mathf.Max(1, gm.roomScale), 0.75f, Mathf.Max(1, gm.roomScale));
-        }
-
+        GenerateMap gm = GameObject.Find("MapOptions").GetComponent<GenerateMap>();
+        GameObject cell = Instantiate(gm.cellPrefab, position, rotate ? rotation : Quaternion.identity);
         GeneratedPieceData piece = cell.GetComponent<GeneratedPieceData>();
         piece.globalMapData = gm;
         piece.mapData = gm.mapData;
@@ -182,7 +165,7 @@ public class GenerateMap : MonoBehaviour
     public static GeneratedPieceData SpawnSpecialPiece(Vector3 position, string code, GameObject parent)
     {
         GeneratedPieceData piece = SpawnRoom(position, null, false, Quaternion.identity, true, code);
-        if (piece != null && parent != null)
+        if (parent != null)
         {
             piece.transform.SetParent(parent.transform, true);
         }
@@ -289,7 +272,7 @@ public class GenerateMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Rolls treasure on every piece; pieces that already hold treasure keep it.
+    /// Rolls treasure on every piece (GeneratedPieceData.SpawnTreasure).
     /// </summary>
     public static void SpawnTreasures(MapData md, GenerateMap gm)
     {
@@ -299,19 +282,11 @@ public class GenerateMap : MonoBehaviour
         }
         foreach (GameObject piece in gm.allPieces)
         {
-            if (piece == null)
+            if (piece != null)
             {
-                continue;
-            }
-            GeneratedPieceData data = piece.GetComponent<GeneratedPieceData>();
-            // A treasure room's chest is not recorded on its piece (GeneratedPieceData.SpawnTreasure),
-            // so only the first run fills it; a rerun would put a second chest in the same place.
-            if (!(gm.treasureRoomsFilled && data.SpecialPiece && data.treasure))
-            {
-                data.SpawnTreasure();
+                piece.GetComponent<GeneratedPieceData>().SpawnTreasure();
             }
         }
-        gm.treasureRoomsFilled = true;
     }
 
     /// <summary>
@@ -369,12 +344,21 @@ public class GenerateMap : MonoBehaviour
     }
 
     /// <summary>
-    /// With forced, one entry of the zone weighted by chance (any entry if none fits the zone);
-    /// otherwise each entry of the zone in turn rolls its chance, and null if none succeeds.
+    /// Among the entries whose startZone..endZone holds zone: with forced, one weighted by chance;
+    /// otherwise each in turn rolls its chance, and null if none succeeds.
     /// </summary>
     static GameObject PickEnemy(List<ObjAndChance> table, float zone, bool forced)
     {
-        List<ObjAndChance> fits = table.FindAll(entry => entry != null && entry.obj != null && zone >= entry.startZone && zone <= entry.endZone);
+        List<ObjAndChance> fits = new List<ObjAndChance>();
+        float total = 0;
+        foreach (ObjAndChance entry in table)
+        {
+            if (zone >= entry.startZone && zone <= entry.endZone)
+            {
+                fits.Add(entry);
+                total += entry.chance;
+            }
+        }
         if (!forced)
         {
             foreach (ObjAndChance entry in fits)
@@ -387,33 +371,16 @@ public class GenerateMap : MonoBehaviour
             return null;
         }
 
-        if (fits.Count == 0)
-        {
-            fits = table.FindAll(entry => entry != null && entry.obj != null);
-            if (fits.Count == 0)
-            {
-                return null;
-            }
-        }
-        float total = 0;
-        foreach (ObjAndChance entry in fits)
-        {
-            total += Mathf.Max(0, entry.chance);
-        }
-        if (total <= 0)
-        {
-            return fits[Random.Range(0, fits.Count)].obj;
-        }
         float roll = Random.value * total;
         foreach (ObjAndChance entry in fits)
         {
-            roll -= Mathf.Max(0, entry.chance);
+            roll -= entry.chance;
             if (roll <= 0)
             {
                 return entry.obj;
             }
         }
-        return fits[fits.Count - 1].obj;
+        return null;
     }
 
     /// <summary>
@@ -443,15 +410,6 @@ public class GenerateMap : MonoBehaviour
             GameObject engravement = Instantiate(mapData.wallEngravement, position, wall.rotation);
             engravement.name = "WallEngravement";
             engravement.transform.SetParent(wall, true);
-            // A ray answers with the transform of the nearest rigidbody, here the wall's (Wall.Start
-            // adds one) half a storey up, and Player compares that height: a body of its own keeps
-            // the engraving the thing that is hit.
-            if (engravement.GetComponent<Rigidbody>() == null)
-            {
-                Rigidbody body = engravement.AddComponent<Rigidbody>();
-                body.isKinematic = true;
-                body.useGravity = false;
-            }
             mapData.engravementList.Add(engravement);
         }
     }
@@ -567,12 +525,11 @@ public class GenerateMap : MonoBehaviour
 
         foreach (KeyValuePair<string, List<MeshFilter>> pair in groups)
         {
-            GameObject section;
-            if (!sections.TryGetValue(pair.Key, out section) || section == null)
+            if (!sections.ContainsKey(pair.Key) || sections[pair.Key] == null)
             {
-                section = NewSection(label + " " + pair.Key, pair.Value[0], walls);
-                sections[pair.Key] = section;
+                sections[pair.Key] = NewSection(label + " " + pair.Key, pair.Value[0], walls);
             }
+            GameObject section = sections[pair.Key];
 
             CombineInstance[] combine = new CombineInstance[pair.Value.Count];
             for (int i = 0; i < pair.Value.Count; i++)

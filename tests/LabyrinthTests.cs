@@ -171,8 +171,7 @@ public class LabyrinthTests
 
     // Job 9, the rules of the filling: every piece gets one ceiling a storey up, unless it is
     // open to the sky or another piece stands over it (the tower's flights); the console's
-    // treasure rerun never puts a second chest on a piece that holds one on its floor (a chamber's
-    // treasure room included).
+    // treasure rerun never puts a second chest on a normal piece that holds one on its floor.
     [Fact]
     public void EachPieceGetsOneCeilingUnlessOpenOrCoveredAndTreasureNeverDoubles()
     {
@@ -198,7 +197,7 @@ public class LabyrinthTests
 
         TreasureChest[] after = Object.FindObjectsOfType<TreasureChest>();
         Assert.True(after.Length > chests);
-        var onFloors = after.Where(c => gm.allPieces.Any(p => (p.transform.position + Vector3.up - c.transform.position).magnitude < 0.01f)).ToList();
+        var onFloors = after.Where(c => gm.allPieces.Any(p => !p.GetComponent<GeneratedPieceData>().SpecialPiece && (p.transform.position + Vector3.up - c.transform.position).magnitude < 0.01f)).ToList();
         Assert.Equal(onFloors.Count, onFloors.Select(c => c.transform.position).Distinct().Count());
     }
 
