@@ -53,11 +53,11 @@ public static class Scenes
         World.MapOptions();
     }
 
-    // Scene 3, loaded by the end card's Proceed after a victory: no code reads it.
+    // Scene 3, loaded by the end card's Proceed after a victory: no code reads it, so it stays
+    // blank.
     public static void Proceed()
     {
         MainCamera();
-        World.Label("EndingText", World.NewCanvas().transform, "You wake up. The terror is gone.", 0, 0, 800, 100);
     }
 
     static GameObject MainCamera()

@@ -39,10 +39,6 @@ public class InventoryBox : MonoBehaviour, IPointerEnterHandler
             texts[0].text = item.name;
             texts[1].text = item.description;
         }
-        else if (texts.Length == 1)
-        {
-            texts[0].text = item.name + "\n" + item.description;
-        }
         tooltip.localPosition = transform.localPosition;
         // Last sibling, so the tooltip draws above every box.
         tooltip.SetSiblingIndex(tooltip.parent.childCount - 1);

@@ -64,12 +64,10 @@ namespace UnityEngine
     //   trigger is consumed then; set during such a clip, it waits for the clip's end);
     // - a bool clip starts when its bool is true and no clip is playing; it loops while the bool
     //   stays true and, once it is false, plays to its end.
-    // When a clip ends the Animator is back in the default state, tagged defaultTag.
+    // When a clip ends the Animator is back in the default state, tagged "Idle".
     public class Animator : Behaviour
     {
         public bool applyRootMotion;
-        // Host-facing: the tag of the default (idle) state.
-        public string defaultTag = "Idle";
         List<AnimatorClip> clips = new List<AnimatorClip>();
 
         [System.NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -133,7 +131,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (current == null) return new AnimatorStateInfo { tag = defaultTag };
+            if (current == null) return new AnimatorStateInfo { tag = "Idle" };
             float t = current.length > 0f ? Mathf.Clamp01(time / current.length) : 1f;
             return new AnimatorStateInfo { tag = current.tag, normalizedTime = t };
         }
