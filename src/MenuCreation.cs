@@ -616,6 +616,18 @@ public class MenuCreation : MonoBehaviour
                 Application.OpenURL("https://discord.gg/EXAMPLE");
                 break;
 
+            case "patreon":
+                Application.OpenURL("https://www.patreon.com/EXAMPLE");
+                break;
+
+            case "ko-fi":
+                Application.OpenURL("https://ko-fi.com/EXAMPLE");
+                break;
+
+            case "paypal":
+                Application.OpenURL("https://www.paypal.me/EXAMPLE");
+                break;
+
             case "resume":
                 FindObjectOfType<MainControl>().togglePauseMenu();
                 break;
@@ -815,8 +827,7 @@ public class MenuCreation : MonoBehaviour
             GameObject goToChange = self.transform.parent.parent.gameObject;
             Text childDisplayText = self.transform.parent.Find("Display").GetComponent<Text>();
 
-            // Each arrow step changes the value by 0.1. The volumes are clamped to 0 to 1 only
-            // when saved, so the MainControl values can drift past that range.
+            // Each arrow step changes the value by 0.1, and the volumes stay within 0 to 1.
             float modVal = 0.1f;
             if (self.name == "Left")
             {
@@ -826,12 +837,12 @@ public class MenuCreation : MonoBehaviour
             switch (goToChange.name)
             {
                 case "Music Volume":
-                    MainControl.musicVol += modVal;
+                    MainControl.musicVol = Mathf.Clamp01(MainControl.musicVol + modVal);
                     PlayerPrefs.SetFloat("musicVolume", Mathf.Clamp01(MainControl.musicVol));
                     break;
 
                 case "SFX Volume":
-                    MainControl.sfxVol += modVal;
+                    MainControl.sfxVol = Mathf.Clamp01(MainControl.sfxVol + modVal);
                     PlayerPrefs.SetFloat("sfxVolume", Mathf.Clamp01(MainControl.sfxVol));
                     break;
 

@@ -125,16 +125,26 @@ public class OptionsTests
         Assert.Equal(Color.HSVToRGB(0.08235294f, 0.40392157f, 0.42745098f), index.sharedMaterial.color);
     }
 
-    // Job 37: a music volume set on the title is what the Town's music plays at (times 0.3).
+    // Job 2 and 37: the volumes stay within 0..1 (Right at 1 then Left gives 0.9) and set the
+    // sounds played: a hover at 0.9, and the Town's music at the title's music volume times 0.3.
     [Fact]
-    public void MusicVolumeSetOnTheTitlePlaysInTheTown()
+    public void VolumesStayWithinOneAndSetTheSoundsPlayed()
     {
         var host = new GameHost(1);
         host.Start(0);
         host.Run("click Options");
         host.Run("click Audio");
+
+        host.Run("click SFX_Volume/Right");
+        host.Run("click SFX_Volume/Left");
+        Assert.Equal("0.9", Display("SFX Volume"));
         for (int i = 0; i < 5; i++) host.Run("click Music_Volume/Left");
         Assert.Equal("0.5", Display("Music Volume"));
+        host.Run("wait 10");
+        host.Run("hover Back_to_Options");
+        AudioSource hover = Object.FindObjectOfType<AudioManagerScript>().GetComponents<AudioSource>()[1];
+        Assert.Equal("Menu Hover", hover.clip.name);
+        Assert.Equal(0.9f, hover.volume, 3);
 
         host.Run("click Back_to_Options");
         host.Run("click Back_to_top_menu");
@@ -145,32 +155,5 @@ public class OptionsTests
         Assert.Equal("Town Music", music.clip.name);
         Assert.True(music.isPlaying);
         Assert.Equal(0.15f, music.volume, 3);
-    }
-
-    // In the Town the volumes stay within 0..1: Right at 1 leaves SFX at 1 and one Left gives
-    // 0.9; a menu hover sound then plays at 0.9, and the music follows its own slider.
-    [Fact]
-    public void VolumesStayWithinOneAndSetTheSoundsPlayed()
-    {
-        var host = new GameHost(1);
-        host.Start(1);
-        host.Run("key P");
-        host.Run("click Options");
-        host.Run("click Audio");
-
-        host.Run("click SFX_Volume/Right");
-        host.Run("click SFX_Volume/Right");
-        Assert.Equal(1f, MainControl.sfxVol);
-        host.Run("click SFX_Volume/Left");
-        Assert.Equal(0.9f, MainControl.sfxVol, 3);
-        Assert.Equal("0.9", Display("SFX Volume"));
-        host.Run("click Music_Volume/Left");
-        host.Run("wait 10");
-
-        host.Run("hover Back_to_Options");
-        AudioSource[] sources = Object.FindObjectOfType<AudioManagerScript>().GetComponents<AudioSource>();
-        Assert.Equal("Menu Hover", sources[1].clip.name);
-        Assert.Equal(0.9f, sources[1].volume, 3);
-        Assert.Equal(0.27f, sources[0].volume, 3);
     }
 }

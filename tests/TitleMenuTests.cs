@@ -48,7 +48,7 @@ public class TitleMenuTests
     }
 
     // Official Discord opens its address and stays on the title; Support Development lists the
-    // three ways to donate, and its Back to top menu returns to the title menu.
+    // three ways to donate, each opening its page, and its Back to top menu returns to the title.
     [Fact]
     public void DiscordOpensItsAddressAndSupportDevelopmentHasItsOwnMenu()
     {
@@ -61,8 +61,9 @@ public class TitleMenuTests
         host.Run("click Support_Development");
         Assert.True(Visible("SupportMenu"));
         Assert.False(Visible("TitleMenu"));
-        foreach (string way in new[] { "Patreon", "Ko-fi", "Paypal" })
-            Assert.True(GameHost.FindByName("SupportMenu").transform.Find(way).gameObject.activeInHierarchy);
+        Assert.Contains("[OpenURL] https://www.patreon.com/EXAMPLE", host.Run("click Patreon"));
+        Assert.Contains("[OpenURL] https://ko-fi.com/EXAMPLE", host.Run("click Ko-fi"));
+        Assert.Contains("[OpenURL] https://www.paypal.me/EXAMPLE", host.Run("click Paypal"));
 
         host.Run("click Back_to_top_menu");
         Assert.True(Visible("TitleMenu"));
