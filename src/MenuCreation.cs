@@ -582,6 +582,7 @@ public class MenuCreation : MonoBehaviour
             case "yes":
                 // Confirming quit from the title closes the app. From build index 1 it loads the
                 // title, and from any other scene it loads scene 1.
+                WeaponDatabase.weaponIdEquipped = -1;
                 if (SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0))
                 {
                     Application.Quit();

@@ -116,7 +116,8 @@ public class ConsoleTests
         Assert.False(MainControl.consoleUsage);
     }
 
-    // Job 39: R reloads the active scene on the next frame, so the player is back at the start.
+    // Job 39: R reloads the active scene on the next frame, so the player is back at the start,
+    // unarmed; while the console is open R does nothing.
     [Fact]
     public void RReloadsTheTown()
     {
@@ -125,10 +126,17 @@ public class ConsoleTests
         Vector3 start = GameHost.FindByName("Player").transform.position;
         host.Run("key W 30");
         Assert.NotEqual(start, GameHost.FindByName("Player").transform.position);
+        host.Run("key BackQuote");
+        host.Run("type GiveWeaponID 2");
+        host.Run("key Return");
+        host.Run("key R");
+        Assert.DoesNotContain("[Scene]", host.Run("wait 1"));
+        host.Run("key BackQuote");
 
         host.Run("key R");
         Assert.Contains("[Scene] Town", host.Run("wait 1"));
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(start, GameHost.FindByName("Player").transform.position);
+        Assert.Equal("None", GameHost.FindByName("Weapon Name").GetComponent<Text>().text);
     }
 }

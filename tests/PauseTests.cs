@@ -85,7 +85,7 @@ public class PauseTests
     }
 
     // In the dream pausing stops the dream timer; the third row is Pinch Yourself, and its Yes
-    // wakes the player in the Town, unpaused.
+    // wakes the player in the Town, unpaused and unarmed.
     [Fact]
     public void PinchYourselfInTheDreamWakesInTheTown()
     {
@@ -93,6 +93,10 @@ public class PauseTests
         host.Start(2);
         host.Run("wait 120");
         Assert.True(GenerateMap.haltAllGeneration);
+        host.Run("key BackQuote");
+        host.Run("type GiveWeaponID 1");
+        host.Run("key Return");
+        host.Run("key BackQuote");
 
         host.Run("key P");
         float left = Timer.totalSeconds;
@@ -106,5 +110,7 @@ public class PauseTests
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.False(MainControl.pauseOpen);
         Assert.Equal(1f, Time.timeScale);
+        host.Run("wait 1");
+        Assert.Equal("None", GameHost.FindByName("Weapon Name").GetComponent<Text>().text);
     }
 }
