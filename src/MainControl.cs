@@ -252,9 +252,8 @@ public class MainControl : MonoBehaviour
 
 					string wepsAppend = string.Empty;
 					string itemsAppend = string.Empty;
-					// The plural "s" is added only above 1, so 0 reads "0 item" and "0 weapon".
-					wepsAppend = weaponsFound > 1 ? "s" : "";
-					itemsAppend = itemsFound > 1 ? "s" : "";
+					wepsAppend = weaponsFound != 1 ? "s" : "";
+					itemsAppend = itemsFound != 1 ? "s" : "";
 					dialogue[2] = "I remember finding " + itemsFound.ToString("N0") + " item" + itemsAppend + ", and " + weaponsFound.ToString("N0") + " weapon" + wepsAppend +
 						". I fearlessly defeated " + enemiesDefeated.ToString("N0") + " enemies, " + elitesDefeated.ToString("N0") + " of which were elite enemies.";
 					
@@ -893,7 +892,7 @@ public class MainControl : MonoBehaviour
 					if (int.TryParse(devCommands[1], out int x))
 					{
 						// ID ENTERED
-						if (tempItemDatabase.items[int.Parse(devCommands[1])] != null)
+						if (int.Parse(devCommands[1]) < tempItemDatabase.items.Count)
 						{
 							for (int i = 0; i < int.Parse(devCommands[2]); i++)
 							{

@@ -25,8 +25,8 @@ public class ConsoleTests
         Assert.True(MainControl.consoleUsage);
     }
 
-    // GiveItem also takes an item's name (underscores for spaces); an unknown name is named in
-    // the console and gives nothing.
+    // GiveItem also takes an item's name (underscores for spaces); an unknown name or an id past
+    // the list is named in the console and gives nothing.
     [Fact]
     public void GiveItemTakesNamesAndNamesWhatItCannotFind()
     {
@@ -41,6 +41,8 @@ public class ConsoleTests
 
         host.Run("type GiveItem Golden_Spoon 1");
         Assert.Contains("No item found with given name.", host.Run("key Return"));
+        host.Run("type GiveItem 999 1");
+        Assert.Contains("No item exists with the id of 999", host.Run("key Return"));
 
         Assert.Equal(1, System.Linq.Enumerable.Sum(items.itemStacks));
     }

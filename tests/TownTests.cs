@@ -58,14 +58,15 @@ public class TownTests
         Assert.Equal("You're the new guy, yeah?", Shown("Conversation"));
     }
 
-    // Job 6: the journal recalls the best run saved in PlayerPrefs as its third line.
+    // Job 6: the journal recalls the best run saved in PlayerPrefs as its third line (the plural
+    // for every count but 1).
     [Fact]
     public void JournalRecallsTheBestRun()
     {
         var host = new GameHost(1);
         host.Start(1);
         PlayerPrefs.SetInt("PlayerHighScore", 950);
-        PlayerPrefs.SetInt("PlayerHighScoreItems", 3);
+        PlayerPrefs.SetInt("PlayerHighScoreItems", 0);
         PlayerPrefs.SetInt("PlayerHighScoreWeapons", 1);
         PlayerPrefs.SetInt("PlayerHighScoreEnemies", 7);
         PlayerPrefs.SetInt("PlayerHighScoreEnemiesElite", 2);
@@ -83,7 +84,7 @@ public class TownTests
         host.Run("key E");
         host.Run("wait 1");
 
-        Assert.Equal("I remember finding 3 items, and 1 weapon. I fearlessly defeated 7 enemies, 2 of which were elite enemies."
+        Assert.Equal("I remember finding 0 items, and 1 weapon. I fearlessly defeated 7 enemies, 2 of which were elite enemies."
             + " The dream lasted 2 minutes, and 15 seconds. I had even defeated the beast called Terror.\nHighest Score: 950",
             Shown("Conversation"));
     }
