@@ -46,6 +46,7 @@ public class Player : MonoBehaviour
 
     [HideInInspector]
     public bool isMoving;
+    private bool steppingFoot;
 
     [HideInInspector]
     public bool dynamicCameraMovement;
@@ -420,6 +421,10 @@ public class Player : MonoBehaviour
 
         // Based on raw input, so pushing against a wall still counts as moving.
         isMoving = (frontMovement != Vector3.zero || sideMovement != Vector3.zero);
+        if (isMoving && isGrounded && !steppingFoot)
+        {
+            StartCoroutine(PlayFootSteps());
+        }
 
     }
 
@@ -1302,11 +1307,13 @@ public class Player : MonoBehaviour
 
     IEnumerator PlayFootSteps()
     {
+        steppingFoot = true;
         yield return new WaitForSeconds(.4F);
         AudioSource source = GetComponent<AudioSource>();
         int chosenStep = Random.Range(0, footsteps.Length);
         // Plays a random footstep after 0.4 s, at a volume between 0.825 and 1.
         source.PlayOneShot(footsteps[chosenStep], 1 - Random.Range(0F, .175f));
+        steppingFoot = false;
     }
 
         IEnumerator FogChange(float targetFogDensity)

@@ -156,4 +156,20 @@ public class OptionsTests
         Assert.True(music.isPlaying);
         Assert.Equal(0.15f, music.volume, 3);
     }
+
+    // Job 37: walking on the ground plays a footstep every 0.4 s; standing still plays none.
+    [Fact]
+    public void WalkingPlaysFootsteps()
+    {
+        var host = new GameHost(1);
+        host.Start(1);
+        AudioSource feet = GameHost.FindByName("Player").GetComponent<AudioSource>();
+
+        host.Run("key W 20");
+        Assert.False(feet.isPlaying);
+        host.Run("key W 10");
+        Assert.True(feet.isPlaying);
+        host.Run("wait 60");
+        Assert.False(feet.isPlaying);
+    }
 }
