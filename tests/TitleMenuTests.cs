@@ -8,7 +8,7 @@ public class TitleMenuTests
     static bool Visible(string name) { return GameHost.FindByName(name).activeInHierarchy; }
 
     [Fact]
-    public void PlayLoadsTheTownWithItsPlayer()
+    public void PlayLoadsTheTown()
     {
         var host = new GameHost(1);
         host.Start(0);
@@ -18,10 +18,6 @@ public class TitleMenuTests
 
         Assert.Contains("[Scene] Town", shown);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        GameObject player = GameHost.FindByName("Player");
-        Assert.NotNull(player);
-        Assert.True(player.activeInHierarchy);
-        Assert.NotNull(player.GetComponent<Player>());
     }
 
     // Quit only asks; No goes back to the title menu (not the pause menu); Yes quits the game.

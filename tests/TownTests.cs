@@ -196,38 +196,26 @@ public class TownTests
         Assert.InRange(player.transform.position.z, 8f, 8.75f);
     }
 
-    // Job 10, the look rules: the walk follows the body's turn (a quarter turn right makes W walk
-    // along +x), and the camera's pitch stops at 85 degrees however far the mouse goes.
-    [Fact]
-    public void WalkFollowsTheTurnAndPitchIsClamped()
-    {
-        var host = new GameHost(1);
-        host.Start(1);
-        GameObject player = GameHost.FindByName("Player");
-
-        host.Run("axis Mouse_X 9 4");
-        host.Run("key W 30");
-        Assert.Equal(6f, player.transform.position.x, 1);
-        Assert.Equal(0f, player.transform.position.z, 1);
-        host.Run("axis Mouse_Y 20 10");
-        Assert.Equal(85f, player.GetComponent<Player>().cam.transform.eulerAngles.x, 1);
-    }
-
-    // Job 10: W walks forward at the player's speed, the mouse turns the body and tilts the camera,
-    // Space jumps and the player lands again.
+    // Job 10: the mouse turns the body and W walks forward along it at the player's speed (a
+    // quarter turn right: along +x); the mouse tilts the camera, whose pitch stops at 85 degrees
+    // however far the mouse goes; Space jumps and the player lands again.
     [Fact]
     public void WalkLookAndJump()
     {
         var host = new GameHost(1);
         host.Start(1);
         GameObject player = GameHost.FindByName("Player");
+        Transform cam = player.GetComponent<Player>().cam.transform;
 
+        host.Run("axis Mouse_X 9 4");
+        Assert.Equal(90f, player.transform.eulerAngles.y, 1);
         host.Run("key W 30");
-        Assert.Equal(6f, player.transform.position.z, 1);
-        host.Run("axis Mouse_X 10 9");
-        Assert.Equal(225f, player.transform.eulerAngles.y, 1);
+        Assert.Equal(6f, player.transform.position.x, 1);
+        Assert.Equal(0f, player.transform.position.z, 1);
         host.Run("axis Mouse_Y 4 2");
-        Assert.Equal(20f, player.GetComponent<Player>().cam.transform.eulerAngles.x, 1);
+        Assert.Equal(20f, cam.eulerAngles.x, 1);
+        host.Run("axis Mouse_Y 20 10");
+        Assert.Equal(85f, cam.eulerAngles.x, 1);
         host.Run("key Space");
         host.Run("wait 10");
         Assert.True(player.transform.position.y > 3f);
