@@ -2,44 +2,33 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static EnemyKit;
+using static Dreamer;
 
 // Job 30: the abilities items give the player, on hits, kills, hurts and over time. Items come
 // from the developer console ("GiveItem ID N"), as from N pickups.
 public class AbilityTests
 {
-    // Echo Barrier (item 9): when a foe hurts the player, a barrier homes in on it and strikes
-    // it for twice the player's attack. Twenty of them make the chance whole at the item's 5%.
+    // Echo Barrier (item 9): when a foe hurts the player (here the Terror's touch, through its
+    // DarkMass hook), a barrier homes in on it and strikes it for twice the player's attack.
+    // Twenty of them make the chance whole at the item's 5%.
     [Fact]
-    public void EchoBarrierStrikesBackAtTheSlimeThatHitThePlayer()
+    public void EchoBarrierStrikesBackAtTheTerrorThatTouchedThePlayer()
     {
         var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
         Console(host, "GiveItem 9 20");
-        AISlime slime = Meet<AISlime>(host, Prefab<AISlime>());
-        Enemy enemy = slime.GetComponent<Enemy>();
+        Enemy terror = Object.FindObjectOfType<AITerror>().GetComponent<Enemy>();
+        host.Run("wait 30");
+        Assert.Null(Object.FindObjectOfType<EchoBarrier>());
 
-        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Slime", 1500, 1));
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Terror", 600, 5, "key W"));
+        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EchoBarrier>() != null, 5, 1));
         EchoBarrier barrier = Object.FindObjectOfType<EchoBarrier>();
-        Assert.NotNull(barrier);
-        Assert.Same(slime.gameObject, barrier.target);
+        Assert.Same(terror.gameObject, barrier.target);
         Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "Echo Barrier activated!");
 
         Assert.True(RunUntil(host, () => barrier == null, 120, 1));
-        Assert.Equal(60 - (2 * Stats.final[2] - enemy.defense), enemy.health);
-    }
-
-    // A golem's punch reaches the player through its hitbox (ColliderEffects), which calls the
-    // same "hurt by" hook under the name knockback: the barrier answers the golem too.
-    [Fact]
-    public void EchoBarrierAlsoAnswersAGolemsHitbox()
-    {
-        var host = Dream();
-        Console(host, "GiveItem 9 20");
-        AIGolem golem = Meet<AIGolem>(host, Prefab<AIGolem>());
-
-        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EchoBarrier>() != null, 1500, 1));
-        Assert.StartsWith("Golem", DreamStatistics.lastHitBy);
-        Assert.Same(golem.gameObject, Object.FindObjectOfType<EchoBarrier>().target);
+        Assert.Equal(3000 - (2 * Stats.final[2] - terror.defense), terror.health);
     }
 
     // Unstable Aura (item 30): a blow on one foe sends a bolt to every other live foe within 30

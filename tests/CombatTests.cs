@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Fighting in the dream (scene 2): job 18 melee attacks, 19 breaking walls and ceilings, 36 timed
-// bombs and spider eggs. Weapons come from the developer console ("GiveWeapon ID"; ids are the
-// children of "Weapon Placement": 0 Basic Sword, 7 Wall Breaker).
+// Fighting in the dream (scene 2): job 18 melee attacks, 19 breaking walls and ceilings. Weapons
+// come from the developer console ("GiveWeapon ID"; ids are the children of "Weapon Placement":
+// 0 Basic Sword, 7 Wall Breaker).
 public class CombatTests
 {
     // Job 18: a swing of the sword at the slime in front strikes it once: it loses the sword's
@@ -14,8 +14,8 @@ public class CombatTests
     [Fact]
     public void SwingingASwordHurtsTheEnemyInFront()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 0");
+        var host = Dream(3, false);
+        Console(host, "GiveWeapon 0");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
         int before = slime.health;
@@ -35,8 +35,8 @@ public class CombatTests
     [Fact]
     public void AHeldButtonChainsTheCombosAndLuckMakesEveryStrikeCritical()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 0");
+        var host = Dream(3, false);
+        Console(host, "GiveWeapon 0");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
         int dealt = Sword.damage + Stats.final[2] - slime.defense;
@@ -47,7 +47,7 @@ public class CombatTests
         host.Run("wait 30");
         Assert.Equal(before - 3 * dealt, slime.health);
 
-        Dreamer.Console(host, "GiveItem 27 200");
+        Console(host, "GiveItem 27 200");
         Assert.True(Stats.final[4] > 100);
         int left = slime.health;
         string shown = host.Run("key Mouse0 10");
@@ -63,8 +63,8 @@ public class CombatTests
     [Fact]
     public void TheWallBreakerBringsDownAWallAndItsCeiling()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 7");
+        var host = Dream();
+        Console(host, "GiveWeapon 7");
         Wall wall = NearestRoomWall();
         GeneratedPieceData piece = wall.transform.parent.GetComponent<GeneratedPieceData>();
         GameObject ceiling = piece.respectiveCeiling;
@@ -89,8 +89,8 @@ public class CombatTests
     [Fact]
     public void ASwordCracksAWallBlowByBlow()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 0");
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
         Wall wall = NearestRoomWall();
         Vector3 across = wall.transform.position * 2f - wall.transform.parent.position;
         GeneratedPieceData neighbour = Generator.allPieces.Select(p => p.GetComponent<GeneratedPieceData>())
@@ -120,67 +120,6 @@ public class CombatTests
         Assert.Null(farCeiling.transform.parent);
     }
 
-    // Job 36: a woken mimic throws a timed bomb (its damage the mimic's attack); after its three
-    // ticks the bomb bursts, and the blast hurts the player beside it once: the attack less half
-    // the player's defense.
-    [Fact]
-    public void AMimicsBombBurstsAndHurtsThePlayerBesideIt()
-    {
-        var host = Dream(7);
-        AIMimic mimic = Object.FindObjectsOfType<AIMimic>().Where(m => Mathf.Abs(m.transform.position.y - 1f) < 0.1f)
-            .OrderBy(m => m.transform.position.magnitude).First();
-        int attack = mimic.GetComponent<Enemy>().attack;
-        Face(host, mimic.transform.position, Vector3.forward, 3f, 0f, 20f);
-        host.Run("key E");
-
-        GameObject bomb = Until(host, 300, () => Named("Bomb(Clone)").FirstOrDefault());
-        Assert.Equal(attack, bomb.GetComponent<ColliderEffects>().damage);
-        Assert.Equal("enemy", bomb.GetComponent<ColliderEffects>().chainString);
-        Until(host, 60, () => bomb.transform.position.y > 3f ? bomb : null);
-        Until(host, 120, () => bomb.GetComponent<Rigidbody>().velocity.magnitude < 0.5f && bomb.transform.position.y < 2f ? bomb : null);
-        Vector3 at = bomb.transform.position;
-        Put(at + new Vector3(2f, Standing - 0.5f, 0f));
-        int health = Stats.final[1];
-
-        GameObject blast = Until(host, 150, () => Named("BombExplosion(Clone)").FirstOrDefault());
-        Assert.True((blast.transform.position - at).magnitude < 0.5f);
-        Assert.Equal(attack, blast.GetComponent<ColliderEffects>().damage);
-        host.Run("wait 5");
-
-        Assert.True(bomb == null);
-        Assert.Equal(health - (attack - Stats.final[3] / 2), Stats.final[1]);
-        host.Run("wait 10");
-        Assert.Equal(health - (attack - Stats.final[3] / 2), Stats.final[1]);
-    }
-
-    // Job 36, the rules: an egg laid by an arachnid (AIArachnid.LayEgg, its "LayEgg" animation
-    // event) hatches after its last tick at 6 s into an arachnid that hunts at once and may lay
-    // one egg fewer than its parent (here none).
-    [Fact]
-    public void ASpiderEggHatchesAnArachnidThatLaysFewerEggs()
-    {
-        var host = Dream(3);
-        AIArachnid parent = Nearest("Arachnid").GetComponent<AIArachnid>();
-        int arachnids = Object.FindObjectsOfType<AIArachnid>().Length;
-
-        parent.LayEgg();
-        host.Run("wait 1");
-        GameObject egg = Named("SpiderEggProjectile(Clone)").Single();
-        Assert.Equal(parent.maxEggs, egg.GetComponent<TimedEvent>().extraVariableStorage);
-        host.Run("wait 350");
-        Assert.True(egg != null);
-        Vector3 at = egg.transform.position;
-
-        host.Run("wait 30");
-
-        Assert.True(egg == null);
-        AIArachnid[] now = Object.FindObjectsOfType<AIArachnid>();
-        Assert.Equal(arachnids + 1, now.Length);
-        AIArachnid hatched = now.OrderBy(a => (a.transform.position - at).magnitude).First();
-        Assert.Equal(parent.maxEggs - 1, hatched.maxEggs);
-        Assert.True(hatched.inRange);
-    }
-
     static WeaponControl Sword { get { return GameHost.FindByName("BasicSword").GetComponent<WeaponControl>(); } }
 
     static Enemy Nearest(string inGameName)
@@ -201,19 +140,5 @@ public class CombatTests
     static int MergedWallVertices()
     {
         return Generator.allWallSectionParents.Sum(s => s.GetComponent<MeshFilter>().mesh.vertices.Length);
-    }
-
-    // Runs frames one at a time until found gives an object, at most frames of them.
-    static GameObject Until(GameHost host, int frames, System.Func<GameObject> found)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            GameObject go = found();
-            if (go != null) return go;
-            host.Run("wait 1");
-        }
-        GameObject last = found();
-        Assert.NotNull(last);
-        return last;
     }
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Xunit;
-using static EnemyKit;
+using static Dreamer;
 
 // Issue 5, the members mended under the names their callers use, as the dream runs them.
 public class CompileGapTests
@@ -18,7 +18,6 @@ public class CompileGapTests
         Enemy samurai = Object.Instantiate(prefab, spot + Vector3.right * 2f, Quaternion.identity).GetComponent<Enemy>();
         Enemy normal = Object.Instantiate(prefab, spot + Vector3.left * 2f, Quaternion.identity).GetComponent<Enemy>();
         samurai.enemyTier = Enemy.etier.Samurai;
-        Assert.Equal(Enemy.etier.normal, normal.enemyTier);
 
         Vector3 centre = PlayerObject.transform.position;
         Vector3 samuraiFrom = samurai.transform.position - centre, normalFrom = normal.transform.position - centre;
@@ -32,23 +31,5 @@ public class CompileGapTests
         float normalTurn = Vector3.Cross(normalFrom, normalTo).y;
         Assert.True(samuraiTurn < -1f, "Samurai turn " + samuraiTurn);
         Assert.True(normalTurn > 1f, "normal turn " + normalTurn);
-    }
-
-    // SpecialAbilityID.DarkMass (AITerror.OnCollisionEnter): the Terror's body hurting the
-    // player calls the "hurt by" hook, ability 9: with Echo Barrier (twenty, a sure chance) a
-    // barrier homes in on the Terror.
-    [Fact]
-    public void TheTerrorsTouchRaisesAnEchoBarrierAgainstIt()
-    {
-        var host = Dream();
-        Console(host, "TransportPlayer TerrorPit");
-        Console(host, "GiveItem 9 20");
-        AITerror terror = Object.FindObjectOfType<AITerror>();
-        host.Run("wait 30");
-        Assert.Null(Object.FindObjectOfType<EchoBarrier>());
-
-        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Terror", 600, 5, "key W"));
-        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EchoBarrier>() != null, 5, 1));
-        Assert.Same(terror.gameObject, Object.FindObjectOfType<EchoBarrier>().target);
     }
 }

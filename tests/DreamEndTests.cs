@@ -18,13 +18,13 @@ public class DreamEndTests
     [Fact]
     public void TheTimerCountsDownAndCautionsAtThreeMinutes()
     {
-        var host = Dream(3);
+        var host = Dream();
         Text timer = GameHost.FindByName("TimerText").GetComponent<Text>();
         host.Run("wait 60");
         Assert.StartsWith("Waking up in 19:5", timer.text);
         Assert.Equal(Color.white, timer.color);
 
-        Dreamer.Console(host, "Timer Set 181");
+        Console(host, "Timer Set 181");
         Assert.Equal(Color.white, timer.color);
         string shown = host.Run("wait 70");
 
@@ -40,17 +40,17 @@ public class DreamEndTests
     [Fact]
     public void OutOfTimeTheViewWidensUntilThePlayerWakes()
     {
-        var host = Dream(3);
+        var host = Dream();
         Text timer = GameHost.FindByName("TimerText").GetComponent<Text>();
         Camera view = PlayerScript.cam.GetComponent<Camera>();
-        Dreamer.Console(host, "Timer Set 100");
+        Console(host, "Timer Set 100");
         host.Run("wait 2");
         Assert.Equal(Color.red, timer.color);
-        Dreamer.Console(host, "Timer Add 200");
+        Console(host, "Timer Add 200");
         host.Run("wait 2");
         Assert.Equal(Color.white, timer.color);
 
-        Dreamer.Console(host, "Timer Set 1");
+        Console(host, "Timer Set 1");
         string shown = host.Run("wait 70");
 
         Assert.Contains("Time to wake up...", shown);
@@ -64,14 +64,18 @@ public class DreamEndTests
     }
 
     // Job 34: falling off the labyrinth into the death trigger far below (the player is put just
-    // above it) kills the player: the end card tallies the dream (here one weapon found), saves
-    // the new high score, gives a tip and offers Real World, which wakes the player in the Town.
+    // above it) kills the player: once the tally is done (not before) the end card shows it (here
+    // one weapon found), saves the new high score, gives a tip and offers Restart, which dreams a
+    // new labyrinth unarmed. There a score no higher leaves the high score as it was, and Real
+    // World wakes the player in the Town unarmed.
     [Fact]
-    public void FallingOffTheLabyrinthEndsTheDreamWithATally()
+    public void FallingOffTheLabyrinthEndsTheDreamWithATallyAndRestartDreamsAgain()
     {
-        var host = Dream(3);
+        var host = Dream();
         PickUpARackWeapon(host);
         Put(new Vector3(200f, -285f, 200f));
+        host.Run("wait 120");
+        Assert.False(GameHost.FindByName("Buttons").activeInHierarchy);
 
         host.Run("wait " + TallyFrames);
 
@@ -86,32 +90,18 @@ public class DreamEndTests
         Assert.True(GameHost.FindByName("Restart").activeInHierarchy);
         Assert.False(GameHost.FindByName("Proceed").activeInHierarchy);
 
-        Assert.Contains("[Scene] Town", host.Run("click RealWorld"));
-        Assert.Equal(-1, WeaponDatabase.weaponIdEquipped);
-    }
-
-    // Job 34, the rules: Restart dreams a new labyrinth unarmed; a lower score leaves the high
-    // score as it was; the buttons only come once the tally is done.
-    [Fact]
-    public void RestartDreamsAgainAndALowerScoreKeepsTheHighScore()
-    {
-        var host = Dream(3);
-        PickUpARackWeapon(host);
-        Put(new Vector3(200f, -285f, 200f));
-        host.Run("wait 120");
-        Assert.False(GameHost.FindByName("Buttons").activeInHierarchy);
-        host.Run("wait " + TallyFrames);
-        Assert.Equal(75, PlayerPrefs.GetInt("PlayerHighScore", 0));
-
         Assert.Contains("[Scene] Dream", host.Run("click Restart"));
         Assert.Equal(-1, WeaponDatabase.weaponIdEquipped);
         host.Run("wait " + GrowFrames);
         Assert.True(GenerateMap.haltAllGeneration);
+        PickUpARackWeapon(host);
         Put(new Vector3(200f, -285f, 200f));
         host.Run("wait " + TallyFrames);
-
-        Assert.EndsWith("Total Score: 0", Shown("EndText"));
+        Assert.EndsWith("Total Score: 75", Shown("EndText"));
         Assert.Equal(75, PlayerPrefs.GetInt("PlayerHighScore", 0));
+
+        Assert.Contains("[Scene] Town", host.Run("click RealWorld"));
+        Assert.Equal(-1, WeaponDatabase.weaponIdEquipped);
     }
 
     // Job 34, the rules of a victory (the Terror's "nothing" taken, here given by the console):
@@ -120,9 +110,9 @@ public class DreamEndTests
     [Fact]
     public void AVictoryOffersProceedAndAConsoleRunSavesNoHighScore()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 0");
-        Dreamer.Console(host, "GiveItem 25 1");
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 25 1");
         host.Run("wait 240");
         Assert.NotEqual(States.dead, PlayerScript.state);
         host.Run("wait 40");

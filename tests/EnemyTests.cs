@@ -2,12 +2,13 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static EnemyKit;
+using static Dreamer;
 
-// The dream's enemies as the player meets them (jobs 20-24, 26, 27) and the player's blows on
-// them (job 28). The player wakes at the labyrinth's centre facing north; an enemy of the
-// dream's own tables is spawned on the piece to the south, the way the generator fills a piece,
-// and its own scripts run. The player's defense is 10, so a hit of attack A takes A - 5.
+// The dream's enemies as the player meets them (jobs 20-24, 27, and 36 their timed bombs and
+// eggs) and the player's blows on them (job 28). The player wakes at the labyrinth's centre
+// facing north; an enemy of the dream's own tables is spawned on the piece to the south, the way
+// the generator fills a piece, and its own scripts run. The player's defense is 10, so a hit of
+// attack A takes A - 5.
 public class EnemyTests
 {
     // Job 20: a slime hops toward the player and lobs slime balls; one hits him for its attack.
@@ -45,11 +46,11 @@ public class EnemyTests
         Put(fire.transform.position + Vector3.up * 3f);
         Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Red Wisp Fire", 30, 1));
         Assert.Equal(100 - (wisp.GetComponent<Enemy>().attack - 5), Health);
-        Assert.Equal(Effects.burned, PlayerObject.GetComponent<Player>().status);
+        Assert.Equal(Effects.burned, PlayerScript.status);
     }
 
-    // Job 22: an arachnid walks at the player, lays an egg that hatches into another arachnid,
-    // and leaps at him.
+    // Jobs 22 and 36: an arachnid walks at the player, lays an egg that hatches into another
+    // arachnid (one egg fewer to lay), and leaps at him.
     [Fact]
     public void ArachnidLaysAnEggThatHatchesAndLeapsAtThePlayer()
     {
@@ -87,56 +88,44 @@ public class EnemyTests
         Assert.Equal(before - (attack - 5), Health);
     }
 
-    // Job 24: E on a chest that rolled a mimic startles it: it flees, throws timed bombs of its
-    // attack that burst, and after 8 s of flight settles back into a chest.
+    // Jobs 24 and 36: E on a chest that rolled a mimic startles it: it flees and throws timed
+    // bombs of its attack (and drops nothing); after its ticks a bomb bursts, and the blast hurts
+    // the player beside it once, for the attack less half his defense. After 8 s of flight the
+    // mimic settles back into a chest.
     [Fact]
     public void OpeningAMimicStartlesItIntoFleeingAndBombing()
     {
         var host = Dream();
-        GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, new Vector3(0f, 1f, 3f), Quaternion.identity);
+        Vector3 was = new Vector3(0f, 1f, 3f);
+        GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, was, Quaternion.identity);
+        int attack = mimic.GetComponent<Enemy>().attack;
         host.Run("wait 2");
         Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y 2 3"));
 
         host.Run("key E");
         Assert.Equal("Enemy", mimic.name);
         Assert.True(RunUntil(host, () => Object.FindObjectOfType<TimedEvent>() != null, 300));
-        ColliderEffects bomb = Object.FindObjectOfType<TimedEvent>().GetComponent<ColliderEffects>();
-        Assert.Equal(mimic.GetComponent<Enemy>().attack, bomb.damage);
-        Assert.Equal("enemy", bomb.chainString);
-        Assert.True(RunUntil(host, () => GameHost.FindByName("BombExplosion(Clone)") != null, 300, 1));
-        Assert.NotEqual(new Vector3(0f, 1f, 3f), mimic.transform.position);
+        GameObject bomb = Object.FindObjectOfType<TimedEvent>().gameObject;
+        Assert.Equal(attack, bomb.GetComponent<ColliderEffects>().damage);
+        Assert.Equal("enemy", bomb.GetComponent<ColliderEffects>().chainString);
+        Assert.True(RunUntil(host, () => bomb.transform.position.y > 3f, 60, 1));
+        Assert.True(RunUntil(host, () => bomb.GetComponent<Rigidbody>().velocity.magnitude < 0.5f && bomb.transform.position.y < 2f, 120, 1));
+        Vector3 at = bomb.transform.position;
+        Put(at + new Vector3(2f, Standing - 0.5f, 0f));
+
+        Assert.True(RunUntil(host, () => GameHost.FindByName("BombExplosion(Clone)") != null, 150, 1));
+        GameObject blast = GameHost.FindByName("BombExplosion(Clone)");
+        Assert.True((blast.transform.position - at).magnitude < 0.5f);
+        Assert.Equal(attack, blast.GetComponent<ColliderEffects>().damage);
+        host.Run("wait 5");
+        Assert.True(bomb == null);
+        Assert.Equal(100 - (attack - 5), Health);
+        host.Run("wait 10");
+        Assert.Equal(100 - (attack - 5), Health);
+        Assert.NotEqual(was, mimic.transform.position);
+        Assert.DoesNotContain(Named("Item"), i => (i.transform.position - was).magnitude < 4f);
 
         Assert.True(RunUntil(host, () => mimic.name == "Treasure", 600));
-    }
-
-    // Job 26: the fifth engraving wakes the Shadow Beast 4 below its piece; it shrinks, travels
-    // under the floor hauling pieces out of its way, regrows and attacks: its eye laser hurts
-    // and curses the player it reaches (the curse shows on the status overlay).
-    [Fact]
-    public void FifthEngravingWakesTheShadowBeastWhoseLaserCursesThePlayer()
-    {
-        var host = Dream(1);
-        // What E on a marking does (Player.Interact).
-        for (int i = 0; i < 4; i++) Map.engravementList[i].GetComponent<WallEngravement>().ActivateMark(true, true);
-        Assert.Null(Object.FindObjectOfType<AIShadowBeast>());
-
-        GameObject fifth = Map.engravementList[4];
-        fifth.GetComponent<WallEngravement>().ActivateMark(true, true);
-        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
-        Assert.Equal(fifth.transform.parent.parent.position + Vector3.down * 4f, beast.transform.position);
-        Assert.All(Map.engravementList, g => Assert.True(g.GetComponent<WallEngravement>().activated));
-
-        Vector3 woke = beast.transform.position;
-        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<Haul>().Length > 0, 900));
-        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EyeLaser>() != null, 1200));
-        Assert.NotEqual(woke, beast.transform.position);
-
-        // The player steps into the beast's piece, before its eye.
-        Put(beast.transform.position + new Vector3(0f, 5.4f, 0f) + beast.transform.GetChild(0).forward * 4f);
-        Assert.Equal(Effects.normal, PlayerObject.GetComponent<Player>().status);
-        Assert.True(RunUntil(host, () => PlayerObject.GetComponent<Player>().status == Effects.shadowed, 120, 1));
-        Assert.True(Health <= 100 - (beast.GetComponent<Enemy>().attack - 5));
-        Assert.True(PlayerObject.transform.Find("PlayerCam").Find("StatusOverlay").gameObject.activeSelf);
     }
 
     // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open);
@@ -172,6 +161,8 @@ public class EnemyTests
         ItemValues drop = Object.FindObjectsOfType<ItemValues>().Single(i => i.ItemID == 25);
         Assert.Equal(0f, GameHost.FindByName("FleshFloor").GetComponent<SpecialEffectWhileStanding>().damage);
 
+        // The player comes to rest before he reaches for it.
+        host.Run("wait 30");
         LookAt(host, drop.transform.position);
         Assert.Equal("'E' to interact with Item", GameHost.FindByName("InteractText").GetComponent<Text>().text);
         host.Run("key E");
@@ -186,29 +177,22 @@ public class EnemyTests
         Assert.True(stats.endCard.transform.Find("ButtonsWin").gameObject.activeSelf);
     }
 
-    // Job 28: a sword blow takes the weapon's damage plus the player's attack, less the
-    // slime's defense; the Ember Blade's blow sets it burning, the burn finishes it, it shrinks
-    // away and counts as the player's kill of a normal foe.
+    // Job 28: the Ember Blade's blow takes its damage plus the player's attack, less the slime's
+    // defense, and sets it burning; the burn finishes it, it shrinks away and counts as the
+    // player's kill of a normal foe.
     [Fact]
-    public void SwordBlowsAndTheEmberBladesBurnKillASlimeForTheKillCount()
+    public void TheEmberBladesBurnKillsASlimeForTheKillCount()
     {
         var host = Dream();
-        Console(host, "GiveWeapon 0");
+        Console(host, "GiveWeapon 4");
         AISlime slime = Meet<AISlime>(host, Prefab<AISlime>());
         Enemy enemy = slime.GetComponent<Enemy>();
         Assert.True(RunUntil(host, () => Vector3.Distance(slime.transform.position, PlayerObject.transform.position) < 3f, 900, 15));
 
         LookAt(host, slime.transform.position);
-        host.Run("key Mouse0 3");
-        host.Run("wait 30");
-        Assert.Equal(60 - (10 + 10 - enemy.defense), enemy.health);
-        Assert.Equal(Enemy.StatusEffect.normal, enemy.status);
-
-        Console(host, "GiveWeapon 4");
-        LookAt(host, slime.transform.position);
         host.Run("key Mouse0 1");
         Assert.True(RunUntil(host, () => enemy.status == Enemy.StatusEffect.burned, 30, 1));
-        Assert.Equal(60 - (10 + 10 - enemy.defense) - (11 + 10 - enemy.defense), enemy.health);
+        Assert.Equal(60 - (11 + 10 - enemy.defense), enemy.health);
         Assert.True(enemy.transform.Find("EnemyBurningEffect(Clone)") != null);
         Assert.True(RunUntil(host, () => enemy.health <= 0, 30, 1));
         Assert.Equal(0, DreamStatistics.enemiesKilledNormal);

@@ -1,15 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Dreamer;
 
-// Jobs 12, 14, 15 and 16 in the Town (scene 1), with items placed the way the game drops them
-// (MainControl.item, renamed "Item") or given by ItemDatabase.AddItemToPlayer. The player starts
-// at (0, 1, 0) facing +z with the camera at y = 2.
+// Jobs 12, 14, 15 and 16 in the Town (scene 1; a weapon's inspect box in the dream), with items
+// placed the way the game drops them (MainControl.item, renamed "Item") or given by
+// ItemDatabase.AddItemToPlayer. The player starts at (0, 1, 0) facing +z with the camera at y = 2.
 public class InventoryTests
 {
     const int Boots = 14, MagicalLamp = 28;
-
-    static string Shown(string name) { return GameHost.FindByName(name).GetComponent<Text>().text; }
 
     static GameObject DropItem(int id, Vector3 at)
     {
@@ -43,18 +42,16 @@ public class InventoryTests
         Assert.False(inspect.GetBool("Interact"));
     }
 
-    // Job 12, the weapon branch: with a sword equipped, the inspect box of a hammer on the ground
-    // marks each of its stats lime where higher and red where lower, and the prompt offers a swap.
+    // Job 12, the weapon branch: with a sword equipped, the inspect box of a hammer's pickup (the
+    // dream's own, from its weapon rack) marks each of its stats lime where higher and red where
+    // lower, and the prompt offers a swap.
     [Fact]
     public void InspectBoxComparesAWeaponWithTheEquippedOne()
     {
-        var host = new GameHost(1);
-        host.Start(1);
-        GameHost.FindByName("Weapon Placement").GetComponent<WeaponDatabase>().AssignNewWeapon(0);
-        GameObject hammer = new GameObject();
-        hammer.transform.position = new Vector3(0f, 2f, 3f);
-        hammer.AddComponent<BoxCollider>();
-        hammer.AddComponent<WeaponValues>().weaponID = 1;
+        var host = Dream();
+        Console(host, "GiveWeapon 0");
+        GameObject hammer = Map.weaponSpawn.GetComponent<WeaponRack>().tierOneWeapons[1];
+        Object.Instantiate(hammer, PlayerScript.cam.transform.position + Vector3.forward * 3f, Quaternion.identity);
 
         host.Run("wait 2");
 
@@ -62,8 +59,6 @@ public class InventoryTests
         Assert.Equal("Iron Hammer", Shown("Inspect Name"));
         Assert.Equal("Type: Hammer\n\nCombo: <color=red>2</color>\nDamage: <color=lime>18</color>\n"
             + "Knockback: <color=lime>25</color>\nReach: <color=red>5</color>", Shown("Inspect Description"));
-        // The equipped id is a static that no scene start clears.
-        GameHost.FindByName("Weapon Placement").GetComponent<WeaponDatabase>().AssignNewWeapon(-1);
     }
 
     // Job 14: E on an item puts it in the first box with "x1", shows the notification, applies its

@@ -4,7 +4,8 @@ using Xunit;
 using static Dreamer;
 
 // The dream labyrinth (scene 2) and what fills it: job 9 generation and the "Falling asleep"
-// caption, 11 ladders, 13 chests, 17 weapon racks, 31 wall engravings, 32 the altar core.
+// caption, 11 ladders, 13 chests, 17 weapon racks, 31 wall engravings and 26 the Shadow Beast
+// they wake, 32 the altar core.
 public class LabyrinthTests
 {
     // Job 9: the caption shows while the labyrinth grows; once it halts the caption goes and the
@@ -41,7 +42,7 @@ public class LabyrinthTests
     [Fact]
     public void WalkingIntoALadderClimbsIt()
     {
-        var host = Dream(3);
+        var host = Dream();
         Transform ladder = Named("Ladder")[0].transform;
         Face(host, ladder.position, ladder.forward, 1.7f, ladder.position.y - Standing);
         host.Run("wait 1");
@@ -63,7 +64,7 @@ public class LabyrinthTests
     [Fact]
     public void OpeningAChestDropsAnItemOfItsTier()
     {
-        var host = Dream(3);
+        var host = Dream();
         TreasureChest chest = Object.FindObjectsOfType<TreasureChest>()
             .Where(c => Mathf.Abs(c.transform.position.y - 1f) < 0.01f)
             .OrderBy(c => c.transform.position.magnitude).First();
@@ -87,7 +88,7 @@ public class LabyrinthTests
     [Fact]
     public void PickingUpARackWeaponEquipsIt()
     {
-        var host = Dream(3);
+        var host = Dream();
         WeaponValues pickup = Object.FindObjectsOfType<WeaponValues>()[0];
         int id = pickup.weaponID;
         Transform cell = pickup.transform.parent.parent.parent;
@@ -109,7 +110,7 @@ public class LabyrinthTests
     [Fact]
     public void ExaminingAnEngravingMakesTheLabyrinthTremble()
     {
-        var host = Dream(3);
+        var host = Dream();
         Transform mark = Map.engravementList[0].transform;
 
         Assert.Contains("'E' to examine the marking", Face(host, mark.position, -mark.forward, 3f, mark.parent.parent.position.y));
@@ -126,7 +127,7 @@ public class LabyrinthTests
     [Fact]
     public void TakingTheAltarCoreDisturbsTheLabyrinth()
     {
-        var host = Dream(3);
+        var host = Dream();
         GameObject altar = GameHost.FindByName("Altar");
         GameObject core = Named("Item").Single(i => (i.transform.position - altar.transform.position).magnitude < 4f);
         int id = core.GetComponent<ItemValues>().ItemID;
@@ -193,7 +194,7 @@ public class LabyrinthTests
             && p.GetComponent<GeneratedPieceData>().respectiveCeiling == null);
         int chests = Object.FindObjectsOfType<TreasureChest>().Length;
 
-        Dreamer.Console(host, "RespawnTreasures");
+        Console(host, "RespawnTreasures");
 
         TreasureChest[] after = Object.FindObjectsOfType<TreasureChest>();
         Assert.True(after.Length > chests);
@@ -207,7 +208,7 @@ public class LabyrinthTests
     [Fact]
     public void OnALadderTheViewIsHeldAndSpaceLeapsOff()
     {
-        var host = Dream(3);
+        var host = Dream();
         Transform ladder = Named("Ladder")[0].transform;
         Face(host, ladder.position, ladder.forward, 1.7f, ladder.position.y - Standing);
         host.Run("wait 1");
@@ -235,7 +236,7 @@ public class LabyrinthTests
     [Fact]
     public void ClimbingPastTheTopStepsOutOntoTheFloor()
     {
-        var host = Dream(3);
+        var host = Dream();
         Transform ladder = Named("Ladder")[0].transform;
         float top = ladder.position.y + ladder.localScale.y / 2f;
         Face(host, ladder.position + Vector3.up * (top - 4f - ladder.position.y), ladder.forward, 1.7f, top - 4f - Standing);
@@ -251,10 +252,9 @@ public class LabyrinthTests
     }
 
     // Job 13, the rules: a chest's colour and drop follow its distance over the map size (grey
-    // common, red uncommon, blue rare, yellow unique), never an item kept out of chests; a mimic
-    // answers E by waking, named "Enemy", and drops nothing.
+    // common, red uncommon, blue rare, yellow unique), never an item kept out of chests.
     [Fact]
-    public void ChestTiersFollowDistanceAndAMimicWakesInsteadOfOpening()
+    public void ChestTiersFollowDistance()
     {
         var host = Dream(7);
         ItemDatabase idb = Object.FindObjectOfType<ItemDatabase>();
@@ -276,18 +276,6 @@ public class LabyrinthTests
         int id = Named("Item").Single(i => (i.transform.position - far.transform.position).magnitude < 3.5f).GetComponent<ItemValues>().ItemID;
         Assert.Contains(idb.itemsRare.Concat(idb.itemsUnique), item => item.itemid == id);
         Assert.DoesNotContain(id, far.NoFindItemList);
-
-        AIMimic mimic = Object.FindObjectsOfType<AIMimic>().Where(m => Mathf.Abs(m.transform.position.y - 1f) < 0.1f)
-            .OrderBy(m => m.transform.position.magnitude).First();
-        Vector3 was = mimic.transform.position;
-        Assert.Equal("Treasure", mimic.name);
-        Face(host, was, Vector3.forward, 3f, 0f, 20f);
-        Assert.Equal("'E' to open Treasure", Shown("InteractText"));
-        host.Run("key E");
-        Assert.Equal("Enemy", mimic.name);
-        host.Run("wait 30");
-        Assert.DoesNotContain(Named("Item"), i => (i.transform.position - was).magnitude < 4f);
-        Assert.True((mimic.transform.position - was).magnitude > 1f);
     }
 
     // Job 17, the rules: a rack far out (0.825 of the map size or more) holds a tier-two weapon,
@@ -335,11 +323,13 @@ public class LabyrinthTests
     // Job 31, the rules: the first four engravings only make the labyrinth tremble; the fifth
     // wakes the Shadow Beast 4 below the piece its wall stands on and lights the sixth silently;
     // a lit engraving is offered no more. (Each one shakes the view for some 40 frames, which
-    // a player waits out before aiming at the next.)
+    // a player waits out before aiming at the next.) Job 26: the beast shrinks, travels under the
+    // floor hauling pieces out of its way, regrows and attacks: its eye laser hurts and curses
+    // the player it reaches (the curse shows on the status overlay).
     [Fact]
-    public void TheFifthEngravingWakesTheShadowBeastAndLightsTheRest()
+    public void TheFifthEngravingWakesTheShadowBeastWhoseLaserCursesThePlayer()
     {
-        var host = Dream(3);
+        var host = Dream();
         var marks = Map.engravementList.Select(m => m.transform).ToList();
         for (int i = 0; i < 4; i++)
             Assert.Contains("The labyrinth trembles.", Examine(host, marks[i]));
@@ -349,13 +339,25 @@ public class LabyrinthTests
 
         Assert.Contains("A creature has awoken.", shown);
         AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
+        Vector3 woke = beast.transform.position;
         Vector3 under = marks[4].parent.parent.position - Vector3.up * 4f;
-        Assert.Equal(under.x, beast.transform.position.x, 1);
-        Assert.Equal(under.z, beast.transform.position.z, 1);
+        Assert.Equal(under.x, woke.x, 1);
+        Assert.Equal(under.y, woke.y, 1);
+        Assert.Equal(under.z, woke.z, 1);
         Assert.True(marks[5].GetComponent<WallEngravement>().activated);
         Assert.Equal(6, Map.activatedEngravements);
         Face(host, marks[0].position, -marks[0].forward, 3f, marks[0].parent.parent.position.y);
         Assert.Equal("", Shown("InteractText"));
+
+        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<Haul>().Length > 0, 900));
+        Assert.True(RunUntil(host, () => Object.FindObjectOfType<EyeLaser>() != null, 1200));
+        Assert.NotEqual(woke, beast.transform.position);
+        // The player steps into the beast's piece, before its eye.
+        Put(beast.transform.position + new Vector3(0f, 5.4f, 0f) + beast.transform.GetChild(0).forward * 4f);
+        Assert.Equal(Effects.normal, PlayerScript.status);
+        Assert.True(RunUntil(host, () => PlayerScript.status == Effects.shadowed, 120, 1));
+        Assert.True(Health <= 100 - (beast.GetComponent<Enemy>().attack - 5));
+        Assert.True(PlayerObject.transform.Find("PlayerCam").Find("StatusOverlay").gameObject.activeSelf);
     }
 
     static string Examine(GameHost host, Transform mark)

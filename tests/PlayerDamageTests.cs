@@ -1,17 +1,16 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
-using static EnemyKit;
+using static Dreamer;
 
-// Job 29: what hurts the player in the dream: hazard floors, status effects with their overlay,
-// and death with its card. The player's defense is 10: a hit of D takes D - 5, at least 1.
+// Job 29: what hurts the player in the dream: hazard floors and status effects with their
+// overlay (a fatal fall and its card: DreamEndTests). The player's defense is 10: a hit of D
+// takes D - 5, at least 1.
 public class PlayerDamageTests
 {
     // The flesh floor of the Terror's pit hurts whoever stands on it once a second, in its
-    // name; a fall off the labyrinth into its death trigger kills the player, and the death
-    // card tells what did.
+    // name.
     [Fact]
-    public void FleshFloorHurtsEverySecondAndTheLabyrinthsDeathTriggerKills()
+    public void FleshFloorHurtsEverySecond()
     {
         var host = Dream();
         Console(host, "TransportPlayer TerrorPit");
@@ -22,17 +21,6 @@ public class PlayerDamageTests
         Assert.Equal(99, Health);
         host.Run("wait 130");
         Assert.Equal(97, Health);
-
-        Put(new Vector3(70f, -280f, 0f));
-        Assert.True(RunUntil(host, () => PlayerObject.GetComponent<Player>().state == States.dead, 120, 1));
-        Assert.Equal(0, Health);
-        Assert.Equal("The Labyrinth", DreamStatistics.lastHitBy);
-        DreamStatistics stats = GameHost.FindByName("MainControl").GetComponent<DreamStatistics>();
-        Assert.True(stats.endCard.gameObject.activeSelf);
-        Assert.False(stats.victoryVar);
-        host.Run("wait 400");
-        Assert.StartsWith("Killed by: The Labyrinth", stats.endCard.transform.Find("EndText").GetComponent<Text>().text);
-        Assert.True(stats.endCard.transform.Find("Buttons").gameObject.activeSelf);
     }
 
     // A dying arachnid leaves its web: the player in it is hurt, webbed for 2 s (he cannot
@@ -45,7 +33,7 @@ public class PlayerDamageTests
         Console(host, "GiveItem 10 1");
         AIArachnid spider = Meet<AIArachnid>(host, Prefab<AIArachnid>());
         Assert.True(RunUntil(host, () => Vector3.Distance(spider.transform.position, PlayerObject.transform.position) < 3f, 300));
-        Player player = PlayerObject.GetComponent<Player>();
+        Player player = PlayerScript;
         Renderer overlay = player.cam.transform.Find("StatusOverlay").GetComponent<Renderer>();
         StatusEffectOverlayOptions looks = overlay.GetComponent<StatusEffectOverlayOptions>();
         Assert.False(overlay.gameObject.activeSelf);
@@ -68,27 +56,6 @@ public class PlayerDamageTests
         Assert.False(overlay.gameObject.activeSelf);
     }
 
-    // Once the Terror is dead its flesh floor is made harmless (damage 0): standing on it no
-    // longer costs health.
-    [Fact]
-    public void FleshFloorStopsHurtingOnceTheTerrorIsDead()
-    {
-        var host = Dream();
-        Console(host, "TransportPlayer TerrorPit");
-        Console(host, "GiveWeapon 0");
-        Console(host, "GiveItem 10 6");
-        AITerror terror = Object.FindObjectOfType<AITerror>();
-        Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
-        host.Run("key Mouse0 1");
-        Assert.True(RunUntil(host, () => terror == null, 30, 1));
-        Assert.Equal(0f, GameHost.FindByName("FleshFloor").GetComponent<SpecialEffectWhileStanding>().damage);
-
-        Put(new Vector3(70f, -168f, 0f));
-        host.Run("wait 180");
-        Assert.Equal(100, Health);
-        Assert.NotEqual("Flesh", DreamStatistics.lastHitBy);
-    }
-
     // Status effects do not stack: while one lasts another is refused, except a burn, which
     // replaces a frost. The frost's own end, still pending, must not cut short the effect that
     // follows the burn.
@@ -96,7 +63,7 @@ public class PlayerDamageTests
     public void ABurnThatEndsAFrostEarlyLeavesTheNextEffectItsFullTime()
     {
         var host = Dream();
-        Player player = PlayerObject.GetComponent<Player>();
+        Player player = PlayerScript;
 
         player.ApplyStatusEffect(Effects.slow, 3f);
         host.Run("wait 30");

@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static EnemyKit;
+using static Dreamer;
 
 // Job 38: the small visual helpers as the dream uses them. In the Terror's pit: the acid flesh
 // scrolls (textureManipulation), the walls redden and the pit's particles start once the Terror
@@ -81,12 +81,12 @@ public class VisualTests
         Assert.True(RunUntil(host, () => wisp.transform.forward.x > 0.3f, 60, 1));
         Assert.True(Vector3.Distance(wisp.transform.Find("Flame").forward, Vector3.up) < 0.001f);
 
-        Transform ladder = Dreamer.Named("Ladder")[0].transform;
+        Transform ladder = Named("Ladder")[0].transform;
         Light weaponLight = GameHost.FindByName("Weapon Light").GetComponent<Light>();
         Assert.True(weaponLight.enabled);
-        Dreamer.Face(host, ladder.position, ladder.forward, 1.7f, ladder.position.y - Dreamer.Standing);
+        Face(host, ladder.position, ladder.forward, 1.7f, ladder.position.y - Standing);
         host.Run("wait 5");
-        Assert.Equal(States.climbing, PlayerObject.GetComponent<Player>().state);
+        Assert.Equal(States.climbing, PlayerScript.state);
         Assert.False(weaponLight.enabled);
     }
 }
