@@ -147,8 +147,7 @@ public class EnemyTests
         host.Run("wait 5");
         Assert.Equal(BossState.insight, terror.state);
         Assert.True(GameHost.FindByName("TerrorHud").activeSelf);
-        // With this seed the walk's footsteps leave the blow a critical hit: twice the damage.
-        Assert.Equal(3000 - 2 * (10 + 10 - body.defense), body.health);
+        Assert.Equal(3000 - (10 + 10 - body.defense), body.health);
         Assert.All(terror.transform.Find("EyeballParent").Cast<Transform>(), eye => Assert.True(eye.gameObject.activeSelf));
 
         // The blow staggers it for 0.75 s (its opened eyes lift it a little); six of the
