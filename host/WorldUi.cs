@@ -146,6 +146,8 @@ public static partial class World
         Label("SubTextLabel", subText.transform, "", 0, 0, 900, 60);
 
         GameObject go = Obj("UIManager");
+        // MenuCreation's Update fills the bound actions that the other scripts read in theirs.
+        Engine.updateFirst.Add(typeof(MenuCreation));
         MenuCreation mc = go.AddComponent<MenuCreation>();
         mc.buttonTextObject = ButtonPrefab("MenuButton", 680, "Text");
         mc.buttonTextObject.GetComponent<Image>().color = new Color(1, 1, 1, 0);

@@ -195,6 +195,7 @@ public class ControlsTests
         Text sub = GameHost.FindByName("SubTextLabel").GetComponent<Text>();
         Assert.Equal("Continue the nightmare", sub.text);
 
+        host.Run("wait 1");
         host.Run("axis Vertical -0.8 10");
         Assert.Equal("Edit default game settings.", sub.text);
         Assert.Equal(Color.red, GameHost.FindByName("PauseMenu").transform.Find("Options/Text").GetComponent<Text>().color);

@@ -60,6 +60,9 @@ namespace UnityEngine
 
         // ---------------- host-facing ----------------
 
+        // Script types whose Update runs before every other script's (Unity's Script Execution Order).
+        public static readonly HashSet<Type> updateFirst = new HashSet<Type>();
+
         // One frame of 1/60 s, in Unity's order (see the contract).
         public static void Frame()
         {
@@ -221,7 +224,7 @@ namespace UnityEngine
             if (mb.awoken || mb.destroyed) return;
             mb.awoken = true;
             MethodInfo[] m = mb.info.methods;
-            if (m[ScriptInfo.Update] != null) updates.Add(mb);
+            if (m[ScriptInfo.Update] != null) updates.Insert(updateFirst.Contains(mb.GetType()) ? 0 : updates.Count, mb);
             if (m[ScriptInfo.LateUpdate] != null) lateUpdates.Add(mb);
             if (m[ScriptInfo.FixedUpdate] != null) fixedUpdates.Add(mb);
             if (m[ScriptInfo.OnGUI] != null) onGUIs.Add(mb);
