@@ -362,7 +362,7 @@ public class MainControl : MonoBehaviour
 		//Close and Open Inventory Section
 		if (!inConversation && GenerateMap.haltAllGeneration && player.state != States.dead) // Just to see if the player is in overworld
 		{
-			if (Input.GetKeyDown(KeyCode.Q) || Input.GetKeyDown(KeyCode.Joystick1Button1))
+			if (MenuCreation.controlDictionary["Equipment"])
 			{
 				if (!pauseOpen && !toggleStats && !consoleOpen)
 				{
@@ -506,7 +506,7 @@ public class MainControl : MonoBehaviour
 		// 'View Stat Box' section
 		hudReversed.SetActive(hud.activeSelf);
 		HandleWeaponBoxDetail();
-		bool viewStatsKey = Input.GetKeyDown(KeyCode.Tab) || Input.GetKeyDown(KeyCode.JoystickButton6);
+		bool viewStatsKey = MenuCreation.controlDictionary["Stats Overview"];
 		if (viewStatsKey && !pauseOpen && !inventoryOpen && player.state != States.dead && !inConversation && !consoleOpen)
 		{
 			toggleStats = !toggleStats;

@@ -960,7 +960,7 @@ public class MenuCreation : MonoBehaviour
                         if (Input.GetAxis(correctedName) > expectedValue)
                         {
                             controlDictionary[obj.name] = true;
-                            controlDictionaryAxisValues[obj.name] = Input.GetAxis(correctedName);
+                            controlDictionaryAxisValues[obj.name] = Mathf.Abs(Input.GetAxis(correctedName));
                         }
                     }
                     else
@@ -969,7 +969,7 @@ public class MenuCreation : MonoBehaviour
                         if (Input.GetAxis(correctedName) < -(expectedValue))
                         {
                             controlDictionary[obj.name] = true;
-                            controlDictionaryAxisValues[obj.name] = Input.GetAxis(correctedName);
+                            controlDictionaryAxisValues[obj.name] = Mathf.Abs(Input.GetAxis(correctedName));
                         }
                     }
                 }
@@ -1000,6 +1000,8 @@ public class MenuCreation : MonoBehaviour
                         controlDictionary[obj.name] = (Input.GetKey(kbKey[obj.name]) || Input.GetKey(kbKeyAlt[obj.name]));
                         break;
                 }
+                // A pressed key counts as a full 1; an axis binding below replaces it with its size.
+                controlDictionaryAxisValues[obj.name] = controlDictionary[obj.name] ? 1f : 0f;
             }
         }
 

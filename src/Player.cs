@@ -341,8 +341,8 @@ public class Player : MonoBehaviour
 
     void Movement()
     {
-        horVal = Input.GetAxis("Horizontal");
-        verVal = Input.GetAxis("Vertical");
+        horVal = MenuCreation.controlDictionaryAxisValues["Right"] - MenuCreation.controlDictionaryAxisValues["Left"];
+        verVal = MenuCreation.controlDictionaryAxisValues["Forward"] - MenuCreation.controlDictionaryAxisValues["Down"];
         // While item 31 is held, input is replaced by full forward movement and a short shake. The
         // 0.1 decrement makes that shake die out within a frame or two.
         if (PlayerSpecialAbilities.CheckItem(31))
@@ -403,9 +403,9 @@ public class Player : MonoBehaviour
         {
             frontMovement = cam.transform.forward * verVal;
             sideMovement = cam.transform.right * horVal;
-            // In god mode Space and LeftControl fly straight up and down, independent of where the
-            // camera faces.
-            if (Input.GetKey(KeyCode.Space))
+            // In god mode the Jump key and LeftControl fly straight up and down, independent of
+            // where the camera faces.
+            if (Input.GetKey(MenuCreation.kbKey["Jump"]))
             {
                 tf.position += Vector3.up * curSpeed * Time.deltaTime;
             }
@@ -433,7 +433,7 @@ public class Player : MonoBehaviour
         // With a jumpHeightMultiplier of 1.2 a ground jump adds 18 units of upward velocity
         // change, and a midair jump adds 1.25 times that, 22.5.
         float jumpMultiplier = 15 * stats.jumpHeightMultiplier;
-        bool isJumping = Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Joystick1Button3);
+        bool isJumping = MenuCreation.controlDictionary["Jump"];
         if (isGrounded)
         {
             // Midair jumps are refilled on every frame the player is grounded.
@@ -506,9 +506,9 @@ public class Player : MonoBehaviour
 
         if (state != States.dead)
         {
-            // Mouse and gamepad stick axes are added together, so both can steer at once.
-            mouseXInput = Input.GetAxisRaw("Mouse X") + Input.GetAxisRaw("Axis4");
-            mouseYInput = Input.GetAxisRaw("Mouse Y") + Input.GetAxisRaw("Axis5");
+            // Each direction's value comes from its bindings in the Controls menu.
+            mouseXInput = MenuCreation.controlDictionaryAxisValues["Camera Right"] - MenuCreation.controlDictionaryAxisValues["Camera Left"];
+            mouseYInput = MenuCreation.controlDictionaryAxisValues["Camera Up"] - MenuCreation.controlDictionaryAxisValues["Camera Down"];
         }
 
         // camSpeedMultiplier is reset to 1 each frame and lowered to 0.33 while webbed.
@@ -685,8 +685,8 @@ public class Player : MonoBehaviour
     }
     void Interact(RaycastHit hit)
     {
-        // Both the E key and gamepad button 0 interact, whatever the shown prompt letter.
-        bool pressInteract = Input.GetKeyDown(KeyCode.E) || Input.GetKeyDown(KeyCode.JoystickButton0);
+        // The Interact binding interacts, whatever the shown prompt letter.
+        bool pressInteract = MenuCreation.controlDictionary["Interact"];
         GameObject mc = GameObject.Find("MainControl");
         var mco = mc.GetComponent<MainControl>();
         // No interaction is possible during a conversation or while the pause menu is shown, and
@@ -1121,7 +1121,7 @@ public class Player : MonoBehaviour
                 rb.isKinematic = true;
                 // Climbing speed is curSpeed / 1.5, along the body's up axis. Jumping is called
                 // here as well so a jump can leave the ladder.
-                verVal = Input.GetAxis("Vertical");
+                verVal = MenuCreation.controlDictionaryAxisValues["Forward"] - MenuCreation.controlDictionaryAxisValues["Down"];
                 if (verVal != 0)
                 {
                     tf.position += tf.up * verVal * Time.deltaTime * curSpeed / 1.5F;

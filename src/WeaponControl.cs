@@ -112,7 +112,7 @@ public class WeaponControl : MonoBehaviour {
 		float i = animStateInfo.normalizedTime;
 		bool o = animStateInfo.IsTag ("Idle");
 		bool y = animator.IsInTransition (0);
-        bool u = Input.GetMouseButton(0) || Input.GetAxis("RightTrigger") > 0.5f;
+        bool u = MenuCreation.controlDictionary["Primary Attack"];
 
 		animator.SetBool ("PlayerMoving", player.isMoving);
 

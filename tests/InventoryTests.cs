@@ -86,6 +86,7 @@ public class InventoryTests
         Assert.Equal("-Items-\n(0%)\n(0%)\n(0%)\n(5%)\n(0%)", Shown("Text Percents"));
         Assert.Equal(1, DreamStatistics.itemsFound);
         host.Run("key W 30");
+        host.Run("wait 1");
         Assert.Equal(6.3f, GameHost.FindByName("Player").transform.position.z, 1);
     }
 

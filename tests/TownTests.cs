@@ -210,6 +210,7 @@ public class TownTests
         host.Run("axis Mouse_X 9 4");
         Assert.Equal(90f, player.transform.eulerAngles.y, 1);
         host.Run("key W 30");
+        host.Run("wait 1");
         Assert.Equal(6f, player.transform.position.x, 1);
         Assert.Equal(0f, player.transform.position.z, 1);
         host.Run("axis Mouse_Y 4 2");
