@@ -175,13 +175,6 @@ public class MenuCreation : MonoBehaviour
         NewButton(menuButton.menuOccupy.supportDevelopment, "Paypal", "One time donation of any amount", menuButton.buttonTypes.singleAction, 0);
         #endregion
 
-        #region Control Revert
-        // Reverting right after the buttons are built sets the static maps and the slot labels to
-        // the defaults.
-        RevertDefaultKeys(menuButton.menuOccupy.controls);
-        RevertDefaultKeys(menuButton.menuOccupy.controls2);
-        #endregion
-
         // Build index 0 is the title scene: the menu opens there at once. In other scenes the
         // pause menu is built and then hidden, which also locks the cursor.
         if (SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0))
@@ -410,15 +403,12 @@ public class MenuCreation : MonoBehaviour
                 {
                     GameObject keybindingBoxInst = Instantiate(keybindingBoxObject, buttonTextInst.transform.position, Quaternion.identity, buttonTextInst.transform);
                     // The alternate slot (i = 1) is offset by 0.25 world units, not by a local
-                    // offset. Both slots start with the primary key's label; RevertDefaultKeys
-                    // later corrects the labels.
+                    // offset. The labels are set from the static maps below.
                     keybindingBoxInst.transform.position = new Vector3(keybindingBoxInst.transform.position.x + xDisplacement + .25f * i, keybindingBoxInst.transform.position.y, keybindingBoxInst.transform.position.z);
                     keybindingBoxInst.name = "Keybind" + buttonTextInst.name;
 
                     if (i == 1)
                         keybindingBoxInst.name += "AltControlBinding";
-
-                   keybindingBoxInst.transform.GetChild(0).GetComponent<Text>().text = FormatKeyCodeName(defaultKey);
                 }
 
                 bv.defaultKey = defaultKey;
@@ -431,8 +421,7 @@ public class MenuCreation : MonoBehaviour
                 {
                     // ContainsKey stops the add from throwing when the static maps already hold
                     // this action, since the static maps outlive any one component instance.
-                    // Existing bindings are kept, but Awake then calls RevertDefaultKeys on them
-                    // anyway.
+                    // Only their first fill takes the defaults; later scenes keep the bindings.
                     kbKey.Add(maintext, defaultKey);
                     kbBool.Add(maintext, defaultAxis);
 
@@ -442,6 +431,9 @@ public class MenuCreation : MonoBehaviour
                     controlDictionary.Add(maintext, false);
                     controlDictionaryAxisValues.Add(maintext, 0.0f);
                 }
+
+                buttonTextInst.transform.Find("Keybind" + maintext).GetChild(0).GetComponent<Text>().text = kbKey[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKey[maintext]) : kbBool[maintext];
+                buttonTextInst.transform.Find("Keybind" + maintext + "AltControlBinding").GetChild(0).GetComponent<Text>().text = kbKeyAlt[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKeyAlt[maintext]) : kbBoolAlt[maintext];
 
                 break;
         }

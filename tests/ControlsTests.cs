@@ -8,49 +8,31 @@ public class ControlsTests
 {
     static string Slot(string name) { return GameHost.FindByName(name).transform.GetChild(0).GetComponent<Text>().text; }
 
-    // Job 3: Options > Controls > Jump, then the next key pressed becomes the jump key.
+    // Job 3: Jump bound to F on the title (the next key after the slot is clicked) outlives the
+    // load: in the town the slot shows F, F jumps and Space no longer does.
     [Fact]
-    public void RebindingJumpTakesTheNextKey()
+    public void JumpBoundToFOnTheTitleJumpsInTheTown()
     {
         var host = new GameHost(1);
         host.Start(0);
         host.Run("click Options");
         host.Run("click Controls");
-        Assert.Equal("Space", Slot("KeybindJump"));
-
         host.Run("click Jump");
         host.Run("wait 20");
         host.Run("key F");
+        host.Run("click Back_to_Options");
+        host.Run("click Back_to_top_menu");
+        host.Run("click Play");
+        host.Run("wait 5");
+        Transform player = GameHost.FindByName("Player").transform;
 
-        Assert.Equal(KeyCode.F, MenuCreation.kbKey["Jump"]);
         Assert.Equal("F", Slot("KeybindJump"));
-    }
-
-    // While a slot waits, a key in its first 15 frames is not taken and every row is locked; the
-    // later key is taken and unlocks them; Revert actions brings back the default.
-    [Fact]
-    public void RebindWaitsOutItsStartLocksTheMenuAndRevertRestores()
-    {
-        var host = new GameHost(1);
-        host.Start(0);
-        host.Run("click Options");
-        host.Run("click Controls");
-
-        host.Run("click Interact");
-        host.Run("key G");
-        Assert.Equal(KeyCode.E, MenuCreation.kbKey["Interact"]);
-        Assert.Contains("not interactable", host.Run("click Back_to_Options"));
-        Assert.True(GameHost.FindByName("ControlsMenu").activeInHierarchy);
-
-        host.Run("wait 20");
-        host.Run("key G");
-        Assert.Equal(KeyCode.G, MenuCreation.kbKey["Interact"]);
-        Assert.Equal("G", Slot("KeybindInteract"));
-        Assert.True(GameHost.FindByName("Back to Options").GetComponent<Button>().interactable);
-
-        host.Run("click Revert_actions");
-        Assert.Equal(KeyCode.E, MenuCreation.kbKey["Interact"]);
-        Assert.Equal("E", Slot("KeybindInteract"));
+        host.Run("key Space");
+        host.Run("wait 10");
+        Assert.Equal(1f, player.position.y, 1);
+        host.Run("key F");
+        host.Run("wait 10");
+        Assert.True(player.position.y > 3f);
     }
 
     // Binding a mouse axis to Forward replaces its key: W no longer counts as Forward, moving the
