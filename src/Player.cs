@@ -508,13 +508,13 @@ public class Player : MonoBehaviour
         {
             // Each direction's value comes from its bindings in the Controls menu.
             mouseXInput = MenuCreation.controlDictionaryAxisValues["Camera Right"] - MenuCreation.controlDictionaryAxisValues["Camera Left"];
-            mouseYInput = MenuCreation.controlDictionaryAxisValues["Camera Up"] - MenuCreation.controlDictionaryAxisValues["Camera Down"];
+            mouseYInput = MenuCreation.controlDictionaryAxisValues["Camera Down"] - MenuCreation.controlDictionaryAxisValues["Camera Up"];
         }
 
         // camSpeedMultiplier is reset to 1 each frame and lowered to 0.33 while webbed.
         pitch += mouseYInput * (mouseSensitivity * camSpeedMultiplier);
         yaw += mouseXInput * (mouseSensitivity * camSpeedMultiplier);
-        // Looking down can go past vertical (to -105) but looking up stops at 85.
+        // Looking up can go past vertical (to -105) but looking down stops at 85.
         pitch = Mathf.Clamp(pitch, -105f, 85f);
 
         if (state == States.climbing)

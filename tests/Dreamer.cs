@@ -94,7 +94,7 @@ static class Dreamer
         float yaw = (float)(System.Math.Atan2(d.x, d.z) * 180.0 / System.Math.PI);
         float pitch = (float)(-System.Math.Atan2(d.y, System.Math.Sqrt(d.x * d.x + d.z * d.z)) * 180.0 / System.Math.PI);
         Input.SetAxis("Mouse X", Signed(yaw - p.cam.transform.eulerAngles.y) / p.mouseSensitivity);
-        Input.SetAxis("Mouse Y", Signed(pitch - p.cam.transform.eulerAngles.x) / p.mouseSensitivity);
+        Input.SetAxis("Mouse Y", Signed(p.cam.transform.eulerAngles.x - pitch) / p.mouseSensitivity);
         try { return host.Run("wait 1"); }
         finally
         {

@@ -100,7 +100,7 @@ public class EnemyTests
         GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, was, Quaternion.identity);
         int attack = mimic.GetComponent<Enemy>().attack;
         host.Run("wait 2");
-        Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y 2 3"));
+        Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y -2 3"));
 
         host.Run("key E");
         Assert.Equal("Enemy", mimic.name);
@@ -153,7 +153,7 @@ public class EnemyTests
         // The blow staggers it for 0.75 s (its opened eyes lift it a little); six of the
         // developers' 5000% attack items make the next blow, aimed up at it, kill it.
         Console(host, "GiveItem 10 6");
-        host.Run("axis Mouse_Y -4 4");
+        host.Run("axis Mouse_Y 4 4");
         host.Run("key Mouse0 3");
         host.Run("wait 5");
         Assert.True(terror == null);

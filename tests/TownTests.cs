@@ -197,8 +197,8 @@ public class TownTests
     }
 
     // Job 10: the mouse turns the body and W walks forward along it at the player's speed (a
-    // quarter turn right: along +x); the mouse tilts the camera, whose pitch stops at 85 degrees
-    // however far the mouse goes; Space jumps and the player lands again.
+    // quarter turn right: along +x); the mouse moved down tilts the camera down, and its pitch
+    // stops at 85 degrees however far the mouse goes; Space jumps and the player lands again.
     [Fact]
     public void WalkLookAndJump()
     {
@@ -213,9 +213,9 @@ public class TownTests
         host.Run("wait 1");
         Assert.Equal(6f, player.transform.position.x, 1);
         Assert.Equal(0f, player.transform.position.z, 1);
-        host.Run("axis Mouse_Y 4 2");
+        host.Run("axis Mouse_Y -4 2");
         Assert.Equal(20f, cam.eulerAngles.x, 1);
-        host.Run("axis Mouse_Y 20 10");
+        host.Run("axis Mouse_Y -20 10");
         Assert.Equal(85f, cam.eulerAngles.x, 1);
         host.Run("key Space");
         host.Run("wait 10");
