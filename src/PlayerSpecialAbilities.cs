@@ -11,7 +11,7 @@ public class PlayerSpecialAbilities : MonoBehaviour
 
     /// <summary>
     /// This is static, so it is shared across every instance and kept between scenes until Start
-    /// resets it.
+    /// resets it in a new dream.
     /// </summary>
     public static bool labyrinthWasDisturbed = false;
 
@@ -67,7 +67,8 @@ public class PlayerSpecialAbilities : MonoBehaviour
 
     private void Start()
     {
-        labyrinthWasDisturbed = false;
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 2)
+            labyrinthWasDisturbed = false;
         ItemDatabase idb = GameObject.Find("MainControl").GetComponent<ItemDatabase>();
         AbilitiesObtained = new bool[idb.itemStacks.Length];
         regen = new float[idb.items.Count, 3];

@@ -123,7 +123,8 @@ public class LabyrinthTests
     }
 
     // Job 32: taking the core above the altar on the tower's peak disturbs the labyrinth: its
-    // pieces start to go, and 3 s later (not before) "C a u t i o n" and the altar bursts.
+    // pieces start to go, and 3 s later (not before) "C a u t i o n" and the altar bursts. Woken
+    // in the town, Jimmy tells of it; the next dream starts undisturbed.
     [Fact]
     public void TakingTheAltarCoreDisturbsTheLabyrinth()
     {
@@ -144,6 +145,16 @@ public class LabyrinthTests
         Assert.Equal("You've disturbed the Labyrinth...", Shown("Tooltip"));
         Assert.True(altar == null);
         Assert.True(GameObject.FindGameObjectsWithTag("Mappiece").Length < pieces);
+
+        host.Run("key P");
+        host.Run("click Pinch_Yourself");
+        host.Run("click Yes");
+        host.Run("key W 30");
+        host.Run("key D 15");
+        Assert.Contains("Wait a second...", host.Run("key E"));
+        foreach (string step in new[] { "wait 10", "key E", "wait 20", "key E", "key S 30", "key A 30", "key E" }) host.Run(step);
+        Assert.Contains("[Scene] Dream", host.Run("wait 80"));
+        Assert.False(PlayerSpecialAbilities.labyrinthWasDisturbed);
     }
 
     // Job 9, the rules: until generation halts the caption cycles its dots while the timer, the
