@@ -79,10 +79,6 @@ public class PlayerItemManager : MonoBehaviour
             case 2: //Armor Plate
                 stats.bonus[3] += (5 * stack);
                 break;
-            case 3: //Ancient Cane
-                // This is overwritten back to 3 every frame by CycleThroughItems.
-                swordScript.maxCombo = 4 * stack;
-                break;
             case 5: //Molten Rod
                 stats.bonus[4] += (3 * stack);
                 break;
@@ -179,6 +175,7 @@ public class PlayerItemManager : MonoBehaviour
                 special.AbilitiesObtained[id] = true;
                 stats.bonus[3] -= (40 * stack);
                 break;
+            case 3:
             case 4:
             case 6:
             case 7:
@@ -205,6 +202,9 @@ public class PlayerItemManager : MonoBehaviour
     {
         switch (id)
         {
+            case 3: //Ancient Cane
+                swordScript.maxCombo += idb.itemStacks[3];
+                break;
             case 4:
                 abilityValues[9, 0] += (idb.itemStacks[4]); //Amount
                 break;

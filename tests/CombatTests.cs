@@ -57,6 +57,22 @@ public class CombatTests
         Assert.True(GameHost.FindByName("CritFlash").GetComponent<UnityEngine.UI.Image>().color.a > 0f);
     }
 
+    // Item 3, "Adds 1 more hit to your combo": with one held, the held button chains a fourth
+    // swing, which finishes the slime.
+    [Fact]
+    public void TheRelentlessCoreChainsAFourthSwing()
+    {
+        var host = Dream(3);
+        Dreamer.Console(host, "GiveWeapon 0");
+        Dreamer.Console(host, "GiveItem 3 1");
+        Enemy slime = Nearest("Slime");
+        Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
+
+        host.Run("key Mouse0 45");
+
+        Assert.Equal(60 - 4 * (Sword.damage + Stats.final[2] - slime.defense), slime.health);
+    }
+
     // Job 19: one blow of the Wall Breaker (wall buster 3: 4 damage, a wall's whole durability)
     // breaks the wall in front: it goes, the ceiling of its piece falls, and the merged wall
     // sections are rebuilt without it (8 vertices fewer).
