@@ -313,6 +313,7 @@ public class AITerror : MonoBehaviour {
 		// Snaps back to the destroyed piece's position and restores the solid collider, then rises
 		// 25 units.
 		transform.position = recoverLandVector;
+		CancelInvoke("AIDespairShockWavePreparing");
         invicible.Stop();
 
         col.isTrigger = false;

@@ -176,6 +176,34 @@ public class EnemyTests
         Assert.True(stats.endCard.transform.Find("ButtonsWin").gameObject.activeSelf);
     }
 
+    // Job 27, the despair phase: a blow that leaves the Terror two thirds of its health bursts
+    // its eyes, and 6 s later it despairs: with the player standing still it dives again and
+    // again, smashing the pit's floor pieces, and nothing throws.
+    [Fact]
+    public void TheDespairingTerrorDivesAgainAndAgainWithoutAFault()
+    {
+        var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
+        Console(host, "GiveWeapon 0");
+        AITerror terror = Object.FindObjectOfType<AITerror>();
+        host.Run("wait 30");
+        Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Console(host, "GiveItem 10 2");
+        host.Run("axis Mouse_Y -4 4");
+        host.Run("key Mouse0 3");
+        Assert.True(RunUntil(host, () => terror.state == BossState.despair, 500));
+        Transform pieces = GameHost.FindByName("IndividualLand").transform;
+        int before = pieces.childCount;
+
+        string shown = "";
+        for (int i = 0; i < 60; i++) shown += host.Run("wait 20");
+
+        Assert.True(pieces.childCount < before - 4);
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
     // Job 28: the Ember Blade's blow takes its damage plus the player's attack, less the slime's
     // defense, and sets it burning; the burn finishes it, it shrinks away and counts as the
     // player's kill of a normal foe.
