@@ -399,7 +399,6 @@ public class AIArachnid : MonoBehaviour
                 // Landing ends the leap: re-mounts upright facing the player, restores knockback
                 // absorption to 65 and turns off the leap hitbox 0.
                 MountStructure(hit2, true);
-                BlankTach(true);
                 enemy.knockbackAbsorption = 65;
                 transform.Find("ArachnidModel").GetComponent<AIArachnidAnimationEvents>().DisableHitbox(0);
                 anim.ResetTrigger("Leap");
@@ -502,6 +501,7 @@ public class AIArachnid : MonoBehaviour
         // Launch velocity is the raw offset times 4, not normalised, so farther targets are
         // launched proportionally faster.
         float leapLaunchForce = 4;
+        if (rotCoroutine != null) StopCoroutine(rotCoroutine);
         canTransition = false;
         anim.SetBool("Walking", false);
         anim.SetTrigger("Leap");

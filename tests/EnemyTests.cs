@@ -50,7 +50,7 @@ public class EnemyTests
     }
 
     // Jobs 22 and 36: an arachnid walks at the player, lays an egg that hatches into another
-    // arachnid (one egg fewer to lay), and leaps at him.
+    // arachnid (one egg fewer to lay), and leaps at him; landed, they walk on and leap again.
     [Fact]
     public void ArachnidLaysAnEggThatHatchesAndLeapsAtThePlayer()
     {
@@ -66,6 +66,8 @@ public class EnemyTests
 
         Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Arachnid", 900));
         Assert.Equal(100 - (spider.GetComponent<Enemy>().attack - 5), Health);
+        Assert.True(RunUntil(host, () => spider.anim.GetBool("Walking") && hatched.anim.GetBool("Walking"), 300, 1));
+        Assert.True(RunUntil(host, () => !spider.GetComponent<Rigidbody>().isKinematic || !hatched.GetComponent<Rigidbody>().isKinematic, 900, 1));
     }
 
     // Job 23: a golem 10 away slams: its shockwave reaches the player for a third of its
