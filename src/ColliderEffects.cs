@@ -297,6 +297,7 @@ public class ColliderEffects : MonoBehaviour
                     // Black hole objects use this case too but never hit the player here.
                     if (name.Contains("BlackHole") == false)
                     {
+                        bool wasShadowed = other.GetComponent<Player>().status == Effects.shadowed;
                         other.GetComponent<Player>().ApplyStatusEffect(Effects.shadowed, 8);
                         other.GetComponent<Player>().StartCoroutine(other.GetComponent<Player>().InflictStun(1));
                         PlayerStats ps = GameObject.Find("Player").GetComponent<PlayerStats>();
@@ -308,7 +309,7 @@ public class ColliderEffects : MonoBehaviour
                         {
                             // With a nonzero alteration, a player who is already shadowed is not
                             // damaged again.
-                            if (other.GetComponent<Player>().status != Effects.shadowed)
+                            if (!wasShadowed)
                             {
                                 ps.TakeDamage(damage, 4, 0.5f, true, "Concentrated Darkness");
                             }

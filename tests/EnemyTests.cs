@@ -130,6 +130,26 @@ public class EnemyTests
         Assert.True(RunUntil(host, () => mimic.name == "Treasure", 600));
     }
 
+    // Job 26, the shadow ball: hurt while it holds one (Enemy.cs:171), the beast drops it; its
+    // burst on the floor beside the player hurts him (two thirds of the ball's twice the
+    // beast's attack) as it shadows him.
+    [Fact]
+    public void TheDroppedShadowBallsBurstHurtsThePlayerItShadows()
+    {
+        var host = Dream(1);
+        foreach (GameObject mark in Map.engravementList.Take(5)) mark.GetComponent<WallEngravement>().ActivateMark(true, true);
+        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
+        host.Run("wait 1");
+        beast.ShadowBallMethod(true);
+        host.Run("wait 60");
+        GameHost.FindByName("ShadowBall(Clone)").transform.position = PlayerObject.transform.position + new Vector3(-4f, 2f, 0f);
+
+        beast.HurtMethod();
+
+        Assert.True(RunUntil(host, () => PlayerScript.status == Effects.shadowed, 60, 1));
+        Assert.True(Health <= 100 - (Mathf.RoundToInt(beast.GetComponent<Enemy>().attack * 2 / 1.5f) - 5));
+    }
+
     // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open);
     // a hit that kills it drops item 25 before the player, and taking it ends the dream in
     // victory.
