@@ -62,9 +62,9 @@ public class CombatTests
     [Fact]
     public void TheRelentlessCoreChainsAFourthSwing()
     {
-        var host = Dream(3);
-        Dreamer.Console(host, "GiveWeapon 0");
-        Dreamer.Console(host, "GiveItem 3 1");
+        var host = Dream(3, false);
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 3 1");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
 

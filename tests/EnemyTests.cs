@@ -66,8 +66,14 @@ public class EnemyTests
 
         Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Arachnid", 900));
         Assert.Equal(100 - (spider.GetComponent<Enemy>().attack - 5), Health);
-        Assert.True(RunUntil(host, () => spider.anim.GetBool("Walking") && hatched.anim.GetBool("Walking"), 300, 1));
-        Assert.True(RunUntil(host, () => !spider.GetComponent<Rigidbody>().isKinematic || !hatched.GetComponent<Rigidbody>().isKinematic, 900, 1));
+        // Landed, neither stays frozen: each walks on (its body pinned) and leaps again (it falls
+        // free), time after time.
+        for (int round = 0; round < 3; round++)
+            foreach (Rigidbody body in new[] { spider.GetComponent<Rigidbody>(), hatched.GetComponent<Rigidbody>() })
+            {
+                Assert.True(RunUntil(host, () => body.isKinematic, 900, 1));
+                Assert.True(RunUntil(host, () => !body.isKinematic, 900, 1));
+            }
     }
 
     // Job 23: a golem 10 away slams: its shockwave reaches the player for a third of its
@@ -213,7 +219,7 @@ public class EnemyTests
         host.Run("key Mouse0 3");
         host.Run("wait 5");
         Console(host, "GiveItem 10 2");
-        host.Run("axis Mouse_Y -4 4");
+        host.Run("axis Mouse_Y 4 4");
         host.Run("key Mouse0 3");
         Assert.True(RunUntil(host, () => terror.state == BossState.despair, 500));
         Transform pieces = GameHost.FindByName("IndividualLand").transform;
