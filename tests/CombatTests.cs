@@ -74,8 +74,9 @@ public class CombatTests
     }
 
     // Job 19: one blow of the Wall Breaker (wall buster 3: 4 damage, a wall's whole durability)
-    // breaks the wall in front: it goes, the ceiling of its piece falls, and the merged wall
-    // sections are rebuilt without it (8 vertices fewer).
+    // breaks the wall in front: it goes, the ceiling of its piece falls onto the player, who
+    // stays standing under it, and the merged wall sections are rebuilt without it (8 vertices
+    // fewer).
     [Fact]
     public void TheWallBreakerBringsDownAWallAndItsCeiling()
     {
@@ -96,6 +97,8 @@ public class CombatTests
         Assert.Null(ceiling.transform.parent);
         Assert.False(ceiling.GetComponent<Rigidbody>().isKinematic);
         Assert.True(ceiling.transform.position.y < piece.transform.position.y + Generator.height - 1f);
+        host.Run("wait 300");
+        Assert.Equal(piece.transform.position.y + 1.375f, PlayerObject.transform.position.y, 2);
     }
 
     // Job 19, the rules: a sword blow takes 1 of the wall's 4 durability: it flashes, the crack

@@ -96,18 +96,20 @@ public class EnemyTests
         Assert.Equal(before - (attack - 5), Health);
     }
 
-    // Jobs 24 and 36: E on a chest that rolled a mimic startles it: it flees and throws timed
-    // bombs of its attack (and drops nothing); after its ticks a bomb bursts, and the blast hurts
-    // the player beside it once, for the attack less half his defense. After 8 s of flight the
-    // mimic settles back into a chest.
+    // Jobs 24 and 36: a chest that rolls a mimic gives way to it, standing where the chest
+    // stood; E startles it: it flees and throws timed bombs of its attack (and drops nothing);
+    // after its ticks a bomb bursts, and the blast hurts the player beside it once, for the
+    // attack less half his defense. After 8 s of flight the mimic settles back into a chest.
     [Fact]
     public void OpeningAMimicStartlesItIntoFleeingAndBombing()
     {
         var host = Dream();
-        Vector3 was = new Vector3(0f, 1f, 3f);
-        GameObject mimic = Object.Instantiate(Map.treasure.GetComponent<TreasureChest>().mimicEnemy, was, Quaternion.identity);
+        Vector3 was = new Vector3(0f, 0.975f, 3f);
+        Object.Instantiate(Map.treasure, new Vector3(0f, 1f, 3f), Quaternion.identity).GetComponent<TreasureChest>().mimicChance = 1f;
+        host.Run("wait 30");
+        GameObject mimic = Object.FindObjectOfType<AIMimic>().gameObject;
+        Assert.True((mimic.transform.position - was).magnitude < 0.01f);
         int attack = mimic.GetComponent<Enemy>().attack;
-        host.Run("wait 2");
         Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y -2 3"));
 
         host.Run("key E");
@@ -162,7 +164,7 @@ public class EnemyTests
     [Fact]
     public void KillingTheTerrorDropsTheItemThatWinsTheDream()
     {
-        var host = Dream();
+        var host = Dream(7);
         Console(host, "TransportPlayer TerrorPit");
         Console(host, "GiveWeapon 0");
         AITerror terror = Object.FindObjectOfType<AITerror>();

@@ -59,6 +59,18 @@ public class LabyrinthTests
         Assert.True(GameHost.FindByName("LadderHandR").activeInHierarchy);
     }
 
+    // Job 10: holding W from the start walks up the tower's first flight, its 0.5 steps ridden
+    // by the player's rounded foot, to its top step, 8.75 up (a jump reaches the next floor).
+    [Fact]
+    public void HoldingWWalksUpTheTowersStairs()
+    {
+        var host = Dream(3);
+
+        host.Run("key W 120");
+
+        Assert.Equal(8.75f + 1f, PlayerObject.transform.position.y, 2);
+    }
+
     // Job 13: E on a chest opens it: it turns black and drops one item 3 above it, of the tier its
     // distance from the player gives (near the centre: a common item).
     [Fact]

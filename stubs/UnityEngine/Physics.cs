@@ -57,6 +57,8 @@ namespace UnityEngine
         const float InvCell = 1f / CellSize;
         const int MaxCellsPerCollider = 512;
         const float ContactOffset = 0.01f;
+        // Unity's default: an overlap that the body's own motion did not make is undone no faster.
+        const float MaxDepenetrationSpeed = 10f;
 
         static readonly List<Collider> colliders = new List<Collider>();
         static readonly List<Rigidbody> bodies = new List<Rigidbody>();
@@ -139,6 +141,7 @@ namespace UnityEngine
             if (b.registered) return;
             b.registered = true;
             b.listIndex = bodies.Count;
+            b.lastPosition = b.transform.position;
             bodies.Add(b);
             TransformChanged(b.transform);
         }
@@ -732,6 +735,9 @@ namespace UnityEngine
             rb.accel = rb.deltaV = rb.angAccel = rb.deltaW = Vector3.zero;
 
             Transform t = rb.transform;
+            // Its own motion: the velocity's, and where scripts moved it since its last step.
+            Vector3 moved = t.position - rb.lastPosition;
+            Vector3 held = Vector3.zero;
             // Sub-steps keep fast bodies from passing through thin colliders.
             float minExt = float.PositiveInfinity;
             if (own != null)
@@ -748,10 +754,12 @@ namespace UnityEngine
                     t.rotation = Quaternion.Mul(Quaternion.AngleAxis(w.magnitude * h * Mathf.Rad2Deg, w), t.rotation);
                 if (own == null) continue;
                 Sync();
-                v = Resolve(rb, own, v);
+                v = Resolve(rb, own, v, moved + v * h, h, ref held);
             }
             rb.m_Velocity = v;
             rb.m_AngularVelocity = w;
+            rb.lastPosition = t.position;
+            rb.held = held;
         }
 
         // v with the axes whose bits (1 x, 2 y, 4 z) are set in frozen zeroed: the constraints shifted
@@ -764,8 +772,11 @@ namespace UnityEngine
             return v;
         }
 
-        // Pushes the body out of the solid colliders it overlaps, removing the velocity into them.
-        static Vector3 Resolve(Rigidbody rb, List<Collider> own, Vector3 v)
+        // Pushes the body out of the solid colliders it overlaps, removing the velocity into them. The
+        // overlap its motion made goes at once; the rest at MaxDepenetrationSpeed, once per sub-step.
+        // held gathers the normals of the pushes it took whole (from static colliders, or from bodies
+        // held that way), so a body held up by a floor is not pushed down into it by one on top.
+        static Vector3 Resolve(Rigidbody rb, List<Collider> own, Vector3 v, Vector3 motion, float h, ref Vector3 held)
         {
             Transform t = rb.transform;
             for (int iter = 0; iter < 4; iter++)
@@ -785,10 +796,27 @@ namespace UnityEngine
                         Vector3 normal;
                         float depth;
                         if (!Penetration(c, o, 0f, out normal, out depth) || depth <= 1e-5f) continue;
+                        // An upright body's box has a capsule's rounded foot: an edge met from the side
+                        // no higher above its bottom than its smallest half extent lifts it on.
+                        float rise = o.bmax.y - c.bmin.y;
+                        if (rb.freezeRotation && !c.isSphere && Math.Abs(normal.y) < 0.5f
+                            && rise <= Math.Min(c.ext.x, Math.Min(c.ext.y, c.ext.z)) + ContactOffset)
+                        {
+                            normal = Vector3.up;
+                            depth = rise;
+                        }
                         float share = 1f;
-                        if (Dynamic(o.body)) share = o.body.mass / (o.body.mass + rb.mass);
-                        Vector3 push = Unfrozen(normal * (depth * share), (int)rb.constraints >> 1);
+                        if (Dynamic(o.body) && Vector3.Dot(o.body.held.normalized, normal) <= 0.5f)
+                            share = o.body.mass / (o.body.mass + rb.mass);
+                        float d = depth * share, most = Math.Max(0f, -Vector3.Dot(motion, normal)) + MaxDepenetrationSpeed * h;
+                        if (d > most)
+                        {
+                            if (iter > 0) continue;
+                            d = most;
+                        }
+                        Vector3 push = Unfrozen(normal * d, (int)rb.constraints >> 1);
                         if (push.sqrMagnitude == 0f) continue;
+                        if (share == 1f) held += normal;
                         t.position = t.position + push;
                         float into = Vector3.Dot(v, normal);
                         if (into < 0f)

@@ -42,6 +42,8 @@ namespace UnityEngine
         [NonSerialized] internal Vector3 deltaW;
         [NonSerialized] internal bool registered;
         [NonSerialized] internal int listIndex = -1;
+        [NonSerialized] internal Vector3 lastPosition;  // where its last step (or its start) left it
+        [NonSerialized] internal Vector3 held;          // summed normals of last step's contacts it took whole
 
         public Vector3 velocity
         {
