@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Fighting in the dream (scene 2): job 18 melee attacks, 19 breaking walls and ceilings. Weapons
-// come from the developer console ("GiveWeapon ID"; ids are the children of "Weapon Placement":
-// 0 Basic Sword, 7 Wall Breaker).
+// Fighting in the dream (scene 2; the pots stand in the town): job 18 melee attacks, 19 breaking
+// walls and ceilings. Weapons come from the developer console ("GiveWeapon ID"; ids are the
+// children of "Weapon Placement": 0 Basic Sword, 7 Wall Breaker).
 public class CombatTests
 {
     // Job 18: a swing of the sword at the slime in front strikes it once: it loses the sword's
@@ -137,6 +137,24 @@ public class CombatTests
         Assert.True(wall == null);
         Assert.False(farCeiling.GetComponent<Rigidbody>().isKinematic);
         Assert.Null(farCeiling.transform.parent);
+    }
+
+    // Job 18, destructibles: in the town a sword blow shatters a pot: it goes, and the shards
+    // merged into it since it started fly apart, bodies of their own.
+    [Fact]
+    public void ASwordBlowShattersAPot()
+    {
+        var host = new GameHost(1);
+        host.Start(1);
+        Console(host, "GiveWeapon 0");
+        GameObject pot = GameHost.FindByName("Pot");
+        host.Run("wait 600");
+        Face(host, pot.transform.position, Vector3.forward, 3f, 0f, 30f);
+
+        host.Run("key Mouse0 10");
+
+        Assert.True(pot == null);
+        Assert.Equal(4, Named("Shard").Count(s => s.activeInHierarchy && s.transform.parent == null && s.GetComponent<Rigidbody>() != null));
     }
 
     static WeaponControl Sword { get { return GameHost.FindByName("BasicSword").GetComponent<WeaponControl>(); } }
