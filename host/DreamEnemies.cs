@@ -6,7 +6,7 @@ using UnityEngine;
 // (a mimic "Treasure"), so the prefab names only show in `find` before they wake.
 public class DreamEnemies
 {
-    public GameObject slime, redWisp, blueWisp, arachnid, golem, mimic, shadowBeast;
+    public GameObject slime, poisonSlime, redWisp, blueWisp, arachnid, golem, mimic, shadowBeast;
     GameObject serpentPack;
 
     // Shared by every Enemy: the hit and death particles and the four status effects, which
@@ -18,7 +18,8 @@ public class DreamEnemies
     {
         DreamEnemies kit = new DreamEnemies();
         kit.Shared();
-        kit.slime = kit.Slime();
+        kit.slime = kit.Slime("Slime", new Color(0.3f, 0.9f, 0.3f), false);
+        kit.poisonSlime = kit.Slime("Poison Slime", new Color(0.6f, 0.3f, 0.8f), true);
         kit.redWisp = kit.Wisp("Red Wisp", new Color(1f, 0.35f, 0.1f), Enemy.etier.normal);
         kit.blueWisp = kit.Wisp("Blue Wisp", new Color(0.2f, 0.5f, 1f), Enemy.etier.elite);
         kit.arachnid = kit.Arachnid(false);
@@ -98,16 +99,16 @@ public class DreamEnemies
         }
     }
 
-    // A slime: hops toward the player and lobs slime balls (AISlime). Its centre sits 1 above
-    // its base, so the ground ray from 0.65 below the centre finds "Land" (AISlime.cs:34).
-    GameObject Slime()
+    // A slime: hops toward the player and lobs slime balls (AISlime); a poison slime's balls
+    // poison what they hit (AISlime.applyPoison). Its centre sits 1 above its base, so the
+    // ground ray from 0.65 below the centre finds "Land" (AISlime.cs:34).
+    GameObject Slime(string inGameName, Color green, bool poison)
     {
-        Color green = new Color(0.3f, 0.9f, 0.3f);
-        GameObject root = DreamKit.Prefab("Slime").Scaled(new Vector3(2f, 2f, 2f));
+        GameObject root = DreamKit.Prefab(inGameName.Replace(" ", "")).Scaled(new Vector3(2f, 2f, 2f));
         root.Visual(green);
         root.Ball(0.5f);
         root.Body(true).freezeRotation = true;
-        Enemy e = Base(root, "Slime", 60, 8, 2, green, Enemy.DeathOptions.Shrink, Enemy.etier.normal);
+        Enemy e = Base(root, inGameName, 60, 8, 2, green, Enemy.DeathOptions.Shrink, Enemy.etier.normal);
         e.edible = true;
         Drops(e, 2, 20);
 
@@ -125,6 +126,7 @@ public class DreamEnemies
         ai.sightRange = 30f;
         ai.slimeBallCoolDown = 3.5f;
         ai.slimeBall = ball;
+        ai.applyPoison = poison;
         return root;
     }
 

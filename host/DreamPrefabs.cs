@@ -44,9 +44,11 @@ public static class DreamPrefabs
         // other piece rolls each entry's chance in turn (elites first), so the chances stay small:
         // some 30 enemies over 350 cells. Zones are the piece's distance from the origin over the
         // map size (distNormalized): gentle enemies near the centre, outer pieces reach past 1.
+        // The slimes split the zones (no piece lies at 0.56), so a piece rolls one of them.
         md.commonEnemies = new List<ObjAndChance>
         {
-            new ObjAndChance(enemies.slime, 0.04f, 0f, 2f),
+            new ObjAndChance(enemies.slime, 0.04f, 0f, 0.56f),
+            new ObjAndChance(enemies.poisonSlime, 0.04f, 0.56f, 2f),
             new ObjAndChance(enemies.redWisp, 0.015f, 0.25f, 2f),
             new ObjAndChance(enemies.arachnid, 0.02f, 0.3f, 2f),
         };

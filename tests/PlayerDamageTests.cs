@@ -56,6 +56,23 @@ public class PlayerDamageTests
         Assert.False(overlay.gameObject.activeSelf);
     }
 
+    // A poison slime's ball hurts the player it hits and poisons him: "Poisoned!", and the
+    // poison overlay covers his view.
+    [Fact]
+    public void APoisonSlimesBallPoisonsThePlayer()
+    {
+        var host = Dream();
+        Meet<AISlime>(host, Prefab<AISlime>("Poison Slime"));
+        Player player = PlayerScript;
+
+        Assert.True(RunUntil(host, () => player.status == Effects.poison, 1500, 1));
+
+        Assert.True(Health < 100);
+        Assert.Equal("Poisoned!", GameHost.FindByName("Ability Notification(Clone)").transform.Find("Text").GetComponent<Text>().text);
+        Renderer overlay = player.cam.transform.Find("StatusOverlay").GetComponent<Renderer>();
+        Assert.Equal(overlay.GetComponent<StatusEffectOverlayOptions>().poisonMaterial.name, overlay.sharedMaterial.name);
+    }
+
     // Status effects do not stack: while one lasts another is refused, except a burn, which
     // replaces a frost. The frost's own end, still pending, must not cut short the effect that
     // follows the burn.
