@@ -207,9 +207,21 @@ public class GameHost
             Console.WriteLine(HostScreen.Path(go) + "  active=" + (go.activeInHierarchy ? "yes" : "no")
                 + "  position=" + HostScreen.Vec(go.transform.position)
                 + "  rotation=" + HostScreen.Vec(go.transform.eulerAngles));
+            // What a player would see or hear of its lights, images and sounds.
+            foreach (Light l in go.GetComponents<Light>())
+                Console.WriteLine("  Light  on=" + YesNo(l.enabled) + "  intensity=" + Num(l.intensity));
+            foreach (Image i in go.GetComponents<Image>())
+                Console.WriteLine("  Image  alpha=" + Num(i.color.a));
+            foreach (AudioSource a in go.GetComponents<AudioSource>())
+                Console.WriteLine("  AudioSource  clip=" + (a.clip != null ? a.clip.name : "none") + "  volume=" + Num(a.volume)
+                    + "  playing=" + YesNo(a.isPlaying));
         }
         return count > 0;
     }
+
+    static string YesNo(bool b) { return b ? "yes" : "no"; }
+
+    static string Num(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
 
     void PrintScreen()
     {

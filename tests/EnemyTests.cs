@@ -158,9 +158,9 @@ public class EnemyTests
         Assert.True(Health <= 100 - (Mathf.RoundToInt(beast.GetComponent<Enemy>().attack * 2 / 1.5f) - 5));
     }
 
-    // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open);
-    // a hit that kills it drops item 25 before the player, and taking it ends the dream in
-    // victory.
+    // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open,
+    // the boss music plays); a hit that kills it drops item 25 before the player, and taking it
+    // ends the dream in victory.
     [Fact]
     public void KillingTheTerrorDropsTheItemThatWinsTheDream()
     {
@@ -177,6 +177,7 @@ public class EnemyTests
         host.Run("wait 5");
         Assert.Equal(BossState.insight, terror.state);
         Assert.True(GameHost.FindByName("TerrorHud").activeSelf);
+        Assert.Contains("clip=Boss Music  volume=1  playing=yes", host.Run("find AudioManager"));
         Assert.Equal(3000 - (10 + 10 - body.defense), body.health);
         Assert.All(terror.transform.Find("EyeballParent").Cast<Transform>(), eye => Assert.True(eye.gameObject.activeSelf));
 

@@ -109,20 +109,19 @@ public class TownTests
         Assert.False(GameHost.FindByName("DialogueBox").activeInHierarchy);
     }
 
-    // Job 7: E on the lamp switches its light off, a second E on again.
+    // Job 7: E on the lamp switches its light off, a second E on again (as `find` shows it).
     [Fact]
     public void LampSwitchesOnE()
     {
         var host = new GameHost(1);
         host.Start(1);
-        Light light = GameHost.FindByName("Lamp").GetComponent<Light>();
         host.Run("key W 30");
         Assert.Contains("'E' to interact with Lamp", host.Run("key D 105"));
 
         host.Run("key E");
-        Assert.False(light.enabled);
+        Assert.Contains("Light  on=no", host.Run("find Lamp"));
         host.Run("key E");
-        Assert.True(light.enabled);
+        Assert.Contains("Light  on=yes", host.Run("find Lamp"));
     }
 
     // Job 7: the door opens (its leaf stops blocking) while the player is in its frame and closes
