@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // Scene 2, the dream (scene-needs 2.2): everything shared with the town (World.Common), then the
-// timer, the "Falling asleep" caption, the labyrinth generator's prefabs and enemy tables, the
-// death trigger below and the Terror's pit with its boss.
+// timer, the "Falling asleep" caption, two pots, the labyrinth generator's prefabs and enemy
+// tables, the death trigger below and the Terror's pit with its boss.
 public static class Dream
 {
     // The labyrinth: cells of RoomScale on a grid; growth stops at MapSize from the origin, so
@@ -29,6 +29,9 @@ public static class Dream
         Caption(parts);
         DreamTimer(parts);
         DreamLight();
+        // Two pots in the first cell's corners behind where the player lands.
+        World.Pot(new Vector3(4f, 0.375f, -4f));
+        World.Pot(new Vector3(-4f, 0.375f, -4f));
 
         DreamEnemies enemies = DreamEnemies.Make(parts);
         DreamPrefabs.Fill(parts, enemies);

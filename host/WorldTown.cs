@@ -2,7 +2,7 @@ using UnityEngine;
 
 // Scene 1, "Town" (scene-needs 2.1): everything of World.Common, the ground, the townspeople, the
 // journal, a lamp, a door, the bed and two pots. The player starts at (0, 1, 0) facing +z. The
-// bed is one step to the left (x = -3), just ahead, the pots as far to the right (x = 3 and 4.5).
+// bed is one step to the left (x = -3), just ahead, the pots beyond it (x = -6 and -7.5).
 // The rest stand in a row at z = 10, one every 3 units along +x, so walking forward and then
 // strafing right (D) faces each in turn:
 //   x = 0 William (tutorial), 3 Jimmy, 6 Alvin, 9 Henry, 12 Ryan, 15 Jacob, 18 the journal,
@@ -48,14 +48,14 @@ public static partial class World
         GameObject bed = Box("Bed", new Vector3(-3f, 1.2f, 3.5f), new Vector3(2f, 2.4f, 2f));
         Visual(bed);
 
-        Pot(new Vector3(3f, 0f, 3.5f));
-        Pot(new Vector3(4.5f, 0f, 3.5f));
+        Pot(new Vector3(-6f, 0f, 3.5f));
+        Pot(new Vector3(-7.5f, 0f, 3.5f));
     }
 
     // A pot (tag "Destructible"): a blow shatters it (WeaponControl.cs:311). Its shards are child
     // meshes, which Destructible merges into the pot some seconds after it starts and scatters
     // when it shatters.
-    static void Pot(Vector3 bottomCenter)
+    public static void Pot(Vector3 bottomCenter)
     {
         GameObject pot = Box("Pot", bottomCenter + new Vector3(0f, 0.5f, 0f), new Vector3(0.8f, 1f, 0.8f));
         pot.tag = "Destructible";

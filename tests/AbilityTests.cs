@@ -14,7 +14,7 @@ public class AbilityTests
     [Fact]
     public void EchoBarrierStrikesBackAtTheTerrorThatTouchedThePlayer()
     {
-        var host = Dream();
+        var host = Dream(3);
         Console(host, "TransportPlayer TerrorPit");
         Console(host, "GiveItem 9 20");
         Enemy terror = Object.FindObjectOfType<AITerror>().GetComponent<Enemy>();

@@ -14,7 +14,7 @@ public class CombatTests
     [Fact]
     public void SwingingASwordHurtsTheEnemyInFront()
     {
-        var host = Dream(3, false);
+        var host = Dream(alone: false);
         Console(host, "GiveWeapon 0");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
@@ -35,7 +35,7 @@ public class CombatTests
     [Fact]
     public void AHeldButtonChainsTheCombosAndLuckMakesEveryStrikeCritical()
     {
-        var host = Dream(3, false);
+        var host = Dream(alone: false);
         Console(host, "GiveWeapon 0");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);
@@ -62,7 +62,7 @@ public class CombatTests
     [Fact]
     public void TheRelentlessCoreChainsAFourthSwing()
     {
-        var host = Dream(3, false);
+        var host = Dream(alone: false);
         Console(host, "GiveWeapon 0");
         Console(host, "GiveItem 3 1");
         Enemy slime = Nearest("Slime");

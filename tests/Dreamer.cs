@@ -19,7 +19,7 @@ static class Dreamer
     // Starts the dream and lets the labyrinth grow. With alone, the enemies the generator
     // scattered over the labyrinth go, so only the one a test brings meets the player (the
     // Terror, in its pit, stays).
-    public static GameHost Dream(int seed = 3, bool alone = true)
+    public static GameHost Dream(int seed = 9, bool alone = true)
     {
         var host = new GameHost(seed);
         host.Start(2);

@@ -103,14 +103,14 @@ public class EnemyTests
     [Fact]
     public void OpeningAMimicStartlesItIntoFleeingAndBombing()
     {
-        var host = Dream();
-        Vector3 was = new Vector3(0f, 0.975f, 3f);
-        Object.Instantiate(Map.treasure, new Vector3(0f, 1f, 3f), Quaternion.identity).GetComponent<TreasureChest>().mimicChance = 1f;
+        var host = Dream(1);
+        Vector3 was = new Vector3(3f, 0.975f, 0f);
+        Object.Instantiate(Map.treasure, new Vector3(3f, 1f, 0f), Quaternion.identity).GetComponent<TreasureChest>().mimicChance = 1f;
         host.Run("wait 30");
         GameObject mimic = Object.FindObjectOfType<AIMimic>().gameObject;
         Assert.True((mimic.transform.position - was).magnitude < 0.01f);
         int attack = mimic.GetComponent<Enemy>().attack;
-        Assert.Contains("'E' to open Treasure", host.Run("axis Mouse_Y -2 3"));
+        Assert.Contains("'E' to open Treasure", Face(host, was, Vector3.right, 3f, 0f, 15f));
 
         host.Run("key E");
         Assert.Equal("Enemy", mimic.name);

@@ -199,7 +199,7 @@ public class LabyrinthTests
     [Fact]
     public void EachPieceGetsOneCeilingUnlessOpenOrCoveredAndTreasureNeverDoubles()
     {
-        var host = Dream(5);
+        var host = Dream();
         GenerateMap gm = Generator;
         foreach (GameObject piece in gm.allPieces)
         {
