@@ -62,7 +62,7 @@ public class CombatTests
     [Fact]
     public void TheRelentlessCoreChainsAFourthSwing()
     {
-        var host = Dream(alone: false);
+        var host = Dream(3, false);
         Console(host, "GiveWeapon 0");
         Console(host, "GiveItem 3 1");
         Enemy slime = Nearest("Slime");

@@ -275,11 +275,13 @@ public class LabyrinthTests
     }
 
     // Job 13, the rules: a chest's colour and drop follow its distance over the map size (grey
-    // common, red uncommon, blue rare, yellow unique), never an item kept out of chests.
+    // common, red uncommon, blue rare, yellow unique), never an item kept out of chests; a chest
+    // that rolled a mimic gave way to one that stands on its floor.
     [Fact]
     public void ChestTiersFollowDistance()
     {
-        var host = Dream(7);
+        var host = Dream(7, false);
+        Assert.Equal(2, Object.FindObjectsOfType<AIMimic>().Count(m => Mathf.Abs(m.transform.position.y - 0.975f) < 0.01f));
         ItemDatabase idb = Object.FindObjectOfType<ItemDatabase>();
         Vector3 start = PlayerObject.transform.position;
         TreasureChest[] chests = Object.FindObjectsOfType<TreasureChest>();
