@@ -114,7 +114,13 @@ public class ControlScheme : MonoBehaviour
         }
         else
         {
-            // With no gamepad present the scheme is forced to keyboard every frame.
+            // With no gamepad present the scheme is forced to keyboard every frame; a pad unplugged
+            // while it drove the title menu gives the cursor back, as a key press does.
+            if (scheme == Controls.controller && playerObj == null && FindObjectOfType<TitleCameraScript>() != null)
+            {
+                Cursor.lockState = CursorLockMode.None;
+                Cursor.visible = true;
+            }
             scheme = Controls.keyboard;
             if (playerObj != null)
             {

@@ -134,7 +134,8 @@ public class ControlsTests
     }
 
     // The title's gamepad line follows the pad: none, detected, and enabled only for a pad whose
-    // name says xbox or ps4; a pad named otherwise never takes over; a key gives the cursor back.
+    // name says xbox or ps4; a pad named otherwise never takes over; a key, or unplugging the pad,
+    // gives the cursor back.
     [Fact]
     public void TitleLineShowsThePadAndOnlyKnownPadsTakeOver()
     {
@@ -158,6 +159,12 @@ public class ControlsTests
         host.Run("key K");
         Assert.Equal(Controls.keyboard, ControlScheme.scheme);
         Assert.Equal("-Gamepad detected-\nPress any button to enable!", line.text);
+        Assert.True(Cursor.visible);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+
+        host.Run("key JoystickButton2");
+        host.Run("pad none");
+        Assert.Equal("-Gamepad not detected-", line.text);
         Assert.True(Cursor.visible);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
     }
