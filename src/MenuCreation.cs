@@ -1401,8 +1401,12 @@ public class MenuCreation : MonoBehaviour
 
     void ApplyWaterfallWalls(int integerApplication)
     {
-        GameObject everyWall = GameObject.Find("EveryWallMesh").gameObject;
+        GameObject everyWall = GameObject.Find("EveryWallMesh");
         GenerateMap gm = FindObjectOfType<GenerateMap>();
+
+        if (gm == null)
+            return;
+
         foreach (GameObject wsp in gm.allWallSectionParents)
         {
             // A non-zero value sets the wall texture's yMove to 2, and 0 stops the scroll.

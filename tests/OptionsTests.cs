@@ -67,7 +67,8 @@ public class OptionsTests
         Assert.Equal(4, QualitySettings.GetQualityLevel());
     }
 
-    // Toggles switched off on the title are saved and applied again when the Town loads.
+    // Toggles switched off on the title are saved and applied again when the Town loads; Waterfall
+    // Walls is saved even where no walls stand.
     [Fact]
     public void TogglesSavedOnTheTitleAreAppliedInTheTown()
     {
@@ -79,6 +80,11 @@ public class OptionsTests
         host.Run("click Hand_Rendering/Checkbox");
         Assert.Equal(0, PlayerPrefs.GetInt("Cursor", 1));
         Assert.Equal(0, PlayerPrefs.GetInt("Hand Rendering", 1));
+        Object.Destroy(GameHost.FindByName("MapOptions"));
+        Object.Destroy(GameHost.FindByName("EveryWallMesh"));
+        host.Run("wait 1");
+        Assert.DoesNotContain("[Exception]", host.Run("click Waterfall_Walls"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Waterfall Walls", 1));
         host.Run("click Back_to_Options");
         host.Run("click Back_to_top_menu");
 
@@ -88,7 +94,7 @@ public class OptionsTests
         Transform visuals = GameHost.FindByName("VisualsMenu").transform;
         Assert.False(visuals.Find("Cursor/Checkbox").GetComponent<Toggle>().isOn);
         Assert.False(visuals.Find("Hand Rendering/Checkbox").GetComponent<Toggle>().isOn);
-        Assert.True(visuals.Find("Waterfall Walls/Checkbox").GetComponent<Toggle>().isOn);
+        Assert.False(visuals.Find("Waterfall Walls/Checkbox").GetComponent<Toggle>().isOn);
         Assert.False(GameHost.FindByName("Canvas").transform.Find("Cursor").GetComponent<Image>().enabled);
         WeaponDatabase wd = Object.FindObjectOfType<WeaponDatabase>();
         Assert.NotEmpty(wd.weaponHands);
