@@ -305,8 +305,8 @@ public class PlayerSpecialAbilities : MonoBehaviour
         {
             if(pieces[i].transform.parent != null)
             {
-                // Pieces whose parent is not AltarTower are marked null and skipped.
-                if (pieces[i].transform.parent.name != "AltarTower" || pieces[i].transform.parent.name.Contains("Stair")) { pieces[i] = null; }
+                // Pieces under the AltarTower (or a stair) are marked null and spared.
+                if (pieces[i].transform.parent.name == "AltarTower" || pieces[i].transform.parent.name.Contains("Stair")) { pieces[i] = null; }
             }
         }
 

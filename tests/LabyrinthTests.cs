@@ -135,8 +135,9 @@ public class LabyrinthTests
     }
 
     // Job 32: taking the core above the altar on the tower's peak disturbs the labyrinth: its
-    // pieces start to go, and 3 s later (not before) "C a u t i o n" and the altar bursts. Woken
-    // in the town, Jimmy tells of it; the next dream starts undisturbed.
+    // pieces start to go, and 3 s later (not before) "C a u t i o n" and the altar bursts; all go
+    // but the tower's, where the player stands. Woken in the town, Jimmy tells of it; the next
+    // dream starts undisturbed.
     [Fact]
     public void TakingTheAltarCoreDisturbsTheLabyrinth()
     {
@@ -157,6 +158,12 @@ public class LabyrinthTests
         Assert.Equal("You've disturbed the Labyrinth...", Shown("Tooltip"));
         Assert.True(altar == null);
         Assert.True(GameObject.FindGameObjectsWithTag("Mappiece").Length < pieces);
+        float standing = PlayerObject.transform.position.y;
+        host.Run("wait 600");
+        GameObject[] left = GameObject.FindGameObjectsWithTag("Mappiece");
+        Assert.Equal(4, left.Length);
+        Assert.All(left, p => Assert.Equal("AltarTower", p.transform.parent.name));
+        Assert.Equal(standing, PlayerObject.transform.position.y, 1);
 
         host.Run("key P");
         host.Run("click Pinch_Yourself");
