@@ -197,20 +197,21 @@ public class WeaponControl : MonoBehaviour {
 		Ray ray7 = new Ray (startPoint - check/2, fwd * lng);
 		Ray ray8 = new Ray (startPoint + transform.forward/2, fwd * lng);
 		Ray ray9 = new Ray (startPoint - transform.forward/2, fwd * lng);
-		RaycastHit enemyHit;
+		RaycastHit enemyHit, rayHit;
 
-		// Every cast writes into the same enemyHit, so only the last cast that hits supplies the
-		// collider handled below; earlier hits only count toward the hit flag.
+		// A cast writes its out value even when it misses, so each ray writes into rayHit and only
+		// a hit is copied to enemyHit: the last cast that hits supplies the collider handled
+		// below; earlier hits only count toward the hit flag.
 		bool hit = Physics.SphereCast (ray1, 3, out enemyHit, 1, ~layerIdx);
-		hit |= Physics.Raycast (ray1, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray2, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray3, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray4, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray5, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray6, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray7, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray8, out enemyHit, lng, ~layerIdx);
-		hit |= Physics.Raycast (ray9, out enemyHit, lng, ~layerIdx);
+		if (Physics.Raycast (ray1, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray2, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray3, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray4, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray5, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray6, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray7, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray8, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray9, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
 
 		if (hit) {
 			if (enemyHit.collider != null) {

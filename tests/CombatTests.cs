@@ -10,7 +10,8 @@ public class CombatTests
 {
     // Job 18: a swing of the sword at the slime in front strikes it once: it loses the sword's
     // damage plus the player's attack less its defense (twice that on a critical hit), credited
-    // to the player, and is pushed along the player's facing.
+    // to the player, and is pushed along the player's facing. Looking a little up, the last of
+    // the nine rays passes over it, and the rays below it still strike.
     [Fact]
     public void SwingingASwordHurtsTheEnemyInFront()
     {
@@ -27,6 +28,12 @@ public class CombatTests
         Assert.Contains(before - slime.health, new[] { dealt, 2 * dealt });
         Assert.Equal("player", slime.lastHitBy);
         Assert.True(slime.transform.position.z > z + 0.2f);
+
+        host.Run("wait 30");
+        Face(host, slime.transform.position, Vector3.forward, 3f, 0f, -10f);
+        before = slime.health;
+        host.Run("key Mouse0 10");
+        Assert.Contains(before - slime.health, new[] { dealt, 2 * dealt });
     }
 
     // Job 18, the rules: holding the button chains the sword's three swings, each striking the
