@@ -30,9 +30,9 @@ public class PlayerHealth : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // xMin comes from the mask's world x, but xMax is the mask rect's width, so FindXRelative
-        // mixes a world position with a local size.
-        xMin = healthBarMask.rectTransform.position.x;
+        // xMin is the top bar's local x at full health and xMax the mask rect's width, both in the
+        // mask's local space, where FindXRelative places the bar.
+        xMin = healthBarTop.rectTransform.localPosition.x;
         xMax = healthBarMask.rectTransform.rect.width;
         ypos = healthBarTop.rectTransform.localPosition.y;
         healthHudEuler = healthImage.transform.eulerAngles;

@@ -9,7 +9,7 @@ using static Dreamer;
 public class PlayerDamageTests
 {
     // The flesh floor of the Terror's pit hurts whoever stands on it once a second, in its
-    // name.
+    // name; the health bar slides out of its mask by the health lost.
     [Fact]
     public void FleshFloorHurtsEverySecond()
     {
@@ -22,6 +22,7 @@ public class PlayerDamageTests
         Assert.Equal(99, Health);
         host.Run("wait 130");
         Assert.Equal(97, Health);
+        Assert.Equal(-0.03f * 300f, GameHost.FindByName("HealthBarTop").transform.localPosition.x, 2);
     }
 
     // A dying arachnid leaves its web: the player in it is hurt, webbed for 2 s (he cannot
