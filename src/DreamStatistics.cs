@@ -97,13 +97,14 @@ public class DreamStatistics : MonoBehaviour
     {
         if (endCard.gameObject.activeSelf)
         {
-            // Alpha rises by half the frame time, so the card goes from clear to fully opaque in
-            // about two seconds. The fade keeps running until alpha passes 1.
+            // Alpha rises by half the unscaled frame time, so the card goes from clear to fully
+            // opaque in about two seconds, also once the tally stops time. The fade keeps running
+            // until alpha passes 1.
             if (endCard.GetComponent<UnityEngine.UI.Image>().color.a <= 1)
             {
                 Color tempCol = endCard.GetComponent<UnityEngine.UI.Image>().color;
                 endCard.GetComponent<UnityEngine.UI.Image>().color = new Color(tempCol.r, tempCol.g, tempCol.b, alphaCount);
-                alphaCount += Time.deltaTime / 2;
+                alphaCount += Time.unscaledDeltaTime / 2;
             }
         }
         // canAdvance is set only once the end text finishes, so button presses during the tally do

@@ -38,16 +38,15 @@ public class PlayerLadderHand : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (otherHand == null) {
-			otherHand = GameObject.Find ("LadderHandR").gameObject;
+			otherHand = GameObject.Find (name == "LadderHandR" ? "LadderHandL" : "LadderHandR").gameObject;
 		}
 		if (canLerp && targetStep != null && !canFindNextStep) {
 			// Offsets the hand one unit sideways, left or right by RightMultiplier, and 0.6
 			// forward of the rung.
 			Vector3 handTargetPosition = targetStep.transform.position + (transform.right * RightMultiplier) + transform.forward * 0.6f;
 			transform.position = Vector3.Lerp (transform.position, handTargetPosition, Time.deltaTime * 24);
-			// Snaps to the target once within half a unit of the rung; the distance is measured to
-			// the rung, not the offset target.
-			if (Vector3.Distance (transform.position, targetStep.transform.position) < 0.5f) {
+			// Snaps to the target once within half a unit of it.
+			if (Vector3.Distance (transform.position, handTargetPosition) < 0.5f) {
 				canLerp = false;
 				transform.position = handTargetPosition;
 				anim.ResetTrigger ("ReleaseHand");

@@ -33,18 +33,15 @@ public class WeaponDatabase : MonoBehaviour {
 	void Awake(){
 		//Deactivate any and all weapons in the scene on awakening because there's probably a bunch of weapons on the test assembly.
 		for (int i = 0; i < weaponArray.Length; i++) {
-			// Each weapon must have at least one child for it to be deactivated, because SetActive
-			// is called inside the child loop.
 			int count = weaponArray [i].transform.childCount;
 			for(int j = 0; j < count; j++){
 				GameObject obj = weaponArray[i].transform.GetChild(j).gameObject;
 				if(obj.name.Contains("HandHolding")){
 					weaponHands.Add(obj);
 				}
-
-				weaponArray [i].SetActive (false);
 			}
 
+			weaponArray [i].SetActive (false);
 		}
 	}
 
@@ -82,9 +79,8 @@ public class WeaponDatabase : MonoBehaviour {
 
 	public void SendExternalForceDamage(Collider target, int dmg = 1, bool inheritPlayerAttack = true, string damagedBy = "player"){
 		Enemy targetEnemyScript = Enemy.GetEnemyScript(target);
-		// damagedBy is not passed on; damage is always credited to the player with near-zero
-		// knockback.
-		targetEnemyScript.TakeDamage (dmg, 0.001f, inheritPlayerAttack, default(Vector3), false, "player");
+		// Damage is credited to damagedBy, with near-zero knockback.
+		targetEnemyScript.TakeDamage (dmg, 0.001f, inheritPlayerAttack, default(Vector3), false, damagedBy);
 
 		GameObject go = Instantiate (targetEnemyScript.swordImpact.gameObject, target.transform.position, Quaternion.identity);
 		ParticleSystem.MainModule ps = go.GetComponent<ParticleSystem>().main;
