@@ -779,9 +779,9 @@ public class MainControl : MonoBehaviour
 		int mins = System.DateTime.Now.TimeOfDay.Minutes;
 		int secs = System.DateTime.Now.TimeOfDay.Seconds;
 		int ms = System.DateTime.Now.TimeOfDay.Milliseconds;
-		// Milliseconds are padded to at least two digits, and the other fields are not padded. For
-		// example, 9:05:03.007 prints as 9:5:3.07.
-		Debug.Log("Special Log: @ [" + hours + ":" + mins + ":" + secs + "." + ms.ToString("00") + "] has logged the following: " + logtxt);
+		// Milliseconds are padded to three digits, and the other fields are not padded. For
+		// example, 9:05:03.007 prints as 9:5:3.007.
+		Debug.Log("Special Log: @ [" + hours + ":" + mins + ":" + secs + "." + ms.ToString("000") + "] has logged the following: " + logtxt);
 	}
 
 	// Dev Console
@@ -879,13 +879,14 @@ public class MainControl : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
 		{
 			string commandText = devInput.text;
-			// The input is split on single spaces. Double spaces produce empty arguments, and most
-			// commands index arguments 1 and 2 without checking the length.
+			// The input is split on single spaces. Double spaces produce empty arguments; a command
+			// given fewer arguments than it needs says so.
 			string[] devCommands = commandText.Split(' ');
 			switch (devCommands[0])
 			{
 				case "GiveItemID":
 				case "GiveItem":
+					if (devCommands.Length <= 2) { compileText.text = "Missing item and count"; break; }
 					ItemDatabase tempItemDatabase = GameObject.Find("MainControl").GetComponent<ItemDatabase>();
 					// The result of TryParse is used only as a test. The value is parsed again at
 					// each use below.
@@ -936,6 +937,7 @@ public class MainControl : MonoBehaviour
 
 				case "GiveWeaponID":
 				case "GiveWeapon":
+					if (devCommands.Length <= 1) { compileText.text = "Missing weapon"; break; }
 					if (int.TryParse(devCommands[1], out int id))
 					{
 						WeaponDatabase tempWeaponDatabase = GameObject.Find("Weapon Placement").GetComponent<WeaponDatabase>();
@@ -971,6 +973,7 @@ public class MainControl : MonoBehaviour
 					break;
 
 				case "TransportPlayer":
+					if (devCommands.Length <= 1) { compileText.text = "Missing destination"; break; }
 					switch (devCommands[1])
 					{
 						case "LabyrinthCenter":
@@ -994,6 +997,7 @@ public class MainControl : MonoBehaviour
 					break;
 
 				case "Timer":
+					if (devCommands.Length <= 2) { compileText.text = "Missing Add/Subtract/Set and seconds"; break; }
 					switch (devCommands[1])
 					{
 						case "Add":
@@ -1011,6 +1015,7 @@ public class MainControl : MonoBehaviour
 					break;
 
 				case "Special":
+					if (devCommands.Length <= 1) { compileText.text = "Missing special"; break; }
 					switch (devCommands[1])
 					{
 						case "SpiderUnlimited":

@@ -1157,6 +1157,10 @@ public class MenuCreation : MonoBehaviour
 
     string WaitForControllerInputAxis()
     {
+        // No axis counts until the bind delay has passed, as for keys and buttons.
+        if (bindStartUpTime <= 15)
+            return string.Empty;
+
         //Mouse bug fix
         float mouseX = Input.GetAxis("Mouse X");
         float mouseY = Input.GetAxis("Mouse Y");

@@ -126,7 +126,7 @@ public class Player : MonoBehaviour
         RevertStatusEffect();
         curSpeed = speed;
 
-        if (GameObject.Find("InteractText").gameObject != null)
+        if (GameObject.Find("InteractText") != null)
         {
             InteractText = GameObject.Find("InteractText").GetComponent<Text>();
         }
@@ -1320,7 +1320,7 @@ public class Player : MonoBehaviour
     {
         if (state == States.dead)
         {
-            yield return null;
+            yield break;
         }
         float progress = 0;
         float startingEndDist = RenderSettings.fogEndDistance;
