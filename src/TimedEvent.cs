@@ -16,6 +16,7 @@ public class TimedEvent : MonoBehaviour
     public AudioClip bombSFX;
 	private bool[] passedIndexes;
 	private float timepassed;
+	private bool exploding;
 
     [HideInInspector]
     public int extraVariableStorage;
@@ -49,17 +50,19 @@ public class TimedEvent : MonoBehaviour
 			}
 		}
 
-		// Reaching the last time starts ExplosionMethod on every frame until the object is
-		// destroyed, so it can spawn several explosions during the 0.1 second wait.
+		// Reaching the last time starts ExplosionMethod once; the object keeps shaking every frame
+		// until it is destroyed after the 0.1 second wait.
 		if (passedIndexes[timeArray.Length-1])
 		{
 			transform.Rotate(Random.onUnitSphere * 4.0f);
-			StartCoroutine(ExplosionMethod());
+			if (!exploding)
+				StartCoroutine(ExplosionMethod());
 		}
 	}
 
 	IEnumerator ExplosionMethod()
 	{
+		exploding = true;
 		// Collision and physics are frozen so the swelling bomb stays put during the short delay.
 		GetComponent<Collider>().enabled = false;
 		GetComponent<Rigidbody>().useGravity = false;

@@ -123,7 +123,10 @@ public class EnemyTests
         Vector3 at = bomb.transform.position;
         Put(at + new Vector3(2f, Standing - 0.5f, 0f));
 
-        Assert.True(RunUntil(host, () => GameHost.FindByName("BombExplosion(Clone)") != null, 150, 1));
+        // At its last tick the bomb swells once, by a tenth, and bursts.
+        float size = bomb.transform.localScale.x, swollen = size;
+        Assert.True(RunUntil(host, () => { if (bomb != null) swollen = bomb.transform.localScale.x; return GameHost.FindByName("BombExplosion(Clone)") != null; }, 150, 1));
+        Assert.Equal(size * 1.1f, swollen, 3);
         GameObject blast = GameHost.FindByName("BombExplosion(Clone)");
         Assert.True((blast.transform.position - at).magnitude < 0.5f);
         Assert.Equal(attack, blast.GetComponent<ColliderEffects>().damage);
