@@ -90,7 +90,7 @@ public class Wall : MonoBehaviour
             // Spawn the effects that make the wall appear to get damaged
             targetFilm = null;
             // The first inactive film in the shared pool is used. If every film is already active,
-            // targetFilm stays null on the next lines.
+            // targetFilm stays null and the hit shows no flash.
             foreach (GameObject film in mapData.wallFilmList)
             {
                 if (!film.activeInHierarchy)
@@ -101,12 +101,17 @@ public class Wall : MonoBehaviour
                 }
             }
 
-            targetFilm.transform.position = this.transform.position;
-            targetFilm.transform.rotation = this.transform.rotation;
-            // Scaling by 1.01 puts the film slightly outside the wall surface.
-            targetFilm.transform.localScale = this.transform.lossyScale * 1.01f;
+            if (targetFilm != null)
+            {
+                targetFilm.transform.position = this.transform.position;
+                targetFilm.transform.rotation = this.transform.rotation;
+                // Scaling by 1.01 puts the film slightly outside the wall surface.
+                targetFilm.transform.localScale = this.transform.lossyScale * 1.01f;
 
-            StartCoroutine(RevertFilm(targetFilm));
+                // The map data runs the revert, so it still runs if this wall breaks within the
+                // flash.
+                mapData.StartCoroutine(RevertFilm(targetFilm));
+            }
 
             ToggleBreakLines();
 

@@ -137,6 +137,18 @@ public class CombatTests
         Assert.True(wall == null);
         Assert.False(farCeiling.GetComponent<Rigidbody>().isKinematic);
         Assert.Null(farCeiling.transform.parent);
+
+        // Struck while every film of the pool is lit (many walls struck at once), the next wall
+        // still cracks; struck three times at once it breaks, and none of its films stays lit.
+        wall = NearestRoomWall();
+        Map.wallFilmList.ForEach(film => film.SetActive(true));
+        wall.DamageWall(1);
+        Assert.Equal("BreakageRight", wall.transform.GetChild(0).name);
+        Map.wallFilmList.ForEach(film => film.SetActive(false));
+        for (int blow = 0; blow < 3; blow++) wall.DamageWall(1);
+        host.Run("wait 30");
+        Assert.True(wall == null);
+        Assert.DoesNotContain(Map.wallFilmList, film => film.activeSelf);
     }
 
     // Job 18, destructibles: in the town a sword blow shatters a pot: it goes, and the shards
