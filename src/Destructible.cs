@@ -11,7 +11,7 @@ public class Destructible : MonoBehaviour{
 
 	public void Start(){
 		// The random delay of up to 10 seconds spreads mesh combining across frames; Shatter
-		// before it runs finds no pieces.
+		// before it runs combines the pot first.
 		Invoke ("CombinePot", Random.Range (0.0f, 10.0f));
 	}
 
@@ -21,6 +21,8 @@ public class Destructible : MonoBehaviour{
 			// Build index 0 never shatters and the pot is not destroyed there.
 			if (SceneManager.GetActiveScene ().buildIndex != 0) {
 				AudioManagerScript.PlaySound (shatterSound, 0.6f, 1f);
+				if (childrenArray.Count == 0)
+					CombinePot ();
 				for (int i = 0; i < childrenArray.Count; i++) {
 					childrenArray [i].SetActive (true);
 					childrenArray [i].gameObject.AddComponent<SphereCollider> ();
@@ -37,9 +39,13 @@ public class Destructible : MonoBehaviour{
 
 	void CombinePot(){
 		Vector3 backupPosition = transform.position;
-		// Moving to the origin first makes the baked world matrices relative to this object, so
-		// the combined mesh lines up once the position is restored.
+		Quaternion backupRotation = transform.rotation;
+		Vector3 backupScale = transform.localScale;
+		// Moving to the origin, unrotated and unscaled, first makes the baked world matrices
+		// relative to this object, so the combined mesh lines up once the transform is restored.
 		transform.position = Vector3.zero;
+		transform.rotation = Quaternion.identity;
+		transform.localScale = Vector3.one;
 
 		// Includes this object's own MeshFilter, so it is also deactivated inside the loop and
 		// reactivated below.
@@ -58,6 +64,8 @@ public class Destructible : MonoBehaviour{
 
 		gameObject.SetActive(true);
 		transform.position = backupPosition;
+		transform.rotation = backupRotation;
+		transform.localScale = backupScale;
 	}
 
 }

@@ -152,7 +152,8 @@ public class CombatTests
     }
 
     // Job 18, destructibles: in the town a sword blow shatters a pot: it goes, and the shards
-    // merged into it since it started fly apart, bodies of their own.
+    // merged into it since it started fly apart, bodies of their own. A pot stood turned and
+    // stretched merges its shards where they stand.
     [Fact]
     public void ASwordBlowShattersAPot()
     {
@@ -160,7 +161,12 @@ public class CombatTests
         host.Start(1);
         Console(host, "GiveWeapon 0");
         GameObject pot = GameHost.FindByName("Pot");
+        pot.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        pot.transform.localScale = new Vector3(2f, 1f, 1f);
+        Transform shard = pot.transform.GetChild(0);
+        shard.GetComponent<MeshFilter>().mesh = Mesh.Cube();
         host.Run("wait 600");
+        Assert.True((pot.transform.TransformPoint(pot.GetComponent<MeshFilter>().mesh.vertices[0]) - shard.TransformPoint(Mesh.Cube().vertices[0])).magnitude < 0.001f);
         Face(host, pot.transform.position, Vector3.forward, 3f, 0f, 30f);
 
         host.Run("key Mouse0 10");
