@@ -240,10 +240,11 @@ public class MapPiece : MonoBehaviour {
 		if (Vector3.Distance(tf.position, testpiece.transform.position) < mapPool.MinMapSize) {
 			roomIndex = Random.Range(0, mapPool.possibleRooms.Length);
 		}
+		var deadEndIndex = 0;
 		if (mapPool.RoomGenerationProcess == process.deadEnds) {
-			// In the dead end phase the index is drawn again against the dead end array, which may
-			// be a different length.
-			roomIndex = Random.Range(0, mapPool.possibleDeadEnds.Length);
+			// In the dead end phase an index is drawn against the dead end array, which may be a
+			// different length; the room index stays for the stair path.
+			deadEndIndex = Random.Range(0, mapPool.possibleDeadEnds.Length);
 		}
 
 		GameObject tempObj;
@@ -254,7 +255,7 @@ public class MapPiece : MonoBehaviour {
 		//extra check to make sure stairs are getting their fair spawn rate
 		var spawnStairs = false;
 		foreach (var t in mapPool.possibleRooms) {
-			if (name.Contains("Staircase")) {
+			if (t.name.Contains("Staircase")) {
 				spawnStairs = true;
 			}
 		}
@@ -275,12 +276,12 @@ public class MapPiece : MonoBehaviour {
 				// pick in the rooms phase.
 				canSpawnRoom = false;
 			} else {
-				if (!mapPool.possibleDeadEnds[roomIndex].name.Contains(preventionString)) {
-					tempObj = Instantiate(mapPool.possibleDeadEnds[roomIndex], pos, Quaternion.identity);
+				if (!mapPool.possibleDeadEnds[deadEndIndex].name.Contains(preventionString)) {
+					tempObj = Instantiate(mapPool.possibleDeadEnds[deadEndIndex], pos, Quaternion.identity);
 					canSpawnRoom = false;
 				}
 			}
-		} else if (spawnStairWhenPossible && mapPool.possibleRooms[roomIndex].name.Contains(preventionString) && mapPool.possibleRooms[roomIndex].name.Contains("Staircase")) {
+		} else if (spawnStairWhenPossible && !mapPool.possibleRooms[roomIndex].name.Contains(preventionString) && mapPool.possibleRooms[roomIndex].name.Contains("Staircase")) {
 			tempObj = Instantiate(mapPool.possibleRooms[roomIndex], pos, Quaternion.identity);
 			canSpawnRoom = false;
 		}
@@ -359,9 +360,9 @@ public class MapPiece : MonoBehaviour {
 						loopLength = 3.33f;
 					}
 					var spawnPosition = transform.position;
-					// One in three non forced enemies starts at the ceiling, which requires a
-					// spawned ceiling child.
-					if (Random.Range(0, 3) == 0 && chance < 1f) {
+					// One in three non forced enemies starts at the ceiling, on pieces that spawned
+					// one.
+					if (Random.Range(0, 3) == 0 && chance < 1f && !preventCeilingSpawn) {
 						spawnPosition = transform.Find("Ceiling(Clone)").position;
 					}
 					roomEnemy = Instantiate(toSpawn[toSpawnIndex], spawnPosition + new Vector3(0, loopLength, 0), Quaternion.identity);
