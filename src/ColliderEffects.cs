@@ -416,10 +416,10 @@ public class ColliderEffects : MonoBehaviour
                     {
                         rb.useGravity = true;
                         other.transform.position += Vector3.up * 0.3f;
+                        rb.isKinematic = false;
                         rb.AddForce(GetComponent<Rigidbody>().velocity);
                         other.transform.parent = null; //may create some errors I didnt intend
                         Destroy(gameObject); //self desta
-                        rb.isKinematic = false;
                     }
                 }
                 break;
