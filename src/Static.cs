@@ -10,14 +10,24 @@ public class Static : MonoBehaviour
 	public bool scaling;
 
 	public Vector3 rotValues;
+	Vector3 posValues;
+	Vector3 scaleValues;
 
 	void Start()
 	{
+		posValues = transform.position;
+		scaleValues = transform.localScale;
 	}
 
 	void LateUpdate()
 	{
-		// Only rotation is enforced; the position and scaling flags are never read.
-		transform.eulerAngles = rotValues;
+		// Each checked flag holds its value: the rotation at rotValues, the position and scale
+		// as they were at start.
+		if (position)
+			transform.position = posValues;
+		if (rotation)
+			transform.eulerAngles = rotValues;
+		if (scaling)
+			transform.localScale = scaleValues;
 	}
 }
