@@ -144,10 +144,23 @@ public class CombatTests
         Assert.True(wall == null);
         Assert.False(farCeiling.GetComponent<Rigidbody>().isKinematic);
         Assert.Null(farCeiling.transform.parent);
+
+        // Struck while every film of the pool is lit (many walls struck at once), the next wall
+        // still cracks; struck three times at once it breaks, and none of its films stays lit.
+        wall = NearestRoomWall();
+        Map.wallFilmList.ForEach(film => film.SetActive(true));
+        wall.DamageWall(1);
+        Assert.Equal("BreakageRight", wall.transform.GetChild(0).name);
+        Map.wallFilmList.ForEach(film => film.SetActive(false));
+        for (int blow = 0; blow < 3; blow++) wall.DamageWall(1);
+        host.Run("wait 30");
+        Assert.True(wall == null);
+        Assert.DoesNotContain(Map.wallFilmList, film => film.activeSelf);
     }
 
     // Job 18, destructibles: in the town a sword blow shatters a pot: it goes, and the shards
-    // merged into it since it started fly apart, bodies of their own.
+    // merged into it since it started fly apart, bodies of their own. A pot stood turned and
+    // stretched merges its shards where they stand.
     [Fact]
     public void ASwordBlowShattersAPot()
     {
@@ -155,7 +168,12 @@ public class CombatTests
         host.Start(1);
         Console(host, "GiveWeapon 0");
         GameObject pot = GameHost.FindByName("Pot");
+        pot.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        pot.transform.localScale = new Vector3(2f, 1f, 1f);
+        Transform shard = pot.transform.GetChild(0);
+        shard.GetComponent<MeshFilter>().mesh = Mesh.Cube();
         host.Run("wait 600");
+        Assert.True((pot.transform.TransformPoint(pot.GetComponent<MeshFilter>().mesh.vertices[0]) - shard.TransformPoint(Mesh.Cube().vertices[0])).magnitude < 0.001f);
         Face(host, pot.transform.position, Vector3.forward, 3f, 0f, 30f);
 
         host.Run("key Mouse0 10");
