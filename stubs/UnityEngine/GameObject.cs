@@ -139,6 +139,12 @@ namespace UnityEngine
                 if (!(ownTransform is RectTransform)) ReplaceTransform(new RectTransform());
                 return ownTransform;
             }
+            // A second Rigidbody is refused, as Unity refuses it.
+            if (type == typeof(Rigidbody) && GetComponent(type) != null)
+            {
+                Console.WriteLine("[Error] Can't add component 'Rigidbody' to " + name + " because such a component is already added to the game object!");
+                return null;
+            }
             foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
             {
                 Type need = req.type;

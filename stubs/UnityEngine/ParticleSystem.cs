@@ -55,7 +55,7 @@ namespace UnityEngine
             internal bool playOnAwake { get { return ps.playOnAwake; } set { ps.playOnAwake = value; } }
             public MinMaxGradient startColor { get { return ps.startColor; } set { ps.startColor = value; } }
             public MinMaxCurve startLifetime { get { return ps.startLifetime; } internal set { ps.startLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return ps.startSpeed; } }
+            public MinMaxCurve startSpeed { get { return ps.startSpeed; } set { ps.startSpeed = value; } }
             public float startSpeedMultiplier { get { return ps.startSpeed.constantMax; } set { ps.startSpeed.constantMax = value; } }
             public float startSizeMultiplier { get { return ps.startSize.constantMax; } set { ps.startSize.constantMax = value; } }
         }
