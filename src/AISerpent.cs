@@ -69,8 +69,9 @@ public class AISerpent : MonoBehaviour
                     if(distanceBetween <= packJoinDistance)
                     {
                         // Only the lower ID creates the pack, so two serpents in range of each
-                        // other do not both spawn one.
-                        if(privateID < parnter.GetComponent<AISerpent>().privateID && !currentPartners.Contains(parnter))
+                        // other do not both spawn one, and only while neither has a pack yet.
+                        if(privateID < parnter.GetComponent<AISerpent>().privateID && !currentPartners.Contains(parnter)
+                            && packObject == null && parnter.GetComponent<AISerpent>().packObject == null)
                         {
                             Vector3 pieceToAlign = (transform.position + parnter.transform.position) / 2;
                             // The pack spawns midway between the two serpents and one unit up;

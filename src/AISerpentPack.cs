@@ -9,6 +9,7 @@ public class AISerpentPack : MonoBehaviour
     public int health, privateID;
     public GameObject packTie, closestPack;
     float packCombineDistance = 10f;
+    bool combined;
     GameObject[] enemies = new GameObject[100];
     List<GameObject> packs = new List<GameObject>();
     public List<GameObject> serpentsInPack = new List<GameObject>(), packsInRange = new List<GameObject>();
@@ -94,6 +95,11 @@ public class AISerpentPack : MonoBehaviour
     /// </summary>
     void CombineGroup(GameObject pack)
     {
+        // A pack that combined earlier in this scan goes at the frame's end and combines no more.
+        if(combined || pack.GetComponent<AISerpentPack>().combined)
+            return;
+        combined = true;
+        pack.GetComponent<AISerpentPack>().combined = true;
         Vector3 pieceToAlign = (transform.position + pack.transform.position) / 2;
         GameObject packGO = Instantiate(packTie, pieceToAlign + Vector3.up, Quaternion.identity);
         // The prefab may carry a health value or members, so both are reset before summing.

@@ -42,5 +42,19 @@ public class SerpentTests
         Assert.Equal(serpents.Sum(s => s.health), all.health);
         Assert.Equal(serpents.Select(s => s.gameObject).OrderBy(g => g.name), all.serpentsInPack.OrderBy(g => g.name));
         Assert.All(serpents, s => Assert.Same(all.gameObject, s.packObject));
+
+        // Two more pairs beside it make two packs, the three within 10 of each other: they
+        // combine two at a time into one pack of all eight. Three serpents within 5 of each other
+        // elsewhere make one pack of two. No pack lists a serpent that follows another.
+        Vector3 room = all.transform.position - Vector3.up * 2f;
+        var more = new[] { new Vector3(-4f, 0f, 5f), new Vector3(-4f, 0f, 8f), new Vector3(4f, 0f, 5f), new Vector3(4f, 0f, 8f),
+            new Vector3(-30f, 0f, 0f), new Vector3(-30f, 0f, 3f), new Vector3(-32.5f, 0f, 1.5f) }
+            .Select(at => Object.Instantiate(one.gameObject, room + at, Quaternion.identity).GetComponent<AISerpent>()).ToList();
+        more.ForEach(s => s.packObject = null);
+        host.Run("wait 400");
+        AISerpentPack eight = Packs().Single(p => p.serpentsInPack.Count == 8);
+        Assert.Equal(serpents.Concat(more.Take(4)).Sum(s => s.health), eight.health);
+        Assert.Equal(2, Packs().Single(p => p != eight).serpentsInPack.Count);
+        Assert.All(Packs(), p => Assert.All(p.serpentsInPack, s => Assert.Same(p.gameObject, s.GetComponent<AISerpent>().packObject)));
     }
 }
