@@ -76,7 +76,7 @@ public class DreamEnemies
         return e;
     }
 
-    // The shared effect prefabs, five immunity slots and empty drop lists (also for the Terror).
+    // The shared effect prefabs and empty drop lists (also for the Terror).
     public void Equip(Enemy e)
     {
         e.swordImpact = swordImpact;
@@ -85,7 +85,6 @@ public class DreamEnemies
         e.freezing = freezing;
         e.poisoning = poisoning;
         e.webbed = webbed;
-        e.effectImmune = new bool[5];
         e.itemDropList = new List<int>();
         e.itemDropChance = new List<float>();
     }
@@ -149,13 +148,12 @@ public class DreamEnemies
         upright.rotation = true;
         upright.rotValues = new Vector3(-90f, 0f, 0f);
 
-        // The mines fly out level, without gravity: the heat area's mesh is built from their
-        // offsets to the wisp's launch point and laid on the ground below them (AIWisp.cs:153,
-        // 212), so mines that fell would put it under the floor.
+        // The mines fall and land around the player; the heat area is laid on the ground under
+        // where they landed (AIWisp.cs:153, 219).
         GameObject mine = DreamKit.Prefab("FireMine").Tagged("Untagged", DreamKit.WispLayer).Scaled(new Vector3(0.5f, 0.5f, 0.5f));
         mine.Visual(color);
         mine.Ball(0.5f);
-        mine.Body(false);
+        mine.Body(true);
         mine.AddComponent<FireMine>();
 
         GameObject gate = DreamKit.Prefab("ParticleGate");

@@ -20,14 +20,11 @@ public static class DreamTerror
     }
 
     // A wide trigger far below everything (ColliderEffects.TLabyrinthDeathTrigger): it hurts the
-    // player who falls in and removes enemies. It stays on the default layer although scene-needs
-    // 0 asks for layer 2: the code expects rays to reach it. SpawnPillar's 3000-unit ray names it
-    // (GeneratedPieceData.cs:652-654), and a wisp's downward RaycastAll (AIWisp.cs:189-190) throws
-    // when it finds nothing under mines that flew off the labyrinth. At 300 below, it blocks no
-    // ground, interact or weapon ray.
+    // player who falls in and removes enemies. On layer 2, as scene-needs 0 asks, rays pass it:
+    // SpawnPillar's 3000-unit ray then finds nothing under open void (GeneratedPieceData.cs:652).
     static void DeathTrigger()
     {
-        GameObject dt = DreamKit.Scene("DeathTrigger").At(new Vector3(0f, -300f, 0f));
+        GameObject dt = DreamKit.Scene("DeathTrigger").Tagged("Untagged", DreamKit.IgnoreRaycast).At(new Vector3(0f, -300f, 0f));
         dt.Box(new Vector3(4000f, 20f, 4000f), default(Vector3), true);
         dt.AddComponent<ColliderEffects>().TriggerOption = ColliderEffects.TriggerEnter.TLabyrinthDeathTrigger;
     }

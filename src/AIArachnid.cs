@@ -13,7 +13,7 @@ public class AIArachnid : MonoBehaviour
     public float LeapAnticipationLength;
     public GameObject spiderEgg;
     public GameObject spiderWebObject;
-    IEnumerator rotCoroutine;
+    IEnumerator rotCoroutine, swivelCoroutine;
     
     [Header("Audio Cues")]
     public AudioClip alerted;
@@ -163,7 +163,8 @@ public class AIArachnid : MonoBehaviour
             {
                 if(GenerateMap.haltAllGeneration && Time.timeScale != 0)
                 {
-                    StartCoroutine(SwivelOnSpot());
+                    swivelCoroutine = SwivelOnSpot();
+                    StartCoroutine(swivelCoroutine);
                 }
             }
         }
@@ -244,7 +245,7 @@ public class AIArachnid : MonoBehaviour
             {
                 Ray ray2 = new Ray((transform.position + transform.forward * 10), -transform.up);
                 Debug.DrawRay(ray2.origin, ray2.direction * 3, Color.green);
-                if (!(Physics.Raycast(ray2.origin, ray2.direction*3)))
+                if (!(Physics.Raycast(ray2, 3)))
                 {
                     // No ground within 3 units of a point 10 ahead means a drop; a fixed 9 degree
                     // turn per physics step steers away, its side set by the sign of
@@ -354,7 +355,8 @@ public class AIArachnid : MonoBehaviour
         // noticed.
         if (distanceFromTarget < sightRange && Mathf.Abs(difference_Y) < 3)
         {
-            StopCoroutine(SwivelOnSpot());
+            if (swivelCoroutine != null) StopCoroutine(swivelCoroutine);
+            anim.SetBool("TurnOnSpot", false);
             spinning = false;
             anim.SetBool("Walking", true);
             return true;
@@ -492,9 +494,10 @@ public class AIArachnid : MonoBehaviour
     {
         if (!hatchling)
         {
-            if (canSeeTarget())
+            // No leap at a player it cannot see.
+            if (!canSeeTarget())
             {
-                yield return null;
+                yield break;
             }
         }
         
@@ -526,7 +529,7 @@ public class AIArachnid : MonoBehaviour
         helplessTime = 45;
 
         BlankTach(false);
-        transform.LookAt(dirToTarget);
+        transform.LookAt(localTarget.transform.position);
         rb.velocity = Vector3.zero;
         rb.AddForce(dirToTarget * leapLaunchForce, ForceMode.VelocityChange);
 

@@ -61,6 +61,8 @@ public class AIGolem : MonoBehaviour
             float distanceFromTarget = Vector3.Distance(transform.position, playerPosition.position);
             if (distanceFromTarget <= attackRange)
             {
+                // Within attack range it stands, unless the branch below sets it walking.
+                ani.SetBool("Moving", false);
                 if(distanceFromTarget <= punchRange)
                 {
                     // Within punch range it punches 80% of the time and slams otherwise.
@@ -90,9 +92,6 @@ public class AIGolem : MonoBehaviour
                         ani.SetBool("Moving", true);
                     }
                 }
-                // This always runs after the branches above, so Moving is false whenever the
-                // player is within attack range.
-                ani.SetBool("Moving", false);
             } 
             else
             {

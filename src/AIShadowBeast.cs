@@ -67,14 +67,13 @@ public class AIShadowBeast : MonoBehaviour
             progress += 0.01f;
             #region Searching for suitable places
                 // Hauling starts at a random point between 30% and 70% of the move.
-                if(progress > threshHoldHaul)
+                if(progress > threshHoldHaul && nearbyPieces.Count > 0)
                 {
                     int count = 0;
                     List<int> intLists = new List<int>();
+                    // Three picks, each hauling its piece or failing one of the checks.
                     while(count < 3)
                     {
-                        // Throws if nearbyPieces is empty; the loop also spins without yielding
-                        // while picks keep failing the checks.
                         int randIndex = Random.Range(0, nearbyPieces.Count);
                         if(nearbyPieces[randIndex].transform.Find("Ceiling(Clone)") != null)
                         {
@@ -113,8 +112,14 @@ public class AIShadowBeast : MonoBehaviour
                                             count++;
                                             yield return new WaitForEndOfFrame();
                                         }       
+                                        else
+                                            count++;
                                     }
+                                    else
+                                        count++;
                                 }
+                                else
+                                    count++;
                             }
                             else
                                 count++;
@@ -166,13 +171,14 @@ public class AIShadowBeast : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks a random nearby piece with a ceiling; this loops forever if no nearby piece has one.
+    /// Picks a random nearby piece with a ceiling; with none, the first nearby piece, and with no
+    /// nearby piece, the player's position.
     /// </summary>
     Vector3 FindNextLocation()
     {
-        if(!PlayerSpecialAbilities.labyrinthWasDisturbed)
+        if(!PlayerSpecialAbilities.labyrinthWasDisturbed && nearbyPieces.Count > 0)
         {
-            bool farEnough = false;
+            bool farEnough = !nearbyPieces.Any(p => p.transform.Find("Ceiling(Clone)"));
             while(!farEnough)
             {
                 int random = Random.Range(0, nearbyPieces.Count);
@@ -184,7 +190,7 @@ public class AIShadowBeast : MonoBehaviour
             }
             return nearbyPieces[0].transform.position;
         }
-        // Once the labyrinth is disturbed, the boss goes to the player's position instead.
+        // Once the labyrinth is disturbed, or with no piece nearby, the boss goes to the player.
         return playertf.position;
     }
 
@@ -232,11 +238,13 @@ public class AIShadowBeast : MonoBehaviour
     }
     /// <summary>
     /// Cancels both attacks, dropping any charged ball under gravity, and lets the boss act again
-    /// in 0.4 s.
+    /// in 0.4 s; while it travels (shrunk below full size) there is no attack to cancel.
     /// </summary>
     public void HurtMethod()
     {
         anim.SetTrigger("Hurt");
+        if(shadowModelOrigin.transform.localScale.y < 1f)
+            return;
         LaserMethod(false);
         ShadowBallMethod(false, true);
         anim.SetBool("Shadow Ball", false);
@@ -318,7 +326,8 @@ public class AIShadowBeast : MonoBehaviour
             }
             else
             {
-                if(shadowBallProjectile != null)
+                // Only a ball still charging drops; a thrown one already has its Rigidbody.
+                if(shadowBallProjectile != null && shadowBallProjectile.GetComponent<Rigidbody>() == null)
                 {
                     Rigidbody rb = shadowBallProjectile.AddComponent<Rigidbody>();
                     rb.useGravity = true;

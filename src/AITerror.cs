@@ -160,16 +160,18 @@ public class AITerror : MonoBehaviour {
 			//Keep up with what state you're in.
 			if(enemy.health >= maxHealth*0.8f){
 				// Health bands: 80% and above is state 1, 50-80% is state 2 until six seconds of
-				// transition1 have passed, then state 5, and below 50% is state 5. States already
-				// entered are ignored, so the boss never moves backwards.
+				// transition1 have passed, then state 3, and below 50% is state 4 until six seconds
+				// of transition2 have passed, then state 5. States already entered are ignored, so
+				// the boss never moves backwards.
 				EnterState(1);
 			}else if(enemy.health >= maxHealth*0.5f){
 				// Example: with maxHealth 1000 and health 600, the boss stays in state 2 until
-				// timeInTransition1 passes 6, then goes to state 5.
-				if(timeInTransition1 > 6)EnterState(5);
+				// timeInTransition1 passes 6, then goes to state 3.
+				if(timeInTransition1 > 6)EnterState(3);
 				else EnterState(2);
 			}else {
-				EnterState(5);
+				if(timeInTransition2 > 6)EnterState(5);
+				else EnterState(4);
 			}
 		}
 		switch(state){
@@ -274,9 +276,8 @@ public class AITerror : MonoBehaviour {
 	void AIDespairShockWave(){
 		targetRally = Vector3.zero;
 		if(targetLand == null){
-			// Random.Range with ints excludes its upper bound, so with Count-1 the last land piece
-			// is never picked. This needs at least one piece.
-			targetLand = pitLandPieces[Random.Range(0, pitLandPieces.Count-1)];
+			// Any land piece still standing; this needs at least one.
+			targetLand = pitLandPieces[Random.Range(0, pitLandPieces.Count)];
 			destination = targetLand.transform.position+Vector3.up*5;
 
 
@@ -496,6 +497,7 @@ public class AITerror : MonoBehaviour {
 		// Only land hit during a shockwave counts, since targetLand is non-null only then.
 		if(other.name.Contains("Land") && targetLand != null){
 			recoverLandVector = targetLand.transform.position;
+			pitLandPieces.Remove(other.gameObject);
 			Destroy(other.gameObject);
 
 			Instantiate(landDestructionSystem, other.transform.position, Quaternion.Euler(-90,0,0));

@@ -148,9 +148,8 @@ public class AIWisp : MonoBehaviour
 
         foreach (GameObject x in CurrentMines)
         {
-            // Vertices are offsets from the wisp's position at launch, so the mesh keeps the
-            // ring's landed shape around that point.
-            relPositions.Add(x.transform.position - x.GetComponent<FireMine>().spawnVector);
+            // Where the mines landed; the mesh takes them as offsets from the area's position.
+            relPositions.Add(x.transform.position);
             collectiveF += x.transform.position;
             Destroy(x.gameObject);
         }
@@ -187,6 +186,13 @@ public class AIWisp : MonoBehaviour
         avgSpawnPos = collectiveF / relPositions.Count;
         Ray ray = new Ray(avgSpawnPos, Vector3.down);
         RaycastHit[] hits = Physics.RaycastAll(ray);
+        // With nothing below the mines, no area opens.
+        if (hits.Length == 0)
+        {
+            CurrentMines.Clear();
+            CancelInvoke("SpawnParticleGates");
+            return;
+        }
         RaycastHit hit = hits[0];
 
         List<RaycastHit> nonEnemyHits = new List<RaycastHit>();
@@ -240,7 +246,7 @@ public class AIWisp : MonoBehaviour
 
         Mesh mesh = new Mesh();
         MineFire.GetComponent<MeshFilter>().mesh = mesh;
-        mesh.vertices = relPositions.ToArray();
+        mesh.vertices = relPositions.ConvertAll(p => p - MineFire.transform.position).ToArray();
         mesh.triangles = triangles;
         
         mesh.RecalculateBounds();
@@ -261,6 +267,8 @@ public class AIWisp : MonoBehaviour
         // Emission lasts the linger time plus one particle lifetime, so the last particles can
         // finish.
         customMain.duration = TimeLingers + customMain.startLifetime.constant;
+        // The runtime mesh goes once the area and its emission are over.
+        Destroy(mesh, customMain.duration);
 
         currentMeshPs.Play();
 

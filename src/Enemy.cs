@@ -84,7 +84,7 @@ public class Enemy : MonoBehaviour {
     [HideInInspector] public StatusEffect status = StatusEffect.normal;
 
     // Immunity to enemy status effects
-    public bool[] effectImmune = new bool[4];
+    public bool[] effectImmune = new bool[5];
 
     Rigidbody rb;
     MeshFilter meshFilter;
@@ -252,11 +252,11 @@ public class Enemy : MonoBehaviour {
 
             if (AS != null && clip != null) {
                 if (!lockPitch) {
-                    AudioManagerScript.PlaySound(clip, 1f, 1f);
+                    AudioManagerScript.PlaySound(clip, 1f, hitPitch);
                 }
                 else {
-                    // A locked pitch plays at 0.6 volume with this enemy's hitPitch.
-                    AudioManagerScript.PlaySound(clip, .6f, hitPitch);
+                    // A locked pitch plays at 0.6 volume, whatever this enemy's hitPitch.
+                    AudioManagerScript.PlaySound(clip, .6f, 1f);
                 }
             }
         }
@@ -316,8 +316,10 @@ public class Enemy : MonoBehaviour {
                 if (Physics.Raycast(ray, out hit, 100f)) {
                     transform.position = hit.point + Vector3.up * .5f;
                     transform.rotation = Quaternion.identity;
-                    GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeAll;
-                    GetComponent<Rigidbody>().velocity = Vector3.zero;
+                    if (rb != null) {
+                        rb.constraints = RigidbodyConstraints.FreezeAll;
+                        rb.velocity = Vector3.zero;
+                    }
                 }
 
                 float yScale = transform.localScale.y;
@@ -383,8 +385,8 @@ public class Enemy : MonoBehaviour {
             GetComponent<AIWisp>().ExplodeMines();
         }
 
-        //terror
-        if (GetComponent<AITerror>() != null) {
+        //terror, once: a death that takes several frames finds it dead on the next ones
+        if (GetComponent<AITerror>() != null && GetComponent<AITerror>().state != BossState.dead) {
             
             // An infinite counter keeps the boss AI from resuming.
             GetComponent<AITerror>().disruptAICounter = Mathf.Infinity;
@@ -649,9 +651,8 @@ public class Enemy : MonoBehaviour {
                                     break;
 
                                 case StatusEffect.webbed:
-                                    // The web effect is not parented, so moving the enemy leaves
-                                    // it behind.
                                     var web = Instantiate(webbed, transform.position, Quaternion.identity);
+                                    web.transform.parent = transform;
                                     AudioManagerScript.PlaySound(GameObject.Find("AudioManager")
                                         .GetComponent<AudioManagerScript>().webbed);
 

@@ -40,6 +40,7 @@ public class EnemyProjectile : MonoBehaviour {
             main.startColor = GetComponent<Renderer>().material.color;
             // For example, a speed of 20 gives 10. The minimum is 7.
             startSpeed.constantMin = Mathf.Max(7, velocity.magnitude / 2);
+            main.startSpeed = startSpeed;
 
             if (col.tag == "Player") {
                 GameObject player = col.gameObject;

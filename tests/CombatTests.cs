@@ -42,7 +42,7 @@ public class CombatTests
     [Fact]
     public void AHeldButtonChainsTheCombosAndLuckMakesEveryStrikeCritical()
     {
-        var host = Dream(alone: false);
+        var host = Dream(2, alone: false);
         Console(host, "GiveWeapon 0");
         Enemy slime = Nearest("Slime");
         Face(host, slime.transform.position, Vector3.forward, 3f, 0f);

@@ -37,8 +37,18 @@ public class EnemyTests
         Assert.Equal(6, Object.FindObjectsOfType<FireMine>().Length);
         Assert.True(Vector3.Distance(wisp.transform.position, PlayerObject.transform.position) > 5f);
 
-        Assert.True(RunUntil(host, () => Object.FindObjectsOfType<FireMine>().Length == 0, 110, 1));
+        Vector3[] landed = null;
+        Assert.True(RunUntil(host, () =>
+        {
+            FireMine[] mines = Object.FindObjectsOfType<FireMine>();
+            if (mines.Length == 0) return true;
+            landed = mines.Select(m => m.transform.position).ToArray();
+            return false;
+        }, 110, 1));
         SpecialEffectWhileStanding fire = Object.FindObjectsOfType<SpecialEffectWhileStanding>().Single(s => s.name == "FireMineHeatArea");
+        // The area is laid where the mines landed.
+        foreach (Vector3 corner in fire.GetComponent<MeshFilter>().mesh.vertices)
+            Assert.Contains(landed, m => (m - (fire.transform.position + corner)).magnitude < 0.5f);
         Assert.Equal("Red Wisp Fire", fire.nameOfObject);
         Assert.Equal(wisp.GetComponent<Enemy>().attack, fire.damage);
         Assert.Same(wisp.gameObject, fire.obj);
@@ -49,12 +59,37 @@ public class EnemyTests
         Assert.Equal(Effects.burned, PlayerScript.status);
     }
 
+    // Job 21, the rules: a wisp circling the player, who stands on the labyrinth's outer wall,
+    // launches its mines over the void beyond; bursting with nothing below them, they open no
+    // area, and volley after volley nothing throws.
+    [Fact]
+    public void MinesBurstingOverTheVoidOpenNoArea()
+    {
+        var host = Dream();
+        Vector3 edge = Piece(100f, 0f).transform.position;
+        Put(edge + new Vector3(5f, 9.5f, 0f));
+        Object.Instantiate(Prefab<AIWisp>("Red Wisp"), edge + new Vector3(18f, 9f, 0f), Quaternion.identity);
+
+        string shown = "";
+        int volleys = 0;
+        for (int i = 0; i < 900; i++)
+        {
+            bool flying = Object.FindObjectsOfType<FireMine>().Length > 0;
+            shown += host.Run("wait 1");
+            if (flying && Object.FindObjectsOfType<FireMine>().Length == 0) volleys++;
+        }
+
+        Assert.Equal(2, volleys);
+        Assert.Null(GameHost.FindByName("FireMineHeatArea"));
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
     // Jobs 22 and 36: an arachnid walks at the player, lays an egg that hatches into another
     // arachnid (one egg fewer to lay), and leaps at him; landed, they walk on and leap again.
     [Fact]
     public void ArachnidLaysAnEggThatHatchesAndLeapsAtThePlayer()
     {
-        var host = Dream();
+        var host = Dream(21);
         AIArachnid spider = Meet<AIArachnid>(host, Prefab<AIArachnid>());
 
         Assert.True(RunUntil(host, () => Object.FindObjectsOfType<TimedEvent>().Length == 1, 900));
@@ -76,24 +111,44 @@ public class EnemyTests
             }
     }
 
-    // Job 23: a golem 10 away slams: its shockwave reaches the player for a third of its
-    // attack; close by it punches him for its full attack.
+    // Job 22, the rules: on the Terror's pit platforms a spider walking to the edge turns back
+    // rather than step off (the flesh lies 14 below), and leaps at the player facing him.
     [Fact]
-    public void GolemSlamsFromAfarAndPunchesUpClose()
+    public void AnArachnidTurnsFromALedgeAndLeapsFacingThePlayer()
+    {
+        var host = Dream();
+        Console(host, "TransportPlayer TerrorPit");
+        Put(new Vector3(0f, -155.6f, 40f));
+        AIArachnid spider = Object.Instantiate(Prefab<AIArachnid>(), new Vector3(0f, -156f, 56f), Quaternion.identity).GetComponent<AIArachnid>();
+        spider.maxEggs = 0;
+        Rigidbody body = spider.GetComponent<Rigidbody>();
+        Collider leap = spider.transform.Find("Hitboxes").GetChild(0).GetComponent<Collider>();
+        host.Run("wait 1");
+
+        Assert.True(RunUntil(host, () => !body.isKinematic && leap.enabled, 1200, 1));
+        Assert.True(spider.transform.position.y > -157f);
+        Assert.True(Vector3.Dot(spider.transform.forward, (PlayerObject.transform.position - spider.transform.position).normalized) > 0.95f, spider.transform.position + " " + spider.transform.forward + " P " + PlayerObject.transform.position);
+    }
+
+    // Job 23: a golem 10 away walks up to the player while its slam cools down and punches him
+    // for its full attack; once the slam is ready, the player stepping back 10 is slammed: its
+    // shockwave reaches him for a third of its attack.
+    [Fact]
+    public void GolemWalksUpToPunchAndSlamsFromAfar()
     {
         var host = Dream();
         AIGolem golem = Meet<AIGolem>(host, Prefab<AIGolem>());
         int attack = golem.GetComponent<Enemy>().attack;
 
-        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Golem Shockwave", 1500));
-        Assert.Equal(100 - System.Math.Max(1, (int)System.Math.Round(attack / 3f) - 5), Health);
-        int before = Health;
-
-        // Once the slam has played out, the player steps up to it.
-        host.Run("wait 60");
-        Put(golem.transform.position + new Vector3(0f, 1.4f, 3.5f));
         Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Golem", 600));
-        Assert.Equal(before - (attack - 5), Health);
+        Assert.True(Vector3.Distance(golem.transform.position, PlayerObject.transform.position) < 5f);
+        Assert.Equal(100 - (attack - 5), Health);
+
+        host.Run("wait 200");
+        int before = Health;
+        Put(new Vector3(golem.transform.position.x, Standing, golem.transform.position.z - 10f));
+        Assert.True(RunUntil(host, () => DreamStatistics.lastHitBy == "Golem Shockwave", 600));
+        Assert.Equal(before - System.Math.Max(1, (int)System.Math.Round(attack / 3f) - 5), Health);
     }
 
     // Jobs 24 and 36: a chest that rolls a mimic gives way to it, standing where the chest
@@ -103,7 +158,7 @@ public class EnemyTests
     [Fact]
     public void OpeningAMimicStartlesItIntoFleeingAndBombing()
     {
-        var host = Dream(1);
+        var host = Dream(2);
         Vector3 was = new Vector3(3f, 0.975f, 0f);
         Object.Instantiate(Map.treasure, new Vector3(3f, 1f, 0f), Quaternion.identity).GetComponent<TreasureChest>().mimicChance = 1f;
         host.Run("wait 30");
@@ -161,6 +216,49 @@ public class EnemyTests
         Assert.True(Health <= 100 - (Mathf.RoundToInt(beast.GetComponent<Enemy>().attack * 2 / 1.5f) - 5));
     }
 
+    // Job 26, the rules of a hurt: a ball the beast has thrown flies on; hurt as it sets off
+    // under the floor, it makes that one move and comes up to attack where it ends.
+    [Fact]
+    public void AHurtShadowBeastLetsItsThrownBallFlyAndMakesOneMove()
+    {
+        var host = Dream(1);
+        foreach (GameObject mark in Map.engravementList.Take(5)) mark.GetComponent<WallEngravement>().ActivateMark(true, true);
+        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
+        host.Run("wait 1");
+        beast.ShadowBallMethod(true);
+        host.Run("wait 60");
+        beast.ShadowBallMethod(false);
+        beast.HurtMethod();
+        Assert.False(GameHost.FindByName("ShadowBall(Clone)").GetComponent<Rigidbody>().useGravity);
+
+        Transform model = beast.transform.GetChild(0);
+        Assert.True(RunUntil(host, () => model.localScale.y < 1f, 200, 1));
+        beast.HurtMethod();
+        Assert.True(RunUntil(host, () => model.localScale.y >= 1f, 400, 1));
+        Vector3 risen = beast.transform.position;
+        host.Run("wait 40");
+        Assert.Equal(risen, beast.transform.position);
+    }
+
+    // Job 26, far from the labyrinth: a beast that finds no piece within 85 travels under the
+    // player instead, and nothing throws.
+    [Fact]
+    public void AShadowBeastFarFromEveryPieceTravelsUnderThePlayer()
+    {
+        var host = Dream(1);
+        Console(host, "TransportPlayer TerrorPit");
+        host.Run("wait 30");
+        Vector3 woke = PlayerObject.transform.position + new Vector3(20f, -5.4f, 0f);
+        AIShadowBeast beast = Object.Instantiate(Map.MinibossList[0], woke, Quaternion.identity).GetComponent<AIShadowBeast>();
+
+        string shown = "";
+        Assert.True(RunUntil(host, () => { shown += host.Run("wait 1"); return beast.transform.GetChild(0).localScale.y >= 1f && beast.transform.position != woke; }, 400, 1));
+        Vector3 under = beast.transform.position - PlayerObject.transform.position;
+        under.y = 0f;
+        Assert.True(under.magnitude < 3f);
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
     // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open,
     // the boss music plays); a hit that kills it drops item 25 before the player, and taking it
     // ends the dream in victory.
@@ -210,16 +308,44 @@ public class EnemyTests
         Assert.True(stats.endCard.transform.Find("ButtonsWin").gameObject.activeSelf);
     }
 
-    // Job 27, the despair phase: a blow that leaves the Terror two thirds of its health bursts
-    // its eyes, and 6 s later it despairs: with the player standing still it dives again and
-    // again, smashing the pit's floor pieces, and nothing throws.
+    // Job 27 with item 7: a Terror made edible, killed by the feaster, lies flattened to be
+    // eaten; the dead boss settles its HUD and music once, so the inventory opened after its
+    // death (which hides the HUD) finds nothing wrong.
     [Fact]
-    public void TheDespairingTerrorDivesAgainAndAgainWithoutAFault()
+    public void AFlattenedDeadTerrorSettlesItsDeathOnce()
+    {
+        var host = Dream(7);
+        Console(host, "TransportPlayer TerrorPit");
+        Console(host, "GiveWeapon 0");
+        Console(host, "GiveItem 7 1");
+        AITerror terror = Object.FindObjectOfType<AITerror>();
+        terror.GetComponent<Enemy>().edible = true;
+        host.Run("wait 30");
+        Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Console(host, "GiveItem 10 6");
+        host.Run("axis Mouse_Y 4 4");
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Assert.Equal(BossState.dead, terror.state);
+        Assert.Equal(Enemy.DeathOptions.Flatten, terror.GetComponent<Enemy>().DeathOption);
+
+        Assert.DoesNotContain("[Exception]", host.Run("key Q") + host.Run("wait 10"));
+    }
+
+    // Job 27, the phases: a blow that leaves the Terror two thirds of its health bursts its
+    // eyes, and 6 s later it hungers, its mouths out; a blow that leaves it less than half
+    // takes the mouths away, and 6 s later it despairs: with the player standing still it dives
+    // again and again, smashing the pit's floor pieces, and nothing throws.
+    [Fact]
+    public void TheTerrorHungersThenDespairsDivingAgainAndAgainWithoutAFault()
     {
         var host = Dream();
         Console(host, "TransportPlayer TerrorPit");
         Console(host, "GiveWeapon 0");
         AITerror terror = Object.FindObjectOfType<AITerror>();
+        Transform mouths = terror.transform.Find("TeethParent");
         host.Run("wait 30");
         Assert.True(RunUntil(host, () => Vector3.Distance(PlayerObject.transform.position, terror.transform.position) < 7f, 400, 10, "key W"));
         host.Run("key Mouse0 3");
@@ -227,6 +353,13 @@ public class EnemyTests
         Console(host, "GiveItem 10 2");
         host.Run("axis Mouse_Y 4 4");
         host.Run("key Mouse0 3");
+        Assert.True(RunUntil(host, () => terror.state == BossState.hunger, 500));
+        Assert.Equal(terror.numOfMouths, mouths.childCount);
+
+        host.Run("key Mouse0 3");
+        host.Run("wait 5");
+        Assert.Equal(BossState.transition2, terror.state);
+        Assert.Equal(0, mouths.childCount);
         Assert.True(RunUntil(host, () => terror.state == BossState.despair, 500));
         Transform pieces = GameHost.FindByName("IndividualLand").transform;
         int before = pieces.childCount;
@@ -262,9 +395,10 @@ public class EnemyTests
         Assert.Equal(0, DreamStatistics.enemiesKilledElite);
     }
 
-    // Job 28, the rules of enemy status effects: the Frost Blade freezes a slime (a third of
-    // its speed; it does not hop); a burn replaces a freeze (the freeze's slowing is undone, the
-    // burn doubles the speed), and the freeze's effect object goes.
+    // Job 28, the rules of enemy status effects: a spider's web holds a slime still for 2 s,
+    // its web on it, then both go; the Frost Blade freezes it (a third of its speed; it does not
+    // hop); a burn replaces a freeze (the freeze's slowing is undone, the burn doubles the speed),
+    // and the freeze's effect object goes.
     [Fact]
     public void FrostHoldsASlimeStillUntilABurnReplacesIt()
     {
@@ -272,6 +406,16 @@ public class EnemyTests
         Console(host, "GiveWeapon 5");
         Enemy slime = Object.Instantiate(Prefab<AISlime>(), new Vector3(0f, 2f, -3f), Quaternion.identity).GetComponent<Enemy>();
         host.Run("wait 20");
+        GameObject web = Object.Instantiate(Prefab<AIArachnid>().GetComponent<AIArachnid>().spiderWebObject, slime.transform.position, Quaternion.identity);
+        host.Run("wait 2");
+        Assert.Equal(Enemy.StatusEffect.webbed, slime.status);
+        Assert.Equal(0f, slime.speedAI);
+        Assert.NotNull(slime.transform.Find("EnemyWebbedEffect(Clone)"));
+        Object.Destroy(web);
+        Assert.True(RunUntil(host, () => slime.status == Enemy.StatusEffect.normal, 150, 1));
+        host.Run("wait 1");
+        Assert.Equal(1f, slime.speedAI);
+        Assert.Null(slime.transform.Find("EnemyWebbedEffect(Clone)"));
 
         LookAt(host, slime.transform.position);
         host.Run("key Mouse0 1");
