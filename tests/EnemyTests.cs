@@ -203,11 +203,7 @@ public class EnemyTests
     public void TheDroppedShadowBallsBurstHurtsThePlayerItShadows()
     {
         var host = Dream(1);
-        foreach (GameObject mark in Map.engravementList.Take(5)) mark.GetComponent<WallEngravement>().ActivateMark(true, true);
-        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
-        host.Run("wait 1");
-        beast.ShadowBallMethod(true);
-        host.Run("wait 60");
+        AIShadowBeast beast = ChargingBeast(host);
         GameHost.FindByName("ShadowBall(Clone)").transform.position = PlayerObject.transform.position + new Vector3(-4f, 2f, 0f);
 
         beast.HurtMethod();
@@ -222,11 +218,7 @@ public class EnemyTests
     public void AHurtShadowBeastLetsItsThrownBallFlyAndMakesOneMove()
     {
         var host = Dream(1);
-        foreach (GameObject mark in Map.engravementList.Take(5)) mark.GetComponent<WallEngravement>().ActivateMark(true, true);
-        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
-        host.Run("wait 1");
-        beast.ShadowBallMethod(true);
-        host.Run("wait 60");
+        AIShadowBeast beast = ChargingBeast(host);
         beast.ShadowBallMethod(false);
         beast.HurtMethod();
         Assert.False(GameHost.FindByName("ShadowBall(Clone)").GetComponent<Rigidbody>().useGravity);
@@ -238,6 +230,17 @@ public class EnemyTests
         Vector3 risen = beast.transform.position;
         host.Run("wait 40");
         Assert.Equal(risen, beast.transform.position);
+    }
+
+    // Wakes the Shadow Beast (five engravings) and has it charge a shadow ball for a second.
+    static AIShadowBeast ChargingBeast(GameHost host)
+    {
+        foreach (GameObject mark in Map.engravementList.Take(5)) mark.GetComponent<WallEngravement>().ActivateMark(true, true);
+        AIShadowBeast beast = Object.FindObjectOfType<AIShadowBeast>();
+        host.Run("wait 1");
+        beast.ShadowBallMethod(true);
+        host.Run("wait 60");
+        return beast;
     }
 
     // Job 26, far from the labyrinth: a beast that finds no piece within 85 travels under the
