@@ -227,8 +227,7 @@ public class Player : MonoBehaviour
         // Rebuilding the ability list walks every item stack, so it runs only every 5th frame.
         if (Time.frameCount % 5 == 0)
         {
-            string abilityText = CreateSpecialAbilitiesString();
-            txtAbility.text = abilityText;
+            txtAbility.text = CreateSpecialAbilitiesString();
         }
 
         // This block runs on every frame while health stays at or below zero, so the death state,
@@ -1239,8 +1238,7 @@ public class Player : MonoBehaviour
                     PlayerSpecialAbilities.showNotification(-1, true, "Cursed!");
                     // The curse pulls the fog end distance in to 15. RevertStatusEffect brings it
                     // back to 200.
-                    IEnumerator fc = FogChange(15);
-                    StartCoroutine(fc);
+                    StartCoroutine(FogChange(15));
                     break;
             }
 
@@ -1268,8 +1266,7 @@ public class Player : MonoBehaviour
                 break;
             case Effects.shadowed:
                 stats.ResetCooldownID(2);
-                IEnumerator fc = FogChange(200);
-                StartCoroutine(fc);
+                StartCoroutine(FogChange(200));
                 break;
         }
         status = Effects.normal;

@@ -84,8 +84,7 @@ public class PlayerStats : MonoBehaviour
     private float ConvertToPercentage(int statBonus)
     {
         // A whole-number percentage, so a bonus of -15 gives 0.85.
-        float mult = 1 + (statBonus / 100.0f);
-        return mult; //Returns percentage. 3% = 1.03
+        return 1 + (statBonus / 100.0f); //Returns percentage. 3% = 1.03
     }
 
     //Applies bonus percentage conversions to stats
