@@ -69,9 +69,9 @@ public class PlayerItemManager : MonoBehaviour
         {
             case 0: //Heart Drip
                 stats.bonus[0] += (5 * stack);
-                // Heals 5% of the base max health. The division is an integer division before the
-                // cast, so 5% of 90 gives 4.
-                stats.RecoverHealth(Mathf.RoundToInt((float)((stats.initial[0] * 5) / 100)), true);
+                // Heals 5% of the base max health. The division is an integer division, so 5% of 90
+                // gives 4.
+                stats.RecoverHealth(Mathf.RoundToInt((stats.initial[0] * 5) / 100), true);
                 break;
             case 1: //Wind Quiver
                 stats.bonus[2] += (5 * stack);
@@ -111,14 +111,14 @@ public class PlayerItemManager : MonoBehaviour
                 {
                     stats.bonus[i] += (5 * stack);
                 }
-                stats.RecoverHealth(Mathf.RoundToInt((float)((stats.initial[0] * 5) / 100)), true);
+                stats.RecoverHealth(Mathf.RoundToInt((stats.initial[0] * 5) / 100), true);
                 break;
             case 19: //Bandalore's Core [PB]
                 stats.jumpHeightMultiplier += (0.05f * stack);
                 break;
             case 20: //Crimson Heart - death
                 stats.bonus[0] += 30;
-                stats.RecoverHealth(Mathf.RoundToInt((float)((stats.initial[0] * 30) / 100)), true);
+                stats.RecoverHealth(Mathf.RoundToInt((stats.initial[0] * 30) / 100), true);
                 special.AbilitiesObtained[id] = true;
                 PlayerSpecialAbilities.InitiateDisturbance();
                 break;
@@ -136,7 +136,7 @@ public class PlayerItemManager : MonoBehaviour
                 }
                 // Heals the gap between the final max and current health values as they stood
                 // before this frame recomputes them. The new 25% bonus is not yet included.
-                stats.RecoverHealth(Mathf.RoundToInt((float)(stats.final[0] - stats.final[1])), true);
+                stats.RecoverHealth(Mathf.RoundToInt(stats.final[0] - stats.final[1]), true);
                 special.AbilitiesObtained[id] = true;
                 PlayerSpecialAbilities.InitiateDisturbance();
                 break;

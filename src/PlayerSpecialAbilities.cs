@@ -105,7 +105,7 @@ public class PlayerSpecialAbilities : MonoBehaviour
                     if (Mathf.RoundToInt(Random.value * 100) <= pIM.abilityValues[6, 0])
                     {
                         var hpPercentageRecoup = pIM.abilityValues[6, 1] / 100;
-                        float amountOfHpRecoup = ((float)ExtraInts[0] * hpPercentageRecoup);
+                        float amountOfHpRecoup = (ExtraInts[0] * hpPercentageRecoup);
                         int amountHealed = Mathf.CeilToInt(amountOfHpRecoup);
                         pS.RecoverHealth(amountHealed, false);
                         PlayerSpecialAbilities.showNotification(AbilityID, showNotification);
@@ -189,7 +189,7 @@ public class PlayerSpecialAbilities : MonoBehaviour
                 case 30: //Undies - Explode
                     GameObject undiesExpl = Instantiate(pSA.AuraObject, objs[0].transform.position, Quaternion.identity);
                     undiesExpl.GetComponent<AuraBlast>().enemySpawn = objs[0];
-                    float dmgVal = ((float)ExtraInts[0] * (pIM.abilityValues[15,0] / 100));
+                    float dmgVal = (ExtraInts[0] * (pIM.abilityValues[15,0] / 100));
                     undiesExpl.GetComponent<AuraBlast>().damage = Mathf.CeilToInt(dmgVal);
                     break;
                 case 32: //Arachnid Ovum
