@@ -803,9 +803,9 @@ public class Player : MonoBehaviour
                                     break;
                                 }
                             }
-                            string aquiredItemString = idbInternal.items[itemValue].name;
+                            string acquiredItemString = idbInternal.items[itemValue].name;
                             string desc = idbInternal.items[itemValue].description;
-                            mco.InitiateNotification("-Acquired '" + aquiredItemString + "'-", desc, true);
+                            mco.InitiateNotification("-Acquired '" + acquiredItemString + "'-", desc, true);
                             // The item's effect runs on every pickup, including duplicates.
                             GetComponent<PlayerItemManager>().ExecuteItemByID(itemValue);
                             DreamStatistics.itemsFound++;
@@ -1062,16 +1062,16 @@ public class Player : MonoBehaviour
                     yawClampMax = yaw + 120F;
 
                     //calculate steps and hands
-                    GameObject ladteral = hitInfo.collider.gameObject;
+                    GameObject ladder = hitInfo.collider.gameObject;
                     // The ladder needs a "Steps" child whose children are the rungs, ordered
                     // bottom to top. The search starts with the last one as the top and the first
                     // as the bottom.
-                    float stepCount = ladteral.transform.Find("Steps").childCount;
+                    float stepCount = ladder.transform.Find("Steps").childCount;
                     List<GameObject> stepList = new List<GameObject>();
 
                     for (int i = 0; i < stepCount; i++)
                     {
-                        stepList.Add(ladteral.transform.Find("Steps").GetChild(i).gameObject);
+                        stepList.Add(ladder.transform.Find("Steps").GetChild(i).gameObject);
                     }
 
                     //determine extents
