@@ -58,7 +58,7 @@ public class Player : MonoBehaviour
     private float pitch;
     private float yaw;
     private float camSpeedMultiplier;
-    private float temp;
+    private float shakeAmount;
 
     private float horVal;
     private float verVal;
@@ -247,17 +247,17 @@ public class Player : MonoBehaviour
 
         // Screen shake decays geometrically. Below 0.2 it snaps to zero and the camera goes back
         // to the resting height of half the player height.
-        if (temp > 0.2F)
+        if (shakeAmount > 0.2F)
         {
-            temp *= shakeDecrement;
+            shakeAmount *= shakeDecrement;
         }
         else
         {
-            temp = 0F;
+            shakeAmount = 0F;
             cam.transform.position = tf.position + new Vector3(0f, playerheight / 2, 0f);
         }
-        // A random offset within ±temp, applied to the camera in CameraLook.
-        shakeVal = Random.Range(-temp, temp);
+        // A random offset within ±shakeAmount, applied to the camera in CameraLook.
+        shakeVal = Random.Range(-shakeAmount, shakeAmount);
 
         // The field of view widens to about 70 at 200 degrees per second, then eases back and is
         // pinned at 60. This only happens while Timer.totalSeconds is positive.
@@ -558,7 +558,7 @@ public class Player : MonoBehaviour
     public void GetShake(float intensity, float overwriteShakeDecrement = .925f)
     {
         // Shakes add together, so several hits close together give a larger shake.
-        temp += intensity;
+        shakeAmount += intensity;
 
         // The latest call's decay rate replaces the previous one for the whole shake that is still
         // running.
@@ -1489,7 +1489,7 @@ public class Player : MonoBehaviour
         GetComponent<Collider>().enabled = true;
         DreamStatistics.ShowStats(true, false);
         shakeVal = 0;
-        temp = 0;
+        shakeAmount = 0;
         // A decrement of 0 means the shake of 1 is gone on the next frame.
         GetShake(1, 0);
         // The body is moved far below the map while the end-of-game statistics are shown.
