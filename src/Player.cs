@@ -1313,7 +1313,7 @@ public class Player : MonoBehaviour
         steppingFoot = false;
     }
 
-        IEnumerator FogChange(float targetFogDensity)
+        IEnumerator FogChange(float targetFogEndDistance)
     {
         if (state == States.dead)
         {
@@ -1323,7 +1323,7 @@ public class Player : MonoBehaviour
         float startingEndDist = RenderSettings.fogEndDistance;
         while (progress < 1)
         {
-            RenderSettings.fogEndDistance = Mathf.Lerp(startingEndDist, targetFogDensity, progress);
+            RenderSettings.fogEndDistance = Mathf.Lerp(startingEndDist, targetFogEndDistance, progress);
             // 0.015 per step gives about 67 steps with at least 0.01 s between them, so the fade
             // takes roughly 0.67 s or more.
             progress += .015F;
