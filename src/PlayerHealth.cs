@@ -59,10 +59,10 @@ public class PlayerHealth : MonoBehaviour
     }
     
     /// <summary>
-    /// threshhold is the damage dealt, or 0 for healing. At 35 or more the icon breaks and shakes.
+    /// damage is the damage dealt, or 0 for healing. At 35 or more the icon breaks and shakes.
     /// colOne tints the bar, and colTwo is the outline colour the text fades through.
     /// </summary>
-    public IEnumerator HandleHealth(int threshhold, float currentHealth, float MaxHealth, Color colOne, Color colTwo)
+    public IEnumerator HandleHealth(int damage, float currentHealth, float MaxHealth, Color colOne, Color colTwo)
     {
         //Calculate Damage - if need be
         bool massiveHit = false;
@@ -79,7 +79,7 @@ public class PlayerHealth : MonoBehaviour
         healthBarTop.color = colOne;
 
         float sizeIncrease = 0.2f;
-        if (threshhold >= 35)
+        if (damage >= 35)
         {
             massiveHit = true;
             healthImage.sprite = healthImageBroken;
