@@ -588,8 +588,8 @@ public class MainControl : MonoBehaviour
 		int j = 4; // The number of boxes to make vertically
 		// The cell size is the canvas size divided by the grid. For example, a 1920×1080 canvas
 		// gives 320×270 cells, and the offset becomes about (91, -67).
-		float div = (float)w / (float)i;
-		float heightDiv = (float)h / (float)j;
+		float div = w / i;
+		float heightDiv = h / j;
 		GameObject.Find("Title Inventory").transform.localPosition = new Vector3(w / 2, 0, 0);
 		Vector3 offset = new Vector3(div / 3.5f, -heightDiv / 4, 0);
 		for (int x = 0; x < j; x++) // Base 0. Element '0',0' is the first box, i.e. The top left.
