@@ -739,7 +739,7 @@ public class MenuCreation : MonoBehaviour
         GameObject goToChange = self;
 
         int marginalModifier = 1;
-        bool valueIncremenet = true;
+        bool valueIncrement = true;
 
         if (self != null)
         {
@@ -749,7 +749,7 @@ public class MenuCreation : MonoBehaviour
             // forward and wraps around. Example: with 3 choices, index 2 + 1 becomes 0.
             if (self.name == "Left" || self.name == "Right")
             {
-                valueIncremenet = false;
+                valueIncrement = false;
                 // The arrow's grandparent is the row button that holds the buttonValues.
                 goToChange = self.transform.parent.parent.gameObject;
                 marginalModifier = 1;
@@ -766,7 +766,7 @@ public class MenuCreation : MonoBehaviour
             #endregion
 
             #region Movement
-            if (valueIncremenet == false)
+            if (valueIncrement == false)
             {
                 if ((indexModifier < bv.multipleOptionChoices.Length) && indexModifier > -1)
                 {
