@@ -1072,8 +1072,7 @@ public class MainControl : MonoBehaviour
 					jokes.Add("I, for one, like roman numerals.");
 					jokes.Add("Do you think a bird's favorite kind of music is dovestep?");
 
-					int randomNum = Random.Range(0, jokes.Count);
-					compileText.text = jokes[randomNum];
+					compileText.text = jokes[Random.Range(0, jokes.Count)];
 					break;
 
 				case "DisplayHud":

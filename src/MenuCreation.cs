@@ -1188,8 +1188,7 @@ public class MenuCreation : MonoBehaviour
                     sign = "-";
                 }
                 // Example: Axis 5 pushed to -0.7 gives "Axis 5-".
-                string output = "Axis " + i.ToString() + sign;
-                return output;
+                return "Axis " + i.ToString() + sign;
             }
         }
 
@@ -1324,9 +1323,7 @@ public class MenuCreation : MonoBehaviour
     {
         // This turns a display name such as "Axis 4+" into the Input Manager name "Axis4+"; the
         // caller then removes the sign.
-        string remove_whitespace = axis.Replace(" ", string.Empty);
-
-        return remove_whitespace;
+        return axis.Replace(" ", string.Empty);
     }
 
     void DisplayAllAxisValues()
@@ -1376,8 +1373,7 @@ public class MenuCreation : MonoBehaviour
         if (wd == null)
             return;
 
-        GameObject[] whichWeaponArr = wd.weaponArray;
-        foreach (GameObject obj in whichWeaponArr)
+        foreach (GameObject obj in wd.weaponArray)
         {
             int cCount = obj.transform.childCount;
             for (int i = 0; i < cCount; i++)
