@@ -716,7 +716,7 @@ public class MainControl : MonoBehaviour
 		if (pauseOpen)
 		{
 			Time.timeScale = 0.0f;
-			UIManager.ShowMenu(1);
+			UIManager.ShowMenu((int)menuButton.menuOccupy.pauseMenu);
 		}
 		else
 		{

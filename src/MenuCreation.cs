@@ -69,7 +69,7 @@ public class MenuCreation : MonoBehaviour
 
         // This array is indexed by menuOccupy, so it needs one slot per menu; 11 covers indices 0
         // to 10.
-        buttonCountForEachMenu = new int[11];
+        buttonCountForEachMenu = new int[(int)menuButton.menuOccupy.numberOfRealTypes];
         #region Title Menu
 
         NewButton(menuButton.menuOccupy.titleMenu, "Play", "Overcome your terror.", menuButton.buttonTypes.singleAction, 0);
@@ -180,12 +180,12 @@ public class MenuCreation : MonoBehaviour
         if (SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0))
         {
             MainControl.pauseOpen = true;
-            ShowMenu(0);
+            ShowMenu((int)menuButton.menuOccupy.titleMenu);
         }
         else
         {
             MainControl.pauseOpen = false;
-            ShowMenu(1);
+            ShowMenu((int)menuButton.menuOccupy.pauseMenu);
             ExitAll();
 
         }
@@ -537,7 +537,7 @@ public class MenuCreation : MonoBehaviour
 
             case "options":
             case "back to options":
-                ShowMenu(2);
+                ShowMenu((int)menuButton.menuOccupy.options);
 
                 if (self.gameObject.name.ToLower() == "back to options")
                     clip = FindObjectOfType<MenuCreation>().buttonClickVariation;
@@ -547,28 +547,28 @@ public class MenuCreation : MonoBehaviour
             case "no":
                 // "No" and "Back to top menu" return to menu 0 (title) in build index 0 and to
                 // menu 1 (pause) in any other scene.
-                int modScene = SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0) ? 0 : 1;
+                int modScene = SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0) ? (int)menuButton.menuOccupy.titleMenu : (int)menuButton.menuOccupy.pauseMenu;
 
                 ShowMenu(modScene);
                 clip = FindObjectOfType<MenuCreation>().buttonClickVariation;
                 break;
 
             case "visuals/game":
-                ShowMenu(4);
+                ShowMenu((int)menuButton.menuOccupy.visuals);
                 break;
 
             case "controls":
             case "back to action keys":
-                ShowMenu(5);
+                ShowMenu((int)menuButton.menuOccupy.controls);
                 break;
 
             case "audio":
-                ShowMenu(6);
+                ShowMenu((int)menuButton.menuOccupy.audio);
                 break;
 
             case "quit":
             case "pinch yourself":
-                ShowMenu(3);
+                ShowMenu((int)menuButton.menuOccupy.quitConfirmation);
                 break;
 
             case "yes":
@@ -598,11 +598,11 @@ public class MenuCreation : MonoBehaviour
                 break;
 
             case "movement/camera":
-                ShowMenu(9);
+                ShowMenu((int)menuButton.menuOccupy.controls2);
                 break;
 
             case "support development":
-                ShowMenu(10);
+                ShowMenu((int)menuButton.menuOccupy.supportDevelopment);
                 break;
 
             case "official discord":
