@@ -69,7 +69,7 @@ public class MenuCreation : MonoBehaviour
 
         // This array is indexed by menuOccupy, so it needs one slot per menu; 11 covers indices 0
         // to 10.
-        buttonCountForEachMenu = new int[11];
+        buttonCountForEachMenu = new int[(int)menuButton.menuOccupy.numberOfRealTypes];
         #region Title Menu
 
         NewButton(menuButton.menuOccupy.titleMenu, "Play", "Overcome your terror.", menuButton.buttonTypes.singleAction, 0);
@@ -180,12 +180,12 @@ public class MenuCreation : MonoBehaviour
         if (SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0))
         {
             MainControl.pauseOpen = true;
-            ShowMenu(0);
+            ShowMenu((int)menuButton.menuOccupy.titleMenu);
         }
         else
         {
             MainControl.pauseOpen = false;
-            ShowMenu(1);
+            ShowMenu((int)menuButton.menuOccupy.pauseMenu);
             ExitAll();
 
         }
@@ -537,7 +537,7 @@ public class MenuCreation : MonoBehaviour
 
             case "options":
             case "back to options":
-                ShowMenu(2);
+                ShowMenu((int)menuButton.menuOccupy.options);
 
                 if (self.gameObject.name.ToLower() == "back to options")
                     clip = FindObjectOfType<MenuCreation>().buttonClickVariation;
@@ -547,28 +547,28 @@ public class MenuCreation : MonoBehaviour
             case "no":
                 // "No" and "Back to top menu" return to menu 0 (title) in build index 0 and to
                 // menu 1 (pause) in any other scene.
-                int modScene = SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0) ? 0 : 1;
+                int modScene = SceneManager.GetActiveScene() == SceneManager.GetSceneByBuildIndex(0) ? (int)menuButton.menuOccupy.titleMenu : (int)menuButton.menuOccupy.pauseMenu;
 
                 ShowMenu(modScene);
                 clip = FindObjectOfType<MenuCreation>().buttonClickVariation;
                 break;
 
             case "visuals/game":
-                ShowMenu(4);
+                ShowMenu((int)menuButton.menuOccupy.visuals);
                 break;
 
             case "controls":
             case "back to action keys":
-                ShowMenu(5);
+                ShowMenu((int)menuButton.menuOccupy.controls);
                 break;
 
             case "audio":
-                ShowMenu(6);
+                ShowMenu((int)menuButton.menuOccupy.audio);
                 break;
 
             case "quit":
             case "pinch yourself":
-                ShowMenu(3);
+                ShowMenu((int)menuButton.menuOccupy.quitConfirmation);
                 break;
 
             case "yes":
@@ -598,11 +598,11 @@ public class MenuCreation : MonoBehaviour
                 break;
 
             case "movement/camera":
-                ShowMenu(9);
+                ShowMenu((int)menuButton.menuOccupy.controls2);
                 break;
 
             case "support development":
-                ShowMenu(10);
+                ShowMenu((int)menuButton.menuOccupy.supportDevelopment);
                 break;
 
             case "official discord":
@@ -739,7 +739,7 @@ public class MenuCreation : MonoBehaviour
         GameObject goToChange = self;
 
         int marginalModifier = 1;
-        bool valueIncremenet = true;
+        bool valueIncrement = true;
 
         if (self != null)
         {
@@ -749,7 +749,7 @@ public class MenuCreation : MonoBehaviour
             // forward and wraps around. Example: with 3 choices, index 2 + 1 becomes 0.
             if (self.name == "Left" || self.name == "Right")
             {
-                valueIncremenet = false;
+                valueIncrement = false;
                 // The arrow's grandparent is the row button that holds the buttonValues.
                 goToChange = self.transform.parent.parent.gameObject;
                 marginalModifier = 1;
@@ -766,7 +766,7 @@ public class MenuCreation : MonoBehaviour
             #endregion
 
             #region Movement
-            if (valueIncremenet == false)
+            if (valueIncrement == false)
             {
                 if ((indexModifier < bv.multipleOptionChoices.Length) && indexModifier > -1)
                 {
@@ -1188,8 +1188,7 @@ public class MenuCreation : MonoBehaviour
                     sign = "-";
                 }
                 // Example: Axis 5 pushed to -0.7 gives "Axis 5-".
-                string output = "Axis " + i.ToString() + sign;
-                return output;
+                return "Axis " + i.ToString() + sign;
             }
         }
 
@@ -1324,9 +1323,7 @@ public class MenuCreation : MonoBehaviour
     {
         // This turns a display name such as "Axis 4+" into the Input Manager name "Axis4+"; the
         // caller then removes the sign.
-        string remove_whitespace = axis.Replace(" ", string.Empty);
-
-        return remove_whitespace;
+        return axis.Replace(" ", string.Empty);
     }
 
     void DisplayAllAxisValues()
@@ -1376,8 +1373,7 @@ public class MenuCreation : MonoBehaviour
         if (wd == null)
             return;
 
-        GameObject[] whichWeaponArr = wd.weaponArray;
-        foreach (GameObject obj in whichWeaponArr)
+        foreach (GameObject obj in wd.weaponArray)
         {
             int cCount = obj.transform.childCount;
             for (int i = 0; i < cCount; i++)
