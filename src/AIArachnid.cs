@@ -58,7 +58,7 @@ public class AIArachnid : MonoBehaviour
 
         if (hatchling)
         {
-            BlankTach(false);
+            SetAttached(false);
         }
 
         localAudio = gameObject.AddComponent<AudioSource>();
@@ -198,7 +198,7 @@ public class AIArachnid : MonoBehaviour
         {
             if(canTransition)
             {
-                BlankTach(CheckForStability());
+                SetAttached(CheckForStability());
             }
 
             // helplessTime is set to 45 at launch and counts down one per Update, so the landing
@@ -268,7 +268,7 @@ public class AIArachnid : MonoBehaviour
         // Integer Random.Range yields -1 or 0 here, so the next wander turn after a climb is
         // either leftward at full strength or zero.
         turnMultiplier = Random.Range(-1, 1);
-        BlankTach(true);
+        SetAttached(true);
 
         // Blocks walking and further mounts until StartRotation finishes and sets it back.
         canTransition = false;
@@ -302,7 +302,7 @@ public class AIArachnid : MonoBehaviour
     /// helpless; true pins it kinematic with free rotation and zero velocity so scripted movement
     /// and surface snapping take over.
     /// </summary>
-    void BlankTach(bool attached = false)
+    void SetAttached(bool attached = false)
     {
         if (!attached)
         {
@@ -528,7 +528,7 @@ public class AIArachnid : MonoBehaviour
         Vector3 dirToTarget = localTarget.transform.position - transform.position;
         helplessTime = 45;
 
-        BlankTach(false);
+        SetAttached(false);
         transform.LookAt(localTarget.transform.position);
         rb.velocity = Vector3.zero;
         rb.AddForce(dirToTarget * leapLaunchForce, ForceMode.VelocityChange);
