@@ -341,7 +341,7 @@ public class AITerror : MonoBehaviour {
 	}
 
 
-	void InitateStateOneTimeAction (BossState newState){
+	void InitiateStateOneTimeAction (BossState newState){
 		switch(newState){
 			case BossState.insight: {
 				foreach(GameObject g in eyeList){
@@ -409,7 +409,7 @@ public class AITerror : MonoBehaviour {
 		// Also guards against re-entering a state that was already visited.
 		if(!transitionedTo[stateIndexToTransitionTo]){					//Can't transition to the same scene something went wrong.
 			state = (BossState)stateIndexToTransitionTo;				//Do it now.
-			InitateStateOneTimeAction(state);							//Do something once in your state.
+			InitiateStateOneTimeAction(state);							//Do something once in your state.
 			transitionedTo[stateIndexToTransitionTo] = true;
 		}
 	}
