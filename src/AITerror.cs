@@ -364,7 +364,7 @@ public class AITerror : MonoBehaviour {
 				// mouths would divide by zero. Example: 7 mouths give 51 degrees apart.
 				float degreesOfX = (360)/numOfMouths;
 				for(int i = 0; i < numOfMouths; i++){
-					GameObject instantiatedMouth = (GameObject)Instantiate(Mouth, 
+					GameObject instantiatedMouth = Instantiate(Mouth, 
 						transform.position, Quaternion.identity, transform.Find("TeethParent"));
 					instantiatedMouth.transform.Rotate(90, degreesOfX*(i), 0);
 					instantiatedMouth.transform.position += Vector3.up*0.25f + Vector3.up*Random.Range(-0.35f, 0.35f);
