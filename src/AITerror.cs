@@ -159,19 +159,19 @@ public class AITerror : MonoBehaviour {
 
 			//Keep up with what state you're in.
 			if(enemy.health >= maxHealth*0.8f){
-				// Health bands: 80% and above is state 1, 50-80% is state 2 until six seconds of
-				// transition1 have passed, then state 3, and below 50% is state 4 until six seconds
-				// of transition2 have passed, then state 5. States already entered are ignored, so
+				// Health bands: 80% and above is insight, 50-80% is transition1 until six seconds of
+				// transition1 have passed, then hunger, and below 50% is transition2 until six seconds
+				// of transition2 have passed, then despair. States already entered are ignored, so
 				// the boss never moves backwards.
-				EnterState(1);
+				EnterState((int)BossState.insight);
 			}else if(enemy.health >= maxHealth*0.5f){
-				// Example: with maxHealth 1000 and health 600, the boss stays in state 2 until
-				// timeInTransition1 passes 6, then goes to state 3.
-				if(timeInTransition1 > 6)EnterState(3);
-				else EnterState(2);
+				// Example: with maxHealth 1000 and health 600, the boss stays in transition1 until
+				// timeInTransition1 passes 6, then goes to hunger.
+				if(timeInTransition1 > 6)EnterState((int)BossState.hunger);
+				else EnterState((int)BossState.transition1);
 			}else {
-				if(timeInTransition2 > 6)EnterState(5);
-				else EnterState(4);
+				if(timeInTransition2 > 6)EnterState((int)BossState.despair);
+				else EnterState((int)BossState.transition2);
 			}
 		}
 		switch(state){
