@@ -233,9 +233,8 @@ public class AIArachnid : MonoBehaviour
             {
                 if (hit.collider.CompareTag("Structure") || hit.collider.name.Contains("Land"))
                 {
-                    float h = hit.distance;
                     // The ray reaches 10 but mounting waits until the wall is under 5 units away.
-                    if (h < 5)
+                    if (hit.distance < 5)
                     {
                         MountStructure(hit);
                     }
@@ -438,8 +437,7 @@ public class AIArachnid : MonoBehaviour
     GameObject FindClosestEnemy()
     {
         // Only enemies closer than 30 units count; null is returned when none are.
-        float distanceFromTarget = 30f;
-        float closestDistance = distanceFromTarget;
+        float closestDistance = 30f;
         GameObject actualClosest = null;
 
         // enemyList is captured once in Start, so enemies spawned later are never considered, and

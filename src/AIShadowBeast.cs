@@ -140,8 +140,7 @@ public class AIShadowBeast : MonoBehaviour
         // Nearby pieces are recomputed from the new position before the boss can act again.
         ReadjustList();
         canAct = true;
-        IEnumerator newCo = ChangeBodyScale("Grow");
-        StartCoroutine(newCo);
+        StartCoroutine(ChangeBodyScale("Grow"));
         yield return null;
     }
 
@@ -209,8 +208,7 @@ public class AIShadowBeast : MonoBehaviour
                 // down while canAct is true.
                 StartCoroutine(MoveTowardsPosition());
                 canAct = false;
-                IEnumerator newCo = ChangeBodyScale();
-                StartCoroutine(newCo);
+                StartCoroutine(ChangeBodyScale());
                 actionTimer = 6f;
             }
         }
@@ -271,8 +269,7 @@ public class AIShadowBeast : MonoBehaviour
         {
             StartCoroutine(StartLaser());
             AudioManagerScript.PlaySound(eyeLaserSnd, 1f, 1f);
-            IEnumerator endLaser = Stoplaser();
-            StartCoroutine(endLaser);
+            StartCoroutine(Stoplaser());
         }
         else
         {
