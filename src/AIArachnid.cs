@@ -58,7 +58,7 @@ public class AIArachnid : MonoBehaviour
 
         if (hatchling)
         {
-            BlankTach(false);
+            SetAttached(false);
         }
 
         localAudio = gameObject.AddComponent<AudioSource>();
@@ -198,7 +198,7 @@ public class AIArachnid : MonoBehaviour
         {
             if(canTransition)
             {
-                BlankTach(CheckForStability());
+                SetAttached(CheckForStability());
             }
 
             // helplessTime is set to 45 at launch and counts down one per Update, so the landing
@@ -233,9 +233,8 @@ public class AIArachnid : MonoBehaviour
             {
                 if (hit.collider.CompareTag("Structure") || hit.collider.name.Contains("Land"))
                 {
-                    float h = hit.distance;
                     // The ray reaches 10 but mounting waits until the wall is under 5 units away.
-                    if (h < 5)
+                    if (hit.distance < 5)
                     {
                         MountStructure(hit);
                     }
@@ -268,7 +267,7 @@ public class AIArachnid : MonoBehaviour
         // Integer Random.Range yields -1 or 0 here, so the next wander turn after a climb is
         // either leftward at full strength or zero.
         turnMultiplier = Random.Range(-1, 1);
-        BlankTach(true);
+        SetAttached(true);
 
         // Blocks walking and further mounts until StartRotation finishes and sets it back.
         canTransition = false;
@@ -302,7 +301,7 @@ public class AIArachnid : MonoBehaviour
     /// helpless; true pins it kinematic with free rotation and zero velocity so scripted movement
     /// and surface snapping take over.
     /// </summary>
-    void BlankTach(bool attached = false)
+    void SetAttached(bool attached = false)
     {
         if (!attached)
         {
@@ -438,8 +437,7 @@ public class AIArachnid : MonoBehaviour
     GameObject FindClosestEnemy()
     {
         // Only enemies closer than 30 units count; null is returned when none are.
-        float distanceFromTarget = 30f;
-        float closestDistance = distanceFromTarget;
+        float closestDistance = 30f;
         GameObject actualClosest = null;
 
         // enemyList is captured once in Start, so enemies spawned later are never considered, and
@@ -528,7 +526,7 @@ public class AIArachnid : MonoBehaviour
         Vector3 dirToTarget = localTarget.transform.position - transform.position;
         helplessTime = 45;
 
-        BlankTach(false);
+        SetAttached(false);
         transform.LookAt(localTarget.transform.position);
         rb.velocity = Vector3.zero;
         rb.AddForce(dirToTarget * leapLaunchForce, ForceMode.VelocityChange);

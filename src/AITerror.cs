@@ -159,19 +159,19 @@ public class AITerror : MonoBehaviour {
 
 			//Keep up with what state you're in.
 			if(enemy.health >= maxHealth*0.8f){
-				// Health bands: 80% and above is state 1, 50-80% is state 2 until six seconds of
-				// transition1 have passed, then state 3, and below 50% is state 4 until six seconds
-				// of transition2 have passed, then state 5. States already entered are ignored, so
+				// Health bands: 80% and above is insight, 50-80% is transition1 until six seconds of
+				// transition1 have passed, then hunger, and below 50% is transition2 until six seconds
+				// of transition2 have passed, then despair. States already entered are ignored, so
 				// the boss never moves backwards.
-				EnterState(1);
+				EnterState((int)BossState.insight);
 			}else if(enemy.health >= maxHealth*0.5f){
-				// Example: with maxHealth 1000 and health 600, the boss stays in state 2 until
-				// timeInTransition1 passes 6, then goes to state 3.
-				if(timeInTransition1 > 6)EnterState(3);
-				else EnterState(2);
+				// Example: with maxHealth 1000 and health 600, the boss stays in transition1 until
+				// timeInTransition1 passes 6, then goes to hunger.
+				if(timeInTransition1 > 6)EnterState((int)BossState.hunger);
+				else EnterState((int)BossState.transition1);
 			}else {
-				if(timeInTransition2 > 6)EnterState(5);
-				else EnterState(4);
+				if(timeInTransition2 > 6)EnterState((int)BossState.despair);
+				else EnterState((int)BossState.transition2);
 			}
 		}
 		switch(state){
@@ -341,7 +341,7 @@ public class AITerror : MonoBehaviour {
 	}
 
 
-	void InitateStateOneTimeAction (BossState newState){
+	void InitiateStateOneTimeAction (BossState newState){
 		switch(newState){
 			case BossState.insight: {
 				foreach(GameObject g in eyeList){
@@ -364,7 +364,7 @@ public class AITerror : MonoBehaviour {
 				// mouths would divide by zero. Example: 7 mouths give 51 degrees apart.
 				float degreesOfX = (360)/numOfMouths;
 				for(int i = 0; i < numOfMouths; i++){
-					GameObject instantiatedMouth = (GameObject)Instantiate(Mouth, 
+					GameObject instantiatedMouth = Instantiate(Mouth, 
 						transform.position, Quaternion.identity, transform.Find("TeethParent"));
 					instantiatedMouth.transform.Rotate(90, degreesOfX*(i), 0);
 					instantiatedMouth.transform.position += Vector3.up*0.25f + Vector3.up*Random.Range(-0.35f, 0.35f);
@@ -409,7 +409,7 @@ public class AITerror : MonoBehaviour {
 		// Also guards against re-entering a state that was already visited.
 		if(!transitionedTo[stateIndexToTransitionTo]){					//Can't transition to the same scene something went wrong.
 			state = (BossState)stateIndexToTransitionTo;				//Do it now.
-			InitateStateOneTimeAction(state);							//Do something once in your state.
+			InitiateStateOneTimeAction(state);							//Do something once in your state.
 			transitionedTo[stateIndexToTransitionTo] = true;
 		}
 	}
