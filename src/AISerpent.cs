@@ -61,33 +61,33 @@ public class AISerpent : MonoBehaviour
         // after the first nearby partner it never pairs again.
         if(Time.frameCount % 65 == 0 && currentPartners.Count == 0)
         {
-            foreach (var parnter in serpents)
+            foreach (var partner in serpents)
             {
-                if(parnter.name != name)
+                if(partner.name != name)
                 {
-                    float distanceBetween = Vector3.Distance(transform.position, parnter.transform.position);
+                    float distanceBetween = Vector3.Distance(transform.position, partner.transform.position);
                     if(distanceBetween <= packJoinDistance)
                     {
                         // Only the lower ID creates the pack, so two serpents in range of each
                         // other do not both spawn one, and only while neither has a pack yet.
-                        if(privateID < parnter.GetComponent<AISerpent>().privateID && !currentPartners.Contains(parnter)
-                            && packObject == null && parnter.GetComponent<AISerpent>().packObject == null)
+                        if(privateID < partner.GetComponent<AISerpent>().privateID && !currentPartners.Contains(partner)
+                            && packObject == null && partner.GetComponent<AISerpent>().packObject == null)
                         {
-                            Vector3 pieceToAlign = (transform.position + parnter.transform.position) / 2;
+                            Vector3 pieceToAlign = (transform.position + partner.transform.position) / 2;
                             // The pack spawns midway between the two serpents and one unit up;
                             // followers sit one unit below it.
                             GameObject packGO = Instantiate(packTie, pieceToAlign + Vector3.up, Quaternion.identity);
                             packGO.GetComponent<AISerpentPack>().health += health;
-                            packGO.GetComponent<AISerpentPack>().health += parnter.GetComponent<AISerpent>().health;
+                            packGO.GetComponent<AISerpentPack>().health += partner.GetComponent<AISerpent>().health;
                             packGO.GetComponent<AISerpentPack>().serpentsInPack.Add(gameObject);
-                            packGO.GetComponent<AISerpentPack>().serpentsInPack.Add(parnter);
+                            packGO.GetComponent<AISerpentPack>().serpentsInPack.Add(partner);
                             packObject = packGO;
-                            parnter.GetComponent<AISerpent>().packObject = packGO;
+                            partner.GetComponent<AISerpent>().packObject = packGO;
                         }
 
                         // The partner is recorded even when the other serpent owns the pack
                         // creation, which stops later pairing attempts.
-                        currentPartners.Add(parnter);
+                        currentPartners.Add(partner);
                     }
                 }
             }

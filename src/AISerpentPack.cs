@@ -43,14 +43,14 @@ public class AISerpentPack : MonoBehaviour
         }
         if(Time.frameCount % 65 == 0)
         {
-            foreach (var parnter in packs)
+            foreach (var partner in packs)
             {
-                if(parnter.name != name)
+                if(partner.name != name)
                 {
-                    float distanceBetween = Vector3.Distance(transform.position, parnter.transform.position);
+                    float distanceBetween = Vector3.Distance(transform.position, partner.transform.position);
                     if(distanceBetween <= packCombineDistance)
                     {
-                        packsInRange.Add(parnter);
+                        packsInRange.Add(partner);
                     }
                 }
             }
