@@ -194,7 +194,7 @@ public class ColliderEffects : MonoBehaviour
                 if (other.GetComponent<Rigidbody>() && other.gameObject != obj) //immune if its youself
                 {
                     // Bodies of mass 1000 or more are not pushed.
-                    if (other.GetComponent<Rigidbody>().mass < (float)1000) //if its a rigidbody and exists and your immune from your own rigidbody
+                    if (other.GetComponent<Rigidbody>().mass < 1000) //if its a rigidbody and exists and your immune from your own rigidbody
                     {
                         Vector3 pushDirection = other.transform.position - transform.position;
                         if (other.GetComponent<Enemy>() == null)
@@ -241,7 +241,7 @@ public class ColliderEffects : MonoBehaviour
                 }
                 if (other.GetComponent<Rigidbody>() && other.gameObject != obj) //immune if its youself
                 {   //if its a rigidbody and exists and your immune from your own rigidbody
-                    if (other.GetComponent<Rigidbody>().mass < (float)1000)
+                    if (other.GetComponent<Rigidbody>().mass < 1000)
                     {
                         Vector3 pushDirection = other.transform.position - transform.position;
                         if (other.GetComponent<Enemy>() == null)

@@ -71,7 +71,7 @@ public class TimedEvent : MonoBehaviour
 
 		yield return new WaitForSeconds(0.1f);
 
-		GameObject exp = Instantiate(explosion, transform.position, Quaternion.identity) as GameObject;
+		GameObject exp = Instantiate(explosion, transform.position, Quaternion.identity);
         if (execution == Execution.BombExplode)
         {
             // The explosion takes its damage from this object's ColliderEffects.
