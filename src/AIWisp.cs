@@ -138,18 +138,18 @@ public class AIWisp : MonoBehaviour
         float TimeLingers = lingerExplosionTime;
         Vector3 avgSpawnPos;
         Vector3 collectiveF = new Vector3();
-        List<Vector3> relPositions = new List<Vector3>();
+        List<Vector3> minePositions = new List<Vector3>();
 
         // The fire area is a triangle fan over the mines in launch order. Every triangle shares
         // the last mine as a corner, so n mines give n-2 triangles. For example, with 6 mines the
         // triangles are (0,1,5), (1,2,5), (2,3,5) and (3,4,5).
-        int numOfMines = CurrentMines.Count - 2;
-        int[] triangles = new int[numOfMines * 3];
+        int numOfTriangles = CurrentMines.Count - 2;
+        int[] triangles = new int[numOfTriangles * 3];
 
         foreach (GameObject x in CurrentMines)
         {
             // Where the mines landed; the mesh takes them as offsets from the area's position.
-            relPositions.Add(x.transform.position);
+            minePositions.Add(x.transform.position);
             collectiveF += x.transform.position;
             Destroy(x.gameObject);
         }
@@ -158,7 +158,7 @@ public class AIWisp : MonoBehaviour
         triangles[0] = 0;
         triangles[1] = 1;
         triangles[2] = CurrentMines.Count - 1;
-        for (int i = 2; i <= numOfMines; i++)
+        for (int i = 2; i <= numOfTriangles; i++)
         {
             for (int j = 0; j < 3; j++)
             {
@@ -183,7 +183,7 @@ public class AIWisp : MonoBehaviour
         }
 
         // Centre of all landed mines. The ray down from here finds the ground for the area.
-        avgSpawnPos = collectiveF / relPositions.Count;
+        avgSpawnPos = collectiveF / minePositions.Count;
         Ray ray = new Ray(avgSpawnPos, Vector3.down);
         RaycastHit[] hits = Physics.RaycastAll(ray);
         // With nothing below the mines, no area opens.
@@ -246,7 +246,7 @@ public class AIWisp : MonoBehaviour
 
         Mesh mesh = new Mesh();
         MineFire.GetComponent<MeshFilter>().mesh = mesh;
-        mesh.vertices = relPositions.ConvertAll(p => p - MineFire.transform.position).ToArray();
+        mesh.vertices = minePositions.ConvertAll(p => p - MineFire.transform.position).ToArray();
         mesh.triangles = triangles;
         
         mesh.RecalculateBounds();
