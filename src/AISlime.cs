@@ -98,7 +98,7 @@ public class AISlime : MonoBehaviour
             }
         }
     }
-    void Wonder()
+    void Wander()
     {
         float dist = 9f;
         Vector3 desiredLoc = transform.position + new Vector3(Random.Range(-dist, dist), 0f, Random.Range(-dist, dist));
