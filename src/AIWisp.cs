@@ -105,8 +105,7 @@ public class AIWisp : MonoBehaviour
                 // VelocityChange ignores mass. Launch speed is 9 ± 2, so between 7 and 11.
                 currentMineRig.AddForce(CurrentMine.transform.forward * (mineBurstForce + Random.Range(-degreeRandomDeviation, degreeRandomDeviation)), ForceMode.VelocityChange);
 
-                FireMine tempMine = CurrentMine.GetComponent<FireMine>();
-                tempMine.wispParent = wisp;
+                CurrentMine.GetComponent<FireMine>().wispParent = wisp;
 
             }
 

@@ -89,8 +89,7 @@ public class ColliderEffects : MonoBehaviour
                     if (dict.ContainsKey(other.gameObject) == false)
                     {
                         dict.Add(other.gameObject, true); //no multishots allowed
-                        Wall WA = other.gameObject.GetComponent<Wall>();
-                        WA.DamageWall(4);
+                        other.gameObject.GetComponent<Wall>().DamageWall(4);
                     }
                 }
                 // Destructibles are not tracked in dict, so every entry shatters again.
@@ -154,8 +153,7 @@ public class ColliderEffects : MonoBehaviour
                 // trigger entry.
                 if (name == "SlamHitbox" && activateOnce == false)
                 {
-                    AIGolem GA = transform.parent.parent.GetComponent<AIGolem>();
-                    GA.spawnShockwave(transform.position);
+                    transform.parent.parent.GetComponent<AIGolem>().spawnShockwave(transform.position);
 
                     GameObject.Find("Player").GetComponent<Player>().GetShake(1, 0.925f);
                     activateOnce = true;
