@@ -89,8 +89,7 @@ public class ColliderEffects : MonoBehaviour
                     if (dict.ContainsKey(other.gameObject) == false)
                     {
                         dict.Add(other.gameObject, true); //no multishots allowed
-                        Wall WA = other.gameObject.GetComponent<Wall>();
-                        WA.DamageWall(4);
+                        other.gameObject.GetComponent<Wall>().DamageWall(4);
                     }
                 }
                 // Destructibles are not tracked in dict, so every entry shatters again.
@@ -154,8 +153,7 @@ public class ColliderEffects : MonoBehaviour
                 // trigger entry.
                 if (name == "SlamHitbox" && activateOnce == false)
                 {
-                    AIGolem GA = transform.parent.parent.GetComponent<AIGolem>();
-                    GA.spawnShockwave(transform.position);
+                    transform.parent.parent.GetComponent<AIGolem>().spawnShockwave(transform.position);
 
                     GameObject.Find("Player").GetComponent<Player>().GetShake(1, 0.925f);
                     activateOnce = true;
@@ -194,7 +192,7 @@ public class ColliderEffects : MonoBehaviour
                 if (other.GetComponent<Rigidbody>() && other.gameObject != obj) //immune if its youself
                 {
                     // Bodies of mass 1000 or more are not pushed.
-                    if (other.GetComponent<Rigidbody>().mass < (float)1000) //if its a rigidbody and exists and your immune from your own rigidbody
+                    if (other.GetComponent<Rigidbody>().mass < 1000) //if its a rigidbody and exists and your immune from your own rigidbody
                     {
                         Vector3 pushDirection = other.transform.position - transform.position;
                         if (other.GetComponent<Enemy>() == null)
@@ -241,7 +239,7 @@ public class ColliderEffects : MonoBehaviour
                 }
                 if (other.GetComponent<Rigidbody>() && other.gameObject != obj) //immune if its youself
                 {   //if its a rigidbody and exists and your immune from your own rigidbody
-                    if (other.GetComponent<Rigidbody>().mass < (float)1000)
+                    if (other.GetComponent<Rigidbody>().mass < 1000)
                     {
                         Vector3 pushDirection = other.transform.position - transform.position;
                         if (other.GetComponent<Enemy>() == null)
