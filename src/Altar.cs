@@ -20,7 +20,7 @@ public class Altar : MonoBehaviour
         // An empty itemsExtraOrdinary list makes the index lookup below throw.
         int randomInt = Random.Range(0, targetList.Count);
 
-        item = Instantiate(itemDrop, transform.position + new Vector3(0,3.52f,0) , Quaternion.identity) as GameObject;
+        item = Instantiate(itemDrop, transform.position + new Vector3(0,3.52f,0) , Quaternion.identity);
         item.GetComponent<ItemValues>().ItemID = targetList[randomInt].itemid;
         item.name = "Item";
     }
@@ -37,7 +37,7 @@ public class Altar : MonoBehaviour
             if (!startedNotification && time > 3.0f)
             {
                 startedNotification = true;
-                GameObject mainC = GameObject.Find("MainControl") as GameObject;
+                GameObject mainC = GameObject.Find("MainControl");
                 MainControl main = mainC.GetComponent<MainControl>();
                 main.InitiateNotification("C a u t i o n", "You've disturbed the Labyrinth...", true);
                 Instantiate(DestroyedObj, transform.position + Vector3.up * 3.0f, Quaternion.identity);

@@ -46,7 +46,7 @@ public class Wall : MonoBehaviour
             rb.useGravity = false;
         }
         // Random.value is in [0,1], so doubled and rounded this is 0, 1 or 2.
-        wallTimeOffset = Mathf.RoundToInt((float)Random.value * 2);
+        wallTimeOffset = Mathf.RoundToInt(Random.value * 2);
     }
 
     private void Update()
@@ -228,7 +228,7 @@ public class Wall : MonoBehaviour
 
             // Ceiling fall
             GameObject parentOfPiece = transform.parent.gameObject;
-            if ((bool)parentOfPiece.transform.Find("Ceiling(Clone)"))
+            if (parentOfPiece.transform.Find("Ceiling(Clone)"))
             {
                 GameObject attachedCeiling = parentOfPiece.transform.Find("Ceiling(Clone)").gameObject;
                 if (attachedCeiling.GetComponent<Rigidbody>() != null)
