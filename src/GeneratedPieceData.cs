@@ -321,8 +321,8 @@ public class GeneratedPieceData : MonoBehaviour
                 {
                     // Cast from 1 unit above the neighbour cell, 3 units down: a hit means floor
                     // is already there and no wall is needed.
-                    Ray raisenow = new Ray(transform.position + offsetHolder + (Vector3.up * 1), Vector3.down);
-                    if (!Physics.Raycast(raisenow, 3.0f))
+                    Ray floorCheck = new Ray(transform.position + offsetHolder + (Vector3.up * 1), Vector3.down);
+                    if (!Physics.Raycast(floorCheck, 3.0f))
                     {
                         wallsSpawned++;
                         generateWalls[iter] = true;
@@ -588,20 +588,20 @@ public class GeneratedPieceData : MonoBehaviour
     void SpawnStaircase(float rotation = 0)
     {
         GameObject container = new GameObject();
-        float xScale = 0.5f;
+        float stepHeight = 0.5f;
         float maxHeight = globalMapData.height;
         // Stairs step 0.5 units per height chunk; height 10 gives 20 chunks, boxes 1 to 19, each
         // advancing roomScale/20 forward.
-        float heightChunks = maxHeight / xScale;
+        float heightChunks = maxHeight / stepHeight;
         float offsetZ = globalMapData.roomScale / heightChunks;
         for(int x = 1; x < heightChunks; x++)
         {
             GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            box.transform.position = new Vector3(0, xScale * (x - 1), offsetZ * x);
-            box.transform.localScale = new Vector3(globalMapData.roomScale, xScale, 1.2f);
+            box.transform.position = new Vector3(0, stepHeight * (x - 1), offsetZ * x);
+            box.transform.localScale = new Vector3(globalMapData.roomScale, stepHeight, 1.2f);
             box.transform.parent = container.transform;
         }
-        container.transform.position = transform.position + new Vector3(0, xScale, 0);
+        container.transform.position = transform.position + new Vector3(0, stepHeight, 0);
         container.transform.Rotate(new Vector3(0, 90 * rotation, 0));
         // Move back half a room along the rotated forward so the flight starts at the cell edge.
         container.transform.position += container.transform.forward * (globalMapData.roomScale / 2 * -1);
