@@ -75,9 +75,9 @@ public class Ceiling : MonoBehaviour
         Rigidbody thisBalls = GetComponent<Rigidbody>();
         // The compressor starts 10 units above this ceiling and is launched straight down at 75
         // units per second, ignoring its mass.
-        GameObject compressorofCIR =  Instantiate(compressorObject,transform.position + Vector3.up * 10, Quaternion.identity);
-        compressorofCIR.GetComponent<Rigidbody>().AddForce(Vector3.down * 75, ForceMode.VelocityChange);
-        compressorofCIR.GetComponent<Rigidbody>().mass = 1000;
+        GameObject compressor =  Instantiate(compressorObject,transform.position + Vector3.up * 10, Quaternion.identity);
+        compressor.GetComponent<Rigidbody>().AddForce(Vector3.down * 75, ForceMode.VelocityChange);
+        compressor.GetComponent<Rigidbody>().mass = 1000;
 
         // A slight shrink of 0.5% lets the freed body drop past its neighbours instead of wedging
         // against them.
