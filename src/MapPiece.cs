@@ -348,16 +348,16 @@ public class MapPiece : MonoBehaviour {
 					chance *= 1.5f;
 				}
 				if (Random.value <= chance) {
-					float loopLength;
+					float spawnHeight;
 					var toSpawnIndex = Random.Range(0, toSpawn.Length);
 					if (toSpawn[toSpawnIndex].name.Contains("Slime")) {
-						loopLength = 2f;
+						spawnHeight = 2f;
 					} else if (toSpawn[toSpawnIndex].name.Contains("Golem")) {
-						loopLength = 1.65f;
+						spawnHeight = 1.65f;
 					} else if (toSpawn[toSpawnIndex].name.Contains("Arachnid")) {
-						loopLength = 1.15f;
+						spawnHeight = 1.15f;
 					} else {
-						loopLength = 3.33f;
+						spawnHeight = 3.33f;
 					}
 					var spawnPosition = transform.position;
 					// One in three non forced enemies starts at the ceiling, on pieces that spawned
@@ -365,7 +365,7 @@ public class MapPiece : MonoBehaviour {
 					if (Random.Range(0, 3) == 0 && chance < 1f && !preventCeilingSpawn) {
 						spawnPosition = transform.Find("Ceiling(Clone)").position;
 					}
-					roomEnemy = Instantiate(toSpawn[toSpawnIndex], spawnPosition + new Vector3(0, loopLength, 0), Quaternion.identity);
+					roomEnemy = Instantiate(toSpawn[toSpawnIndex], spawnPosition + new Vector3(0, spawnHeight, 0), Quaternion.identity);
 				}
 			}
 		}
