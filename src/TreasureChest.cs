@@ -28,8 +28,8 @@ public class TreasureChest : MonoBehaviour
         // These item IDs are never dropped from chests.
         RemoveItems(new int[] { 2, 3, 4, 8, 10, 11, 15, 18, 19, 24, 25, 31, 32, 33 });
 
-        GameObject player = GameObject.Find("Player") as GameObject;
-        mainControl = GameObject.Find("MainControl") as GameObject;
+        GameObject player = GameObject.Find("Player");
+        mainControl = GameObject.Find("MainControl");
 
         if (player != null)
         {
@@ -89,7 +89,7 @@ public class TreasureChest : MonoBehaviour
             AudioManagerScript.PlaySound(treasureOpen, 0.45f, 1.0f);
         
 
-        GameObject particle = Instantiate(openParticle.gameObject, transform.position, Quaternion.identity) as GameObject;
+        GameObject particle = Instantiate(openParticle.gameObject, transform.position, Quaternion.identity);
         particle.transform.Rotate(-90.0f, 0, 0);
 
         rend.material.color = Color.black;
@@ -104,7 +104,7 @@ public class TreasureChest : MonoBehaviour
                 randomInt = Random.Range(0, targetList.Count);
             }
 
-            GameObject item = Instantiate(itemDrop, transform.position + Vector3.up * 3.0f, Quaternion.identity) as GameObject;
+            GameObject item = Instantiate(itemDrop, transform.position + Vector3.up * 3.0f, Quaternion.identity);
             item.GetComponent<ItemValues>().ItemID = targetList[randomInt].itemid;
             item.name = "Item";
         }         
