@@ -90,8 +90,8 @@ public class WeaponDatabase : MonoBehaviour {
 	public void PlayWeaponSound(AudioClip[] clips, float optionalPitchShift = 1){
 		//Some sounds come in packs (sword swings) and soem sounds are single\
 		//This thing can handle whatever is thrown into the packs param
-		int clipsLength = Random.Range(0, clips.Length); //random index of the claip collection to play
-		AudioClip clip = clips [clipsLength];
+		int clipIndex = Random.Range(0, clips.Length); //random index of the claip collection to play
+		AudioClip clip = clips [clipIndex];
 
 		// If all pooled sources are playing, the sound is dropped rather than cutting one off.
 		for (int i = 0; i < backupAudioComponentCount; i++) {
