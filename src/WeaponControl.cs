@@ -169,7 +169,7 @@ public class WeaponControl : MonoBehaviour {
 
 		// Used as ~4 below, which inverts the integer bits, so only the bit with value 4 (layer 2)
 		// is excluded; it is not a layer index shift.
-		int layerIdx = 4; //does not raycast against raycast-only objects
+		int layerMask = 4; //does not raycast against raycast-only objects
 		Vector3 fwd; //determine which vector counts as "forward" in terms of the attack
 		Vector3 check; //determine which vector for thrusts
 
@@ -202,16 +202,16 @@ public class WeaponControl : MonoBehaviour {
 		// A cast writes its out value even when it misses, so each ray writes into rayHit and only
 		// a hit is copied to enemyHit: the last cast that hits supplies the collider handled
 		// below; earlier hits only count toward the hit flag.
-		bool hit = Physics.SphereCast (ray1, 3, out enemyHit, 1, ~layerIdx);
-		if (Physics.Raycast (ray1, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray2, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray3, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray4, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray5, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray6, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray7, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray8, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
-		if (Physics.Raycast (ray9, out rayHit, lng, ~layerIdx)) { hit = true; enemyHit = rayHit; }
+		bool hit = Physics.SphereCast (ray1, 3, out enemyHit, 1, ~layerMask);
+		if (Physics.Raycast (ray1, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray2, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray3, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray4, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray5, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray6, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray7, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray8, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
+		if (Physics.Raycast (ray9, out rayHit, lng, ~layerMask)) { hit = true; enemyHit = rayHit; }
 
 		if (hit) {
 			if (enemyHit.collider != null) {
