@@ -36,10 +36,10 @@ public class Timer : MonoBehaviour
         float minutes = Mathf.FloorToInt(totalSeconds / 60);
         // For 125.47 seconds this gives 02:05.47.
         float seconds = Mathf.FloorToInt(totalSeconds % 60);
-        float miliseconds = Mathf.FloorToInt((totalSeconds - Mathf.FloorToInt(totalSeconds)) * 100);
+        float milliseconds = Mathf.FloorToInt((totalSeconds - Mathf.FloorToInt(totalSeconds)) * 100);
 
         //inputting them into the text
-        string text = "Waking up in " + minutes.ToString("00") + ":" + seconds.ToString("00") + "." + miliseconds.ToString("00");
+        string text = "Waking up in " + minutes.ToString("00") + ":" + seconds.ToString("00") + "." + milliseconds.ToString("00");
         timerText.text = text;
 
         //making the timer give players the sense that they are close to time running out
