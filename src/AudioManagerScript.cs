@@ -71,8 +71,7 @@ public class AudioManagerScript : MonoBehaviour
 		if (clip != null)
         {
 			// Needs a scene object named exactly "AudioManager" that carries this script.
-			GameObject obj = GameObject.Find("AudioManager");
-			AudioManagerScript script = obj.GetComponent<AudioManagerScript>();
+			AudioManagerScript script = GameObject.Find("AudioManager").GetComponent<AudioManagerScript>();
 
             if (script.universalAudioCom != null)
             {
@@ -109,8 +108,7 @@ public class AudioManagerScript : MonoBehaviour
 	/// </summary>
 	public static void InitiateBossMusic()
     {
-		GameObject obj = GameObject.Find("AudioManager");
-		AudioManagerScript script = obj.GetComponent<AudioManagerScript>();
+		AudioManagerScript script = GameObject.Find("AudioManager").GetComponent<AudioManagerScript>();
 
 		script.musicCom.clip = script.BossMusic;
 		script.internalMusicVolumeMultiplier = 1.0f;
@@ -121,8 +119,7 @@ public class AudioManagerScript : MonoBehaviour
 
 	public static void StopMusic()
     {
-		GameObject obj = GameObject.Find("AudioManager");
-		AudioManagerScript script = obj.GetComponent<AudioManagerScript>();
+		AudioManagerScript script = GameObject.Find("AudioManager").GetComponent<AudioManagerScript>();
 
 		script.musicCom.Stop();
 	}
@@ -133,8 +130,7 @@ public class AudioManagerScript : MonoBehaviour
 	/// </summary>
 	public static void ReplaceMusic(AudioClip newMusicClip)
     {
-		GameObject obj = GameObject.Find("AudioManager");
-		AudioManagerScript script = obj.GetComponent<AudioManagerScript>();
+		AudioManagerScript script = GameObject.Find("AudioManager").GetComponent<AudioManagerScript>();
 
 		script.musicCom.Stop();
 		script.musicCom.clip = newMusicClip;

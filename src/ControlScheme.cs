@@ -103,8 +103,7 @@ public class ControlScheme : MonoBehaviour
                 }
                 else
                 {
-                    TitleCameraScript tcs = FindObjectOfType<TitleCameraScript>();
-                    if (tcs != null)
+                    if (FindObjectOfType<TitleCameraScript>() != null)
                     {
                         Cursor.lockState = CursorLockMode.None;
                         Cursor.visible = true;

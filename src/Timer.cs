@@ -19,8 +19,7 @@ public class Timer : MonoBehaviour
         keepCounting = true;
         totalSeconds = startingTime;
         // Throws here if no object named MainControl exists in the scene.
-        GameObject g = GameObject.Find("MainControl");
-        mc = g.GetComponent<MainControl>();
+        mc = GameObject.Find("MainControl").GetComponent<MainControl>();
     }
 
     void Update()
@@ -72,16 +71,14 @@ public class Timer : MonoBehaviour
     //activating completion on the timer
     public static void Completion() 
     {
-        Timer t = GameObject.Find("MainControl").GetComponent<Timer>();
-        t.timerText.color = Color.green;
+        GameObject.Find("MainControl").GetComponent<Timer>().timerText.color = Color.green;
         keepCounting = false;
     }
 
     //activating player loss on the timer
     public static void Lose()
     {
-        Timer t = GameObject.Find("MainControl").GetComponent<Timer>();
-        t.timerText.color = Color.red;
+        GameObject.Find("MainControl").GetComponent<Timer>().timerText.color = Color.red;
         keepCounting = false;
     }
 
