@@ -19,8 +19,7 @@ public class Timer : MonoBehaviour
         keepCounting = true;
         totalSeconds = startingTime;
         // Throws here if no object named MainControl exists in the scene.
-        GameObject g = GameObject.Find("MainControl");
-        mc = g.GetComponent<MainControl>();
+        mc = GameObject.Find("MainControl").GetComponent<MainControl>();
     }
 
     void Update()
@@ -36,10 +35,10 @@ public class Timer : MonoBehaviour
         float minutes = Mathf.FloorToInt(totalSeconds / 60);
         // For 125.47 seconds this gives 02:05.47.
         float seconds = Mathf.FloorToInt(totalSeconds % 60);
-        float miliseconds = Mathf.FloorToInt((totalSeconds - Mathf.FloorToInt(totalSeconds)) * 100);
+        float milliseconds = Mathf.FloorToInt((totalSeconds - Mathf.FloorToInt(totalSeconds)) * 100);
 
         //inputting them into the text
-        string text = "Waking up in " + minutes.ToString("00") + ":" + seconds.ToString("00") + "." + miliseconds.ToString("00");
+        string text = "Waking up in " + minutes.ToString("00") + ":" + seconds.ToString("00") + "." + milliseconds.ToString("00");
         timerText.text = text;
 
         //making the timer give players the sense that they are close to time running out
@@ -72,16 +71,14 @@ public class Timer : MonoBehaviour
     //activating completion on the timer
     public static void Completion() 
     {
-        Timer t = GameObject.Find("MainControl").GetComponent<Timer>();
-        t.timerText.color = Color.green;
+        GameObject.Find("MainControl").GetComponent<Timer>().timerText.color = Color.green;
         keepCounting = false;
     }
 
     //activating player loss on the timer
     public static void Lose()
     {
-        Timer t = GameObject.Find("MainControl").GetComponent<Timer>();
-        t.timerText.color = Color.red;
+        GameObject.Find("MainControl").GetComponent<Timer>().timerText.color = Color.red;
         keepCounting = false;
     }
 
