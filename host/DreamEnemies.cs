@@ -472,7 +472,7 @@ public class DreamEnemies
         return pack;
     }
 
-    // Serpents, scene objects in one room of the labyrinth (job 25): nothing spawns them. Two
+    // Serpents, scene objects in one room of the labyrinth: nothing spawns them. Two
     // pairs 3 apart pair off into packs (within 5, AISerpent.cs:13), the pairs more than 5 apart
     // but their packs within 10, so the packs then combine. Tag "Enemy", no collider (as above).
     public void Serpents(Vector3 room)

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// Job 30: the abilities items give the player, on hits, kills, hurts and over time. Items come
+// The abilities items give the player, on hits, kills, hurts and over time. Items come
 // from the developer console ("GiveItem ID N"), as from N pickups.
 public class AbilityTests
 {

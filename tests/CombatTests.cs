@@ -3,12 +3,12 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Fighting in the dream (scene 2; the pots stand in the town): job 18 melee attacks, 19 breaking
+// Fighting in the dream (scene 2; the pots stand in the town): melee attacks, breaking
 // walls and ceilings. Weapons come from the developer console ("GiveWeapon ID"; ids are the
 // children of "Weapon Placement": 0 Basic Sword, 7 Wall Breaker).
 public class CombatTests
 {
-    // Job 18: a swing of the sword at the slime in front strikes it once: it loses the sword's
+    // A swing of the sword at the slime in front strikes it once: it loses the sword's
     // damage plus the player's attack less its defense (twice that on a critical hit), credited
     // to the player, and is pushed along the player's facing. Looking a little up, the last of
     // the nine rays passes over it, and the rays below it still strike.
@@ -36,7 +36,7 @@ public class CombatTests
         Assert.Contains(before - slime.health, new[] { dealt, 2 * dealt });
     }
 
-    // Job 18, the rules: holding the button chains the sword's three swings, each striking the
+    // The rules: holding the button chains the sword's three swings, each striking the
     // slime once however many of its nine rays meet it; then the chain ends. With luck past 100
     // every strike is critical: double damage, the crit flash and "Critical Hit!".
     [Fact]
@@ -80,7 +80,7 @@ public class CombatTests
         Assert.Equal(60 - 4 * (Sword.damage + Stats.final[2] - slime.defense), slime.health);
     }
 
-    // Job 19: one blow of the Wall Breaker (wall buster 3: 4 damage, a wall's whole durability)
+    // One blow of the Wall Breaker (wall buster 3: 4 damage, a wall's whole durability)
     // breaks the wall in front: it goes, the ceiling of its piece falls onto the player, who
     // stays standing under it, and the merged wall sections are rebuilt without it (8 vertices
     // fewer).
@@ -108,7 +108,7 @@ public class CombatTests
         Assert.Equal(piece.transform.position.y + 1.375f, PlayerObject.transform.position.y, 2);
     }
 
-    // Job 19, the rules: a sword blow takes 1 of the wall's 4 durability: it flashes, the crack
+    // The rules: a sword blow takes 1 of the wall's 4 durability: it flashes, the crack
     // planes appear once on both faces and take the breakage material of the damage done; the
     // fourth blow breaks it, and the compressor dropped on it knocks the ceiling across the wall
     // loose too.
@@ -158,7 +158,7 @@ public class CombatTests
         Assert.DoesNotContain(Map.wallFilmList, film => film.activeSelf);
     }
 
-    // Job 18, destructibles: in the town a sword blow shatters a pot: it goes, and the shards
+    // Destructibles: in the town a sword blow shatters a pot: it goes, and the shards
     // merged into it since it started fly apart, bodies of their own. A pot stood turned and
     // stretched merges its shards where they stand.
     [Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Issue 5, the members mended under the names their callers use, as the dream runs them.
+// The members mended under the names their callers use, as the dream runs them.
 public class CompileGapTests
 {
     // Enemy.etier.Samurai (AIWisp.MoveTowardsPlayer): once a wisp sees the player it closes in

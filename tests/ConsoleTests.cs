@@ -3,10 +3,10 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 35 (developer console: `, type, Return) and job 39 (scene reset with R).
+// The developer console (`, type, Return) and the scene reset with R.
 public class ConsoleTests
 {
-    // Job 35: ` opens the console and holds the player; a command typed and sent with Return runs
+    // ` opens the console and holds the player; a command typed and sent with Return runs
     // and marks the run as helped by the console.
     [Fact]
     public void ConsoleGivesTheTypedItem()
@@ -118,7 +118,7 @@ public class ConsoleTests
         Assert.False(MainControl.consoleUsage);
     }
 
-    // Job 39: R reloads the active scene on the next frame, so the player is back at the start,
+    // R reloads the active scene on the next frame, so the player is back at the start,
     // unarmed; while the console is open R does nothing.
     [Fact]
     public void RReloadsTheTown()

@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 3 (controls rebinding menus) and job 4 (keyboard or gamepad scheme, HUD tips, gamepad menu
+// The controls rebinding menus and the keyboard or gamepad scheme (HUD tips, gamepad menu
 // navigation).
 public class ControlsTests
 {
     static string Slot(string name) { return GameHost.FindByName(name).transform.GetChild(0).GetComponent<Text>().text; }
 
-    // Job 3: Jump bound to F on the title (the next key after the slot is clicked) outlives the
+    // Jump bound to F on the title (the next key after the slot is clicked) outlives the
     // load: in the town the slot shows F, F jumps and Space no longer does.
     [Fact]
     public void JumpBoundToFOnTheTitleJumpsInTheTown()
@@ -65,7 +65,7 @@ public class ControlsTests
         Assert.True(MenuCreation.controlDictionary["Forward"]);
     }
 
-    // Job 4: with an Xbox pad plugged in, a pad button switches to the gamepad and its HUD tips;
+    // With an Xbox pad plugged in, a pad button switches to the gamepad and its HUD tips;
     // a keyboard key switches back.
     [Fact]
     public void PadButtonSwitchesToGamepadTipsAndAKeySwitchesBack()

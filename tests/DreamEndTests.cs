@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// How a dream ends: job 33 the timer (caution, out of time) and 34 the end card (tally, high
+// How a dream ends: the timer (caution, out of time) and the end card (tally, high
 // score, tips, Real World / Restart / Proceed). The end card's tally takes some 6 s of real time.
 public class DreamEndTests
 {
@@ -13,7 +13,7 @@ public class DreamEndTests
     // covers the fall or the wake before it.
     const int TallyFrames = 6 * 60 + 60;
 
-    // Job 33: once the labyrinth has halted the timer counts down from 20 minutes; at three
+    // Once the labyrinth has halted the timer counts down from 20 minutes; at three
     // minutes left it turns red and cautions "You are waking up soon."
     [Fact]
     public void TheTimerCountsDownAndCautionsAtThreeMinutes()
@@ -34,7 +34,7 @@ public class DreamEndTests
         Assert.Equal("You are waking up soon.", Shown("Tooltip"));
     }
 
-    // Job 33, the rules: with time above three minutes again the timer is white; at zero "Time to
+    // The rules: with time above three minutes again the timer is white; at zero "Time to
     // wake up...", the timer text goes and the view widens until, past 150 degrees, the player
     // wakes: the end card tells "Time to wake up".
     [Fact]
@@ -63,7 +63,7 @@ public class DreamEndTests
         Assert.StartsWith("Time to wake up\n", Shown("EndText"));
     }
 
-    // Job 34: falling off the labyrinth into the death trigger far below (the player is put just
+    // Falling off the labyrinth into the death trigger far below (the player is put just
     // above it) kills the player: once the tally is done (not before) the end card shows it (here
     // one weapon found), saves the new high score, gives a tip and offers Restart, which dreams a
     // new labyrinth unarmed. There a score no higher leaves the high score as it was, and Real
@@ -104,7 +104,7 @@ public class DreamEndTests
         Assert.Equal(-1, WeaponDatabase.weaponIdEquipped);
     }
 
-    // Job 34, the rules of a victory (the Terror's "nothing" taken, here given by the console):
+    // The rules of a victory (the Terror's "nothing" taken, here given by the console):
     // 4.5 s later the card counts the time left and the Terror, saves nothing for a console run,
     // offers only Proceed, which leads to the Proceed scene unarmed.
     [Fact]
@@ -132,7 +132,8 @@ public class DreamEndTests
         Assert.Equal(-1, WeaponDatabase.weaponIdEquipped);
     }
 
-    // Stands before the weapon of the nearest rack and takes it (job 17's way).
+    // Stands before the weapon of the nearest rack and takes it (as
+    // LabyrinthTests.PickingUpARackWeaponEquipsIt does).
     static void PickUpARackWeapon(GameHost host)
     {
         WeaponValues pickup = Object.FindObjectsOfType<WeaponValues>().OrderBy(w => w.transform.position.magnitude).First();

@@ -4,14 +4,14 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// The dream's enemies as the player meets them (jobs 20-24, 27, and 36 their timed bombs and
-// eggs) and the player's blows on them (job 28). The player wakes at the labyrinth's centre
+// The dream's enemies as the player meets them (and their timed bombs and eggs) and the
+// player's blows on them. The player wakes at the labyrinth's centre
 // facing north; an enemy of the dream's own tables is spawned on the piece to the south, the way
 // the generator fills a piece, and its own scripts run. The player's defense is 10, so a hit of
 // attack A takes A - 5.
 public class EnemyTests
 {
-    // Job 20: a slime hops toward the player and lobs slime balls; one hits him for its attack.
+    // A slime hops toward the player and lobs slime balls; one hits him for its attack.
     [Fact]
     public void SlimeHopsToThePlayerAndItsSlimeBallHurtsHim()
     {
@@ -24,7 +24,7 @@ public class EnemyTests
         Assert.Equal(100 - (slime.GetComponent<Enemy>().attack - 5), Health);
     }
 
-    // Job 21: a red wisp keeps its distance; 9 s after it first sees the player it rings him
+    // A red wisp keeps its distance; 9 s after it first sees the player it rings him
     // with six mines that burst, 1.75 s later, into one heat area burning with its attack: the
     // player standing in it is hurt by the fire and set burning.
     [Fact]
@@ -59,7 +59,7 @@ public class EnemyTests
         Assert.Equal(Effects.burned, PlayerScript.status);
     }
 
-    // Job 21, the rules: a wisp circling the player, who stands on the labyrinth's outer wall,
+    // The rules: a wisp circling the player, who stands on the labyrinth's outer wall,
     // launches its mines over the void beyond; bursting with nothing below them, they open no
     // area, and volley after volley nothing throws.
     [Fact]
@@ -84,7 +84,7 @@ public class EnemyTests
         Assert.DoesNotContain("[Exception]", shown);
     }
 
-    // Jobs 22 and 36: an arachnid walks at the player, lays an egg that hatches into another
+    // An arachnid walks at the player, lays an egg that hatches into another
     // arachnid (one egg fewer to lay), and leaps at him; landed, they walk on and leap again.
     [Fact]
     public void ArachnidLaysAnEggThatHatchesAndLeapsAtThePlayer()
@@ -111,7 +111,7 @@ public class EnemyTests
             }
     }
 
-    // Job 22, the rules: on the Terror's pit platforms a spider walking to the edge turns back
+    // The rules: on the Terror's pit platforms a spider walking to the edge turns back
     // rather than step off (the flesh lies 14 below), and leaps at the player facing him.
     [Fact]
     public void AnArachnidTurnsFromALedgeAndLeapsFacingThePlayer()
@@ -130,7 +130,7 @@ public class EnemyTests
         Assert.True(Vector3.Dot(spider.transform.forward, (PlayerObject.transform.position - spider.transform.position).normalized) > 0.95f, spider.transform.position + " " + spider.transform.forward + " P " + PlayerObject.transform.position);
     }
 
-    // Job 23: a golem 10 away walks up to the player while its slam cools down and punches him
+    // A golem 10 away walks up to the player while its slam cools down and punches him
     // for its full attack; once the slam is ready, the player stepping back 10 is slammed: its
     // shockwave reaches him for a third of its attack.
     [Fact]
@@ -151,7 +151,7 @@ public class EnemyTests
         Assert.Equal(before - System.Math.Max(1, (int)System.Math.Round(attack / 3f) - 5), Health);
     }
 
-    // Jobs 24 and 36: a chest that rolls a mimic gives way to it, standing where the chest
+    // A chest that rolls a mimic gives way to it, standing where the chest
     // stood; E startles it: it flees and throws timed bombs of its attack (and drops nothing);
     // after its ticks a bomb bursts, and the blast hurts the player beside it once, for the
     // attack less half his defense. After 8 s of flight the mimic settles back into a chest.
@@ -196,8 +196,8 @@ public class EnemyTests
         Assert.True(RunUntil(host, () => mimic.name == "Treasure", 600));
     }
 
-    // Job 26, the shadow ball: hurt while it holds one (Enemy.cs:171), the beast drops it; its
-    // burst on the floor beside the player hurts him (two thirds of the ball's twice the
+    // The Shadow Beast's shadow ball: hurt while it holds one (Enemy.cs:171), the beast drops
+    // it; its burst on the floor beside the player hurts him (two thirds of the ball's twice the
     // beast's attack) as it shadows him.
     [Fact]
     public void TheDroppedShadowBallsBurstHurtsThePlayerItShadows()
@@ -212,7 +212,7 @@ public class EnemyTests
         Assert.True(Health <= 100 - (Mathf.RoundToInt(beast.GetComponent<Enemy>().attack * 2 / 1.5f) - 5));
     }
 
-    // Job 26, the rules of a hurt: a ball the beast has thrown flies on; hurt as it sets off
+    // The rules of a hurt: a ball the beast has thrown flies on; hurt as it sets off
     // under the floor, it makes that one move and comes up to attack where it ends.
     [Fact]
     public void AHurtShadowBeastLetsItsThrownBallFlyAndMakesOneMove()
@@ -243,7 +243,7 @@ public class EnemyTests
         return beast;
     }
 
-    // Job 26, far from the labyrinth: a beast that finds no piece within 85 travels under the
+    // Far from the labyrinth: a beast that finds no piece within 85 travels under the
     // player instead, and nothing throws.
     [Fact]
     public void AShadowBeastFarFromEveryPieceTravelsUnderThePlayer()
@@ -262,7 +262,7 @@ public class EnemyTests
         Assert.DoesNotContain("[Exception]", shown);
     }
 
-    // Job 27: in the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open,
+    // In the Terror's pit the first hit wakes the Terror (its HUD shows, its eyes open,
     // the boss music plays); a hit that kills it drops item 25 before the player, and taking it
     // ends the dream in victory.
     [Fact]
@@ -311,7 +311,7 @@ public class EnemyTests
         Assert.True(stats.endCard.transform.Find("ButtonsWin").gameObject.activeSelf);
     }
 
-    // Job 27 with item 7: a Terror made edible, killed by the feaster, lies flattened to be
+    // With item 7: a Terror made edible, killed by the feaster, lies flattened to be
     // eaten; the dead boss settles its HUD and music once, so the inventory opened after its
     // death (which hides the HUD) finds nothing wrong.
     [Fact]
@@ -337,7 +337,7 @@ public class EnemyTests
         Assert.DoesNotContain("[Exception]", host.Run("key Q") + host.Run("wait 10"));
     }
 
-    // Job 27, the phases: a blow that leaves the Terror two thirds of its health bursts its
+    // The Terror's phases: a blow that leaves the Terror two thirds of its health bursts its
     // eyes, and 6 s later it hungers, its mouths out; a blow that leaves it less than half
     // takes the mouths away, and 6 s later it despairs: with the player standing still it dives
     // again and again, smashing the pit's floor pieces, and nothing throws.
@@ -374,7 +374,7 @@ public class EnemyTests
         Assert.DoesNotContain("[Exception]", shown);
     }
 
-    // Job 28: the Ember Blade's blow takes its damage plus the player's attack, less the slime's
+    // The Ember Blade's blow takes its damage plus the player's attack, less the slime's
     // defense, and sets it burning; the burn finishes it, it shrinks away and counts as the
     // player's kill of a normal foe.
     [Fact]
@@ -398,7 +398,7 @@ public class EnemyTests
         Assert.Equal(0, DreamStatistics.enemiesKilledElite);
     }
 
-    // Job 28, the rules of enemy status effects: a spider's web holds a slime still for 2 s,
+    // The rules of enemy status effects: a spider's web holds a slime still for 2 s,
     // its web on it, then both go; the Frost Blade freezes it (a third of its speed; it does not
     // hop); a burn replaces a freeze (the freeze's slowing is undone, the burn doubles the speed),
     // and the freeze's effect object goes.
@@ -444,7 +444,7 @@ public class EnemyTests
         Assert.Null(slime.transform.Find("EnemyFreezingEffect(Clone)"));
     }
 
-    // Job 28, death and loot: a blow that kills a mimic counts an elite kill, and a mimic always
+    // Death and loot: a blow that kills a mimic counts an elite kill, and a mimic always
     // leaves one item of the unique tier, never one of those kept out of finds.
     [Fact]
     public void AKilledMimicCountsAsAnEliteAndLeavesAUniqueItem()

@@ -3,9 +3,10 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// Jobs 12, 14, 15 and 16 in the Town (scene 1; a weapon's inspect box in the dream), with items
-// placed the way the game drops them (MainControl.item, renamed "Item") or given by
-// ItemDatabase.AddItemToPlayer. The player starts at (0, 1, 0) facing +z with the camera at y = 2.
+// Looking at and taking items, the inventory and the stat board in the Town (scene 1; a weapon's
+// inspect box in the dream), with items placed the way the game drops them (MainControl.item,
+// renamed "Item") or given by ItemDatabase.AddItemToPlayer. The player starts at (0, 1, 0) facing
+// +z with the camera at y = 2.
 public class InventoryTests
 {
     const int Boots = 14, MagicalLamp = 28;
@@ -18,7 +19,7 @@ public class InventoryTests
         return item;
     }
 
-    // Job 12: looking at an item shows the prompt and fills the inspect box; looking away clears both.
+    // Looking at an item shows the prompt and fills the inspect box; looking away clears both.
     [Fact]
     public void LookingAtAnItemShowsThePromptAndTheInspectBox()
     {
@@ -42,7 +43,7 @@ public class InventoryTests
         Assert.False(inspect.GetBool("Interact"));
     }
 
-    // Job 12, the weapon branch: with a sword equipped, the inspect box of a hammer's pickup (the
+    // The weapon branch: with a sword equipped, the inspect box of a hammer's pickup (the
     // dream's own, from its weapon rack) marks each of its stats lime where higher and red where
     // lower, and the prompt offers a swap.
     [Fact]
@@ -61,7 +62,7 @@ public class InventoryTests
             + "Knockback: <color=lime>25</color>\nReach: <color=red>5</color>", Shown("Inspect Description"));
     }
 
-    // Job 14: E on an item puts it in the first box with "x1", shows the notification, applies its
+    // E on an item puts it in the first box with "x1", shows the notification, applies its
     // effect (Boots: +5% speed) to the stats on the HUD and counts it for the dream's tally.
     [Fact]
     public void PickingUpAnItemFillsABoxAndAppliesIt()
@@ -90,7 +91,7 @@ public class InventoryTests
         Assert.Equal(6.3f, GameHost.FindByName("Player").transform.position.z, 1);
     }
 
-    // Job 14, the rules: a second copy adds to the same box (x2) and applies again; another item
+    // The rules: a second copy adds to the same box (x2) and applies again; another item
     // takes the next box; an ability item lists its ability on the HUD with the stacked value.
     [Fact]
     public void SameItemStacksInItsBoxAndAnotherTakesTheNext()
@@ -120,7 +121,7 @@ public class InventoryTests
         Assert.Equal(3, DreamStatistics.itemsFound);
     }
 
-    // Job 15: Q opens the inventory and stops time; hovering a filled box shows its tooltip on it,
+    // Q opens the inventory and stops time; hovering a filled box shows its tooltip on it,
     // hovering an empty one sends it away; Q closes the inventory again.
     [Fact]
     public void QOpensTheInventoryAndHoverShowsTheTooltip()
@@ -145,7 +146,7 @@ public class InventoryTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 15 with a gamepad: B opens the inventory with the selector on the box of the last item
+    // With a gamepad: B opens the inventory with the selector on the box of the last item
     // taken and its tooltip; the d-pad moves it box by box, and a move off the grid is dropped.
     [Fact]
     public void GamepadSelectorMovesOverTheBoxes()
@@ -176,9 +177,9 @@ public class InventoryTests
         Assert.Equal(0, mc.controllerBoxSelected);
     }
 
-    // Jobs 15 and 16, the rules between them: the stat board keeps Q from opening the inventory
-    // and the open inventory keeps Tab from the stat board; talking to someone closes the inventory
-    // and starts time again.
+    // The rules between the inventory and the stat board: the stat board keeps Q from opening the
+    // inventory and the open inventory keeps Tab from the stat board; talking to someone closes the
+    // inventory and starts time again.
     [Fact]
     public void InventoryAndStatBoardExcludeEachOther()
     {
@@ -202,7 +203,7 @@ public class InventoryTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 16: Tab slides the stat board in, stops time and holds the player; Tab again undoes it.
+    // Tab slides the stat board in, stops time and holds the player; Tab again undoes it.
     [Fact]
     public void TabShowsTheStatBoard()
     {

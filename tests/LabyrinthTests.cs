@@ -3,12 +3,12 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// The dream labyrinth (scene 2) and what fills it: job 9 generation and the "Falling asleep"
-// caption, 11 ladders, 13 chests, 17 weapon racks, 31 wall engravings and 26 the Shadow Beast
-// they wake, 32 the altar core.
+// The dream labyrinth (scene 2) and what fills it: generation and the "Falling asleep"
+// caption, ladders, chests, weapon racks, wall engravings and the Shadow Beast they wake, the
+// altar core.
 public class LabyrinthTests
 {
-    // Job 9: the caption shows while the labyrinth grows; once it halts the caption goes and the
+    // The caption shows while the labyrinth grows; once it halts the caption goes and the
     // map holds its pieces, the altar with its core on the tower, chests, racks, enemies, the six
     // engravings and the merged wall sections.
     [Fact]
@@ -37,7 +37,7 @@ public class LabyrinthTests
         Assert.All(Generator.allWalls.Where(w => w != null && !w.name.Contains("Ceiling")), w => Assert.False(w.GetComponent<Renderer>().enabled));
     }
 
-    // Job 11: walking into the ladder of a chamber's shaft grabs it: the player climbs (no
+    // Walking into the ladder of a chamber's shaft grabs it: the player climbs (no
     // gravity, the weapon camera off, the ladder hands out) and W takes it up at 8 a second.
     [Fact]
     public void WalkingIntoALadderClimbsIt()
@@ -59,7 +59,7 @@ public class LabyrinthTests
         Assert.True(GameHost.FindByName("LadderHandR").activeInHierarchy);
     }
 
-    // Job 10: holding W from the start walks up the tower's first flight, its 0.5 steps ridden
+    // Holding W from the start walks up the tower's first flight, its 0.5 steps ridden
     // by the player's rounded foot, to its top step, 8.75 up (a jump reaches the next floor).
     [Fact]
     public void HoldingWWalksUpTheTowersStairs()
@@ -71,7 +71,7 @@ public class LabyrinthTests
         Assert.Equal(8.75f + 1f, PlayerObject.transform.position.y, 2);
     }
 
-    // Job 13: E on a chest opens it: it turns black and drops one item 3 above it, of the tier its
+    // E on a chest opens it: it turns black and drops one item 3 above it, of the tier its
     // distance from the player gives (near the centre: a common item).
     [Fact]
     public void OpeningAChestDropsAnItemOfItsTier()
@@ -95,7 +95,7 @@ public class LabyrinthTests
         Assert.Equal("", Shown("InteractText"));
     }
 
-    // Job 17: E on the weapon of a chamber's rack equips it: its object under "Weapon Placement"
+    // E on the weapon of a chamber's rack equips it: its object under "Weapon Placement"
     // shows, the HUD names it, it counts as found and the pickup is gone.
     [Fact]
     public void PickingUpARackWeaponEquipsIt()
@@ -117,7 +117,7 @@ public class LabyrinthTests
         Assert.True(pickup == null);
     }
 
-    // Job 31: E on a wall engraving examines it: it is lit (activated, its collider off, counted on
+    // E on a wall engraving examines it: it is lit (activated, its collider off, counted on
     // MapData) and "The labyrinth trembles."
     [Fact]
     public void ExaminingAnEngravingMakesTheLabyrinthTremble()
@@ -134,7 +134,7 @@ public class LabyrinthTests
         Assert.Equal(1, Map.activatedEngravements);
     }
 
-    // Job 32: taking the core above the altar on the tower's peak disturbs the labyrinth: its
+    // Taking the core above the altar on the tower's peak disturbs the labyrinth: its
     // pieces start to go, and 3 s later (not before) "C a u t i o n" and the altar bursts; all go
     // but the tower's, where the player stands. Woken in the town, Jimmy tells of it; the next
     // dream starts undisturbed.
@@ -176,7 +176,7 @@ public class LabyrinthTests
         Assert.False(PlayerSpecialAbilities.labyrinthWasDisturbed);
     }
 
-    // Job 9, the rules: until generation halts the caption cycles its dots while the timer, the
+    // The rules: until generation halts the caption cycles its dots while the timer, the
     // player's walking and the developer console wait; after it, they run.
     [Fact]
     public void UntilTheLabyrinthHaltsOnlyTheCaptionMoves()
@@ -200,7 +200,7 @@ public class LabyrinthTests
         Assert.NotEqual("Waking up in 20:00.00", Shown("TimerText"));
     }
 
-    // Job 9, the rules of the filling: every piece gets one ceiling a storey up, unless it is
+    // The rules of the filling: every piece gets one ceiling a storey up, unless it is
     // open to the sky or another piece stands over it (the tower's flights); the console's
     // treasure rerun never puts a second chest on a normal piece that holds one on its floor.
     [Fact]
@@ -232,7 +232,7 @@ public class LabyrinthTests
         Assert.Equal(onFloors.Count, onFloors.Select(c => c.transform.position).Distinct().Count());
     }
 
-    // Job 11, the rules: on the ladder the view turns at most 120 degrees from where it was
+    // The rules: on the ladder the view turns at most 120 degrees from where it was
     // grabbed and the hold follows the ladder's face; S climbs down; Space leaps off, away from
     // the ladder and up, with gravity back.
     [Fact]
@@ -261,7 +261,7 @@ public class LabyrinthTests
         Assert.True(body.velocity.y > 5f);
     }
 
-    // Job 11, the rules: past the ladder's top the hold ends and W walks the player out of the
+    // The rules: past the ladder's top the hold ends and W walks the player out of the
     // shaft onto the floor of the piece the chamber grew from.
     [Fact]
     public void ClimbingPastTheTopStepsOutOntoTheFloor()
@@ -281,7 +281,7 @@ public class LabyrinthTests
         Assert.True(Vector3.Dot(at - ladder.position, ladder.forward) > 3f);
     }
 
-    // Job 13, the rules: a chest's colour and drop follow its distance over the map size (grey
+    // The rules: a chest's colour and drop follow its distance over the map size (grey
     // common, red uncommon, blue rare, yellow unique), never an item kept out of chests; a chest
     // that rolled a mimic gave way to one that stands on its floor.
     [Fact]
@@ -310,7 +310,7 @@ public class LabyrinthTests
         Assert.DoesNotContain(id, far.NoFindItemList);
     }
 
-    // Job 17, the rules: a rack far out (0.825 of the map size or more) holds a tier-two weapon,
+    // The rules: a rack far out (0.825 of the map size or more) holds a tier-two weapon,
     // a nearer one a tier-one weapon; with a weapon in hand another one offers to replace it and
     // the inspect box compares their stats (lime: better, white: the same), and E swaps them.
     [Fact]
@@ -352,10 +352,10 @@ public class LabyrinthTests
 
     static string Tint(float looked, float held) { return looked > held ? "<color=lime>" : looked < held ? "<color=red>" : "<color=white>"; }
 
-    // Job 31, the rules: the first four engravings only make the labyrinth tremble; the fifth
+    // The rules: the first four engravings only make the labyrinth tremble; the fifth
     // wakes the Shadow Beast 4 below the piece its wall stands on and lights the sixth silently;
     // a lit engraving is offered no more. (Each one shakes the view for some 40 frames, which
-    // a player waits out before aiming at the next.) Job 26: the beast shrinks, travels under the
+    // a player waits out before aiming at the next.) The beast shrinks, travels under the
     // floor hauling pieces out of its way, regrows and attacks: its eye laser hurts and curses
     // the player it reaches (the curse shows on the status overlay).
     [Fact]

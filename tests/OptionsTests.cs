@@ -2,13 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 2 (Visuals/Game and Audio options, saved in PlayerPrefs and applied) and job 37 (music and
-// sound volumes).
+// Visuals/Game and Audio options, saved in PlayerPrefs and applied, and the music and sound
+// volumes.
 public class OptionsTests
 {
     static string Display(string row) { return GameHost.FindByName(row).transform.GetChild(1).Find("Display").GetComponent<Text>().text; }
 
-    // Job 2: in the Town's pause menu, one step up of Sensitivity is saved and given to the player.
+    // In the Town's pause menu, one step up of Sensitivity is saved and given to the player.
     [Fact]
     public void SensitivityStepIsSavedAndGivenToThePlayer()
     {
@@ -131,7 +131,7 @@ public class OptionsTests
         Assert.Equal(Color.HSVToRGB(0.08235294f, 0.40392157f, 0.42745098f), index.sharedMaterial.color);
     }
 
-    // Job 2 and 37: the volumes stay within 0..1 (Right at 1 then Left gives 0.9) and set the
+    // The volumes stay within 0..1 (Right at 1 then Left gives 0.9) and set the
     // sounds played: a hover at 0.9, and the Town's music at the title's music volume times 0.3.
     [Fact]
     public void VolumesStayWithinOneAndSetTheSoundsPlayed()
@@ -163,7 +163,7 @@ public class OptionsTests
         Assert.Equal(0.15f, music.volume, 3);
     }
 
-    // Job 37: walking on the ground plays a footstep every 0.4 s; standing still plays none.
+    // Walking on the ground plays a footstep every 0.4 s; standing still plays none.
     [Fact]
     public void WalkingPlaysFootsteps()
     {

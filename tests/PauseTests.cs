@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 5: the pause menu (P, Esc): Resume, Options, Quit (Town) or Pinch Yourself (dream).
+// The pause menu (P, Esc): Resume, Options, Quit (Town) or Pinch Yourself (dream).
 public class PauseTests
 {
     static bool Visible(string name) { return GameHost.FindByName(name).activeInHierarchy; }

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// Job 29: what hurts the player in the dream: hazard floors and status effects with their
+// What hurts the player in the dream: hazard floors and status effects with their
 // overlay (a fatal fall and its card: DreamEndTests). The player's defense is 10: a hit of D
 // takes D - 5, at least 1.
 public class PlayerDamageTests

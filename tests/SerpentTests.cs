@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Job 25: the serpents lying in one room of the dream's labyrinth, as the player meets them
+// The serpents lying in one room of the dream's labyrinth, as the player meets them
 // there. They find each other by their tag and names, not by the player, so they run from the
 // dream's first frame on.
 public class SerpentTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 1: the title menu (scene 0).
+// The title menu (scene 0).
 public class TitleMenuTests
 {
     static bool Visible(string name) { return GameHost.FindByName(name).activeInHierarchy; }

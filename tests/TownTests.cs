@@ -3,14 +3,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 6, 7, 8 and 10 in the Town (scene 1). The player starts at (0, 1, 0) facing +z; the
-// townspeople stand in a row at z = 10, one every 3 units along +x (World.Town): walking forward
-// 30 frames and strafing 15 frames per 3 units faces each in turn.
+// The Town (scene 1): talking to the townspeople, the journal, the lamp, the door, the bed and
+// walking. The player starts at (0, 1, 0) facing +z; the townspeople stand in a row at z = 10,
+// one every 3 units along +x (World.Town): walking forward 30 frames and strafing 15 frames per
+// 3 units faces each in turn.
 public class TownTests
 {
     static string Shown(string name) { return GameHost.FindByName(name).GetComponent<Text>().text; }
 
-    // Job 6: E on a townsperson opens the dialogue box with their name and first line.
+    // E on a townsperson opens the dialogue box with their name and first line.
     [Fact]
     public void TalkingToWilliamShowsHisFirstLine()
     {
@@ -26,7 +27,7 @@ public class TownTests
         Assert.True(Object.FindObjectOfType<MainControl>().inConversation);
     }
 
-    // Job 6, the rules: presses during the opening cooldown do not skip a line; each later press
+    // The rules: presses during the opening cooldown do not skip a line; each later press
     // shows the next line; the player cannot walk meanwhile; the last press closes the box, and E
     // on the townsperson does nothing for a second after it.
     [Fact]
@@ -58,7 +59,7 @@ public class TownTests
         Assert.Equal("You're the new guy, yeah?", Shown("Conversation"));
     }
 
-    // Job 6: the journal recalls the best run saved in PlayerPrefs as its third line (the plural
+    // The journal recalls the best run saved in PlayerPrefs as its third line (the plural
     // for every count but 1).
     [Fact]
     public void JournalRecallsTheBestRun()
@@ -89,7 +90,7 @@ public class TownTests
             Shown("Conversation"));
     }
 
-    // Job 6, the branch with no saved run: two lines, and the next press closes the journal.
+    // The branch with no saved run: two lines, and the next press closes the journal.
     [Fact]
     public void JournalWithoutARunClosesAfterItsSecondLine()
     {
@@ -109,7 +110,7 @@ public class TownTests
         Assert.False(GameHost.FindByName("DialogueBox").activeInHierarchy);
     }
 
-    // Job 7: E on the lamp switches its light off, a second E on again (as `find` shows it).
+    // E on the lamp switches its light off, a second E on again (as `find` shows it).
     [Fact]
     public void LampSwitchesOnE()
     {
@@ -124,7 +125,7 @@ public class TownTests
         Assert.Contains("Light  on=yes", host.Run("find Lamp"));
     }
 
-    // Job 7: the door opens (its leaf stops blocking) while the player is in its frame and closes
+    // The door opens (its leaf stops blocking) while the player is in its frame and closes
     // behind them.
     [Fact]
     public void DoorOpensForThePlayerAndClosesBehind()
@@ -144,7 +145,7 @@ public class TownTests
         Assert.True(leaf.enabled);
     }
 
-    // Job 8: E on the bed fades to black, and the dream loads 1.25 s later.
+    // E on the bed fades to black, and the dream loads 1.25 s later.
     [Fact]
     public void BedFadesToBlackThenLoadsTheDream()
     {
@@ -160,7 +161,7 @@ public class TownTests
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
     }
 
-    // Job 8, a second E on the bed during the fade: the dream loads once and stays loaded.
+    // A second E on the bed during the fade: the dream loads once and stays loaded.
     [Fact]
     public void BedPressedTwiceLoadsTheDreamOnce()
     {
@@ -177,7 +178,7 @@ public class TownTests
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
     }
 
-    // Job 10, the step rule: a step that would come within a unit of something named "Wall" (the
+    // The step rule: a step that would come within a unit of something named "Wall" (the
     // door frame's post) is refused, while other obstacles (a townsperson) are walked up to.
     [Fact]
     public void WalkingStopsShortOfWallsOnly()
@@ -195,7 +196,7 @@ public class TownTests
         Assert.InRange(player.transform.position.z, 8f, 8.75f);
     }
 
-    // Job 10: the mouse turns the body and W walks forward along it at the player's speed (a
+    // The mouse turns the body and W walks forward along it at the player's speed (a
     // quarter turn right: along +x); the mouse moved down tilts the camera down, and its pitch
     // stops at 85 degrees however far the mouse goes; Space jumps and the player lands again.
     [Fact]
@@ -223,7 +224,7 @@ public class TownTests
         Assert.Equal(1f, player.transform.position.y, 1);
     }
 
-    // Job 10, midair jumps: without an item Space in the air does nothing; one Magical Lamp (item
+    // Midair jumps: without an item Space in the air does nothing; one Magical Lamp (item
     // 28) gives one more jump in the air (velocity reset to 1.25 times a jump's 15), no second one.
     [Fact]
     public void MagicalLampGivesOneMidairJump()

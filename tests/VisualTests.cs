@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// Job 38: the small visual helpers as the dream uses them. In the Terror's pit: the acid flesh
+// The small visual helpers as the dream uses them. In the Terror's pit: the acid flesh
 // scrolls (textureManipulation), the walls redden and the pit's particles start once the Terror
 // wakes, its HUD profile pulses (ScaleLerping), and a blow's impact particles remove themselves
 // (AutoDestroy). The lights, tints and upright flames of the town and the dream.
