@@ -3,7 +3,7 @@ using Xunit;
 using static Dreamer;
 
 // The members mended under the names their callers use, as the dream runs them.
-public class CompileGapTests
+public class WispStrafeTests
 {
     // Enemy.etier.Samurai (AIWisp.MoveTowardsPlayer): once a wisp sees the player it closes in
     // and strafes, a Samurai-tier wisp to its right, any other to its left. Two red wisps of the
