@@ -101,18 +101,18 @@ public class DreamEnemies
     // A slime: hops toward the player and lobs slime balls (AISlime); a poison slime's balls
     // poison what they hit (AISlime.applyPoison). Its centre sits 1 above its base, so the
     // ground ray from 0.65 below the centre finds "Land" (AISlime.cs:34).
-    GameObject Slime(string inGameName, Color green, bool poison)
+    GameObject Slime(string inGameName, Color color, bool poison)
     {
         GameObject root = DreamKit.Prefab(inGameName.Replace(" ", "")).Scaled(new Vector3(2f, 2f, 2f));
-        root.Visual(green);
+        root.Visual(color);
         root.Ball(0.5f);
         root.Body(true).freezeRotation = true;
-        Enemy e = Base(root, inGameName, 60, 8, 2, green, Enemy.DeathOptions.Shrink, Enemy.etier.normal);
+        Enemy e = Base(root, inGameName, 60, 8, 2, color, Enemy.DeathOptions.Shrink, Enemy.etier.normal);
         e.edible = true;
         Drops(e, 2, 20);
 
         GameObject ball = DreamKit.Prefab("SlimeBall").Scaled(new Vector3(0.6f, 0.6f, 0.6f));
-        ball.Visual(green);
+        ball.Visual(color);
         ball.Ball(0.5f, true);
         ball.Body(true);
         ball.AddComponent<EnemyProjectile>().ImpactObject = DreamKit.Effect("SlimeSplash", 0.6f).GetComponent<ParticleSystem>();
