@@ -152,8 +152,7 @@ public static class DreamTerror
         ai.vomitClip = World.Clip("Vomit", 1f);
         ai.EyeballExplosionAudio = World.Clip("Eyeball Pop", 0.3f);
         ai.invicible = invPs;
-        GameObject landBurst = DreamKit.Effect("LandDestruction", 2f);
-        ai.landDestructionSystem = landBurst.GetComponent<ParticleSystem>();
+        ai.landDestructionSystem = DreamKit.Effect("LandDestruction", 2f).GetComponent<ParticleSystem>();
         ai.Eyeball = Eyeball(enemies, flesh);
         ai.EyeballExplosion = DreamKit.Effect("EyeballExplosion", 1f);
         ai.BloodClot = BloodClot(flesh);
