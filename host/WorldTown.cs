@@ -90,7 +90,7 @@ public static partial class World
     static void Door(Vector3 bottomCenter)
     {
         GameObject root = Obj("Door");
-        root.layer = 2;
+        root.layer = DreamKit.IgnoreRaycast;
         root.transform.position = bottomCenter + new Vector3(0f, 1.5f, 0f);
         BoxCollider trigger = root.AddComponent<BoxCollider>();
         trigger.isTrigger = true;
