@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(); }
 
-        // Hooks for the built-in components (see the contract).
+        // Hooks for the built-in components.
         internal virtual void EngineAwake() { }
         internal virtual void EngineDestroy() { }
         internal virtual void EngineUpdate() { }

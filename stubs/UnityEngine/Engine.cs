@@ -63,7 +63,7 @@ namespace UnityEngine
         // Script types whose Update runs before every other script's (Unity's Script Execution Order).
         public static readonly HashSet<Type> updateFirst = new HashSet<Type>();
 
-        // One frame of 1/60 s, in Unity's order (see the contract).
+        // One frame of 1/60 s, in Unity's order.
         public static void Frame()
         {
             SceneManager.ApplyPending();
