@@ -115,7 +115,7 @@ namespace UnityEngine
             if (child != null) child.Stop();
         }
 
-        // "Player.Fade" from the compiler's "<Fade>d__12".
+        // "Fade" from the compiler's "<Fade>d__12".
         string MethodName()
         {
             string n = routine.GetType().Name;

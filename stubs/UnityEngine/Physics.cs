@@ -837,8 +837,9 @@ namespace UnityEngine
             return v;
         }
 
-        // Finds the touching pairs (one side with a rigidbody) and sends Enter/Stay/Exit. Pairs start
-        // from a trigger or a collider of a non-kinematic body; others cannot make a message.
+        // Finds the touching pairs (one side with a rigidbody) and sends OnTriggerEnter/Stay/Exit and
+        // OnCollisionEnter. Pairs start from a trigger or a collider of a non-kinematic body; others
+        // cannot make a message.
         static void Contacts(List<Collider> active)
         {
             var now = new List<Pair>();
