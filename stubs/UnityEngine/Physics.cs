@@ -177,7 +177,7 @@ namespace UnityEngine
             int x0 = CellOf(c.bmin.x), y0 = CellOf(c.bmin.y), z0 = CellOf(c.bmin.z);
             int x1 = CellOf(c.bmax.x), y1 = CellOf(c.bmax.y), z1 = CellOf(c.bmax.z);
             c.cx0 = x0; c.cy0 = y0; c.cz0 = z0; c.cx1 = x1; c.cy1 = y1; c.cz1 = z1;
-            long count = (long)(x1 - x0 + 1) * (long)(y1 - y0 + 1) * (long)(z1 - z0 + 1);
+            long count = (long)(x1 - x0 + 1) * (y1 - y0 + 1) * (z1 - z0 + 1);
             if (count > MaxCellsPerCollider || float.IsNaN(c.bmin.x + c.bmin.y + c.bmin.z + c.bmax.x + c.bmax.y + c.bmax.z))
             {
                 c.inBig = true;
@@ -287,7 +287,7 @@ namespace UnityEngine
             int x0 = Math.Max(CellOf(lo.x), gridX0), y0 = Math.Max(CellOf(lo.y), gridY0), z0 = Math.Max(CellOf(lo.z), gridZ0);
             int x1 = Math.Min(CellOf(hi.x), gridX1), y1 = Math.Min(CellOf(hi.y), gridY1), z1 = Math.Min(CellOf(hi.z), gridZ1);
             if (x0 > x1 || y0 > y1 || z0 > z1) return;
-            long count = (long)(x1 - x0 + 1) * (long)(y1 - y0 + 1) * (long)(z1 - z0 + 1);
+            long count = (long)(x1 - x0 + 1) * (y1 - y0 + 1) * (z1 - z0 + 1);
             if (count > grid.Count)
             {
                 foreach (Collider c in colliders)
