@@ -130,10 +130,7 @@ namespace UnityEngine
                 map[c] = copy;
             }
             foreach (Transform child in src.transform.children)
-            {
-                GameObject cc = CloneTree(child.gameObject, map, order);
-                cc.transform.Attach(go.transform, -1);
-            }
+                CloneTree(child.gameObject, map, order).transform.Attach(go.transform, -1);
             return go;
         }
 
