@@ -525,7 +525,7 @@ public class AITerror : MonoBehaviour {
 
                 int[] data = new int[] { };
                 GameObject[] p = new GameObject[] { playertf.gameObject, gameObject };
-                PlayerSpecialAbilities.ExecuteAbility((int)SpecialAbilityID.DarkMass, data, p, true);
+                PlayerSpecialAbilities.ExecuteAbility((int)SpecialAbilityID.EchoBarrier, data, p, true);
             }
 		}
 	}

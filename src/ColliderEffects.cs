@@ -126,7 +126,7 @@ public class ColliderEffects : MonoBehaviour
                     PlayerStats ps = GameObject.Find("Player").GetComponent<PlayerStats>();
                     ps.TakeDamage(damage, 6, 0.5f, true, "Golem"); //hesitant this can kill the player
                     PlayerSpecialAbilities.ExecuteAbility(
-                    PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { other.gameObject, transform.parent.parent.gameObject }, true);
+                    (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { other.gameObject, transform.parent.parent.gameObject }, true);
                     Vector3 dir = other.transform.position - transform.position;
                     other.GetComponent<Rigidbody>().AddForce(dir * 4f, ForceMode.VelocityChange);
                 }
@@ -169,7 +169,7 @@ public class ColliderEffects : MonoBehaviour
                     PlayerStats ps = GameObject.Find("Player").GetComponent<PlayerStats>();
                     ps.TakeDamage(damage, 6, 0.5f, true, "Golem Shockwave"); //hesitant this can kill the player
                     PlayerSpecialAbilities.ExecuteAbility(
-                    PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
+                    (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
                 }
                 if (other.CompareTag("Structure"))
                 {
@@ -214,7 +214,7 @@ public class ColliderEffects : MonoBehaviour
                     PlayerStats ps = GameObject.Find("Player").GetComponent<PlayerStats>();
                     ps.TakeDamage(damage, 8, 0, true, "Bomb Explosion");
                     PlayerSpecialAbilities.ExecuteAbility(
-                    PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
+                    (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
                     // Disappears after hitting the player, so the player is hit at most once per
                     // explosion.
                     Destroy(gameObject); //destroys itself afterwards
@@ -286,7 +286,7 @@ public class ColliderEffects : MonoBehaviour
                     PlayerStats ps = GameObject.Find("Player").GetComponent<PlayerStats>();
                     ps.TakeDamage(damage, 7, 0.5f, true, "Arachnid");
                     PlayerSpecialAbilities.ExecuteAbility(
-                    PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { other.gameObject, transform.parent.parent.gameObject }, true);
+                    (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { other.gameObject, transform.parent.parent.gameObject }, true);
                 }
                 break;
             case TriggerEnter.TShadowBall:
@@ -314,7 +314,7 @@ public class ColliderEffects : MonoBehaviour
                         }
 
                         PlayerSpecialAbilities.ExecuteAbility(
-                        PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
+                        (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { other.gameObject, obj }, true);
                         if (alteration == 0)
                         {
                             GameObject subObj = Instantiate(obj.GetComponent<AIShadowBeast>().shadowBallExplosion, transform.position, Quaternion.identity);
@@ -472,7 +472,7 @@ public class ColliderEffects : MonoBehaviour
                         if (effector != null)
                         {
                             PlayerSpecialAbilities.ExecuteAbility(
-                PlayerSpecialAbilities.SpecialAbilities.knockback, new int[] { }, new GameObject[] { GameObject.Find("Player").gameObject, GetComponent<SpecialEffectWhileStanding>().obj }, true);
+                (int)SpecialAbilityID.EchoBarrier, new int[] { }, new GameObject[] { GameObject.Find("Player").gameObject, GetComponent<SpecialEffectWhileStanding>().obj }, true);
 
                         }
                     }

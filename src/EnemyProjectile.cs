@@ -47,7 +47,7 @@ public class EnemyProjectile : MonoBehaviour {
                 PlayerStats ps = player.GetComponent<PlayerStats>();
                 
                 ps.TakeDamage(dmg, 0, 0f, true, shooterName);
-                PlayerSpecialAbilities.ExecuteAbility(9, new int[0], new GameObject[]{player, shooter});
+                PlayerSpecialAbilities.ExecuteAbility((int)SpecialAbilityID.EchoBarrier, new int[0], new GameObject[]{player, shooter});
 
                 if (poison == true) {
                     player.GetComponent<Player>().ApplyStatusEffect(Effects.poison, 10f);

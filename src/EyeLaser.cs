@@ -59,7 +59,7 @@ public class EyeLaser : MonoBehaviour
                 // every physics step the beam touches the player.
                 if (canBeReflected)
                 {
-                    PlayerSpecialAbilities.ExecuteAbility(9, null, new GameObject[2] { hit.collider.gameObject, eye.gameObject }, true);
+                    PlayerSpecialAbilities.ExecuteAbility((int)SpecialAbilityID.EchoBarrier, null, new GameObject[2] { hit.collider.gameObject, eye.gameObject }, true);
                     canBeReflected = false;
                 }
             }

@@ -963,7 +963,7 @@ public class Player : MonoBehaviour
                 //if damages
                 if (_set.damage > 0 && _set.obj != null && ps.cooldowns[3] <= 0)
                 {
-                    PlayerSpecialAbilities.ExecuteAbility(9, new int[] { },
+                    PlayerSpecialAbilities.ExecuteAbility((int)SpecialAbilityID.EchoBarrier, new int[] { },
                         new GameObject[] { this.gameObject, _set.obj }, true);
                     ps.TakeDamage(Mathf.RoundToInt(_set.damage), 3, 1.0F, true, _set.nameOfObject);
                 }

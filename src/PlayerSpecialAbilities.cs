@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum SpecialAbilityID { DarkMass = 9 } // the "player was hurt by" hook: Echo Barrier
+public enum SpecialAbilityID { EchoBarrier = 9 } // Echo Barrier runs on the "player was hurt by" hook
 
 public class PlayerSpecialAbilities : MonoBehaviour
 {
@@ -36,7 +36,6 @@ public class PlayerSpecialAbilities : MonoBehaviour
     //Ability 9 - Echo Barrier
     public GameObject echoBarrierObject;
     public float echoBarrierChance;
-    public static class SpecialAbilities { public const int knockback = 9; } // the same hook, as an int
 
     //Ability 12 - Celebratory Rocket
     public GameObject explosion;

@@ -9,7 +9,7 @@ using static Dreamer;
 public class AbilityTests
 {
     // Echo Barrier (item 9): when a foe hurts the player (here the Terror's touch, through its
-    // DarkMass hook), a barrier homes in on it and strikes it for twice the player's attack.
+    // hurt hook), a barrier homes in on it and strikes it for twice the player's attack.
     // Twenty of them make the chance whole at the item's 5%.
     [Fact]
     public void EchoBarrierStrikesBackAtTheTerrorThatTouchedThePlayer()
