@@ -5,7 +5,7 @@ public enum process{rooms, deadEnds, pillars, treasure, enemies}
 
 //Player.cs
 public enum States {normal, climbing, dead, stunned, god}
-public enum Controls{keyboard, controller, keyboardAndMouse = keyboard, pc = keyboard, fourControllers = controller}
+public enum Controls{keyboard, controller}
 public enum Effects{normal, poison, slow, burned, webbed, shadowed}
 public enum ControllerType{none, xbox, ps4, nintendoSwitchGamecube, nintendoSwitchJoycon}
 

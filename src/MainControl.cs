@@ -423,7 +423,7 @@ public class MainControl : MonoBehaviour
 		// Inventory Section END
 
 		// Cursor Visible/Lock (Just for keyboard, mouse support!)
-		if (ControlScheme.scheme == Controls.keyboardAndMouse) // Keyboard + Mouse
+		if (ControlScheme.scheme == Controls.keyboard) // Keyboard + Mouse
 		{
 			if (inventoryOpen || pauseOpen)
 			{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using theScheme = Controls;
 
 /// <summary>
 /// Pause-menu entry that reacts to pointer events only under the four-controller scheme; other
@@ -24,7 +23,7 @@ public class PausedButtons : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
     public void OnPointerEnter(PointerEventData pointer)
     {
-        if (ControlScheme.scheme == theScheme.fourControllers)
+        if (ControlScheme.scheme == Controls.controller)
         {
             // Restores the Inspector value captured in Start before publishing it.
             buttonID = startingID;
@@ -39,7 +38,7 @@ public class PausedButtons : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     }
     public void OnPointerExit(PointerEventData pointer)
     {
-        if (ControlScheme.scheme == theScheme.fourControllers)
+        if (ControlScheme.scheme == Controls.controller)
         {
             main.controllerSelectorPauseMenu.SetActive(false);
         }
@@ -47,7 +46,7 @@ public class PausedButtons : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
     }
     public void OnPointerClick(PointerEventData pointer)
     {
-        if (ControlScheme.scheme == theScheme.fourControllers)
+        if (ControlScheme.scheme == Controls.controller)
         {
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using ControlSchemes = Controls;
 
 [RequireComponent(typeof(AudioSource))]
 
@@ -581,7 +580,7 @@ public class Player : MonoBehaviour
         string methodOfActivationInLetter = string.Empty;
         // Only the prompt letter depends on the control scheme. The actual keys are checked in
         // Interact.
-        if (ControlScheme.scheme == ControlSchemes.pc)
+        if (ControlScheme.scheme == Controls.keyboard)
         {
             methodOfActivationInLetter = "'E'";
         }
