@@ -7,10 +7,10 @@ using System.Linq;
 public class MenuCreation : MonoBehaviour
 {
     public static Dictionary<string, KeyCode> kbKey = new Dictionary<string, KeyCode>();
-    public static Dictionary<string, string> kbBool = new Dictionary<string, string>();
+    public static Dictionary<string, string> kbAxis = new Dictionary<string, string>();
 
     public static Dictionary<string, KeyCode> kbKeyAlt = new Dictionary<string, KeyCode>();
-    public static Dictionary<string, string> kbBoolAlt = new Dictionary<string, string>();
+    public static Dictionary<string, string> kbAxisAlt = new Dictionary<string, string>();
 
     public static Dictionary<string, bool> controlDictionary = new Dictionary<string, bool>();
     public static Dictionary<string, float> controlDictionaryAxisValues = new Dictionary<string, float>();
@@ -423,17 +423,17 @@ public class MenuCreation : MonoBehaviour
                     // this action, since the static maps outlive any one component instance.
                     // Only their first fill takes the defaults; later scenes keep the bindings.
                     kbKey.Add(maintext, defaultKey);
-                    kbBool.Add(maintext, defaultAxis);
+                    kbAxis.Add(maintext, defaultAxis);
 
                     kbKeyAlt.Add(maintext, defaultKeyAlt);
-                    kbBoolAlt.Add(maintext, defaultAxisAlt);
+                    kbAxisAlt.Add(maintext, defaultAxisAlt);
 
                     controlDictionary.Add(maintext, false);
                     controlDictionaryAxisValues.Add(maintext, 0.0f);
                 }
 
-                buttonTextInst.transform.Find("Keybind" + maintext).GetChild(0).GetComponent<Text>().text = kbKey[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKey[maintext]) : kbBool[maintext];
-                buttonTextInst.transform.Find("Keybind" + maintext + "AltControlBinding").GetChild(0).GetComponent<Text>().text = kbKeyAlt[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKeyAlt[maintext]) : kbBoolAlt[maintext];
+                buttonTextInst.transform.Find("Keybind" + maintext).GetChild(0).GetComponent<Text>().text = kbKey[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKey[maintext]) : kbAxis[maintext];
+                buttonTextInst.transform.Find("Keybind" + maintext + "AltControlBinding").GetChild(0).GetComponent<Text>().text = kbKeyAlt[maintext] != KeyCode.Caret ? FormatKeyCodeName(kbKeyAlt[maintext]) : kbAxisAlt[maintext];
 
                 break;
         }
@@ -999,8 +999,8 @@ public class MenuCreation : MonoBehaviour
 
         // Axis bindings are applied after key state, so either source can set an action to true.
         // The stored axis value comes from whichever map matched last.
-        UpdateAxisDictionaries(kbBool);
-        UpdateAxisDictionaries(kbBoolAlt);
+        UpdateAxisDictionaries(kbAxis);
+        UpdateAxisDictionaries(kbAxisAlt);
     }
 
     void UpdateSliderDisplays()
@@ -1085,13 +1085,13 @@ public class MenuCreation : MonoBehaviour
         if (!currentkey.name.Contains("AltControlBinding"))
         {
             kbKey[blueprint] = key;
-            kbBool[blueprint] = string.Empty;
+            kbAxis[blueprint] = string.Empty;
         }
         else
         {
             blueprint = blueprint.Replace("AltControlBinding", string.Empty);
             kbKeyAlt[blueprint] = key;
-            kbBoolAlt[blueprint] = string.Empty;
+            kbAxisAlt[blueprint] = string.Empty;
         }
 
         currentkey.transform.GetChild(0).GetComponent<Text>().text = FormatKeyCodeName(key);
@@ -1114,13 +1114,13 @@ public class MenuCreation : MonoBehaviour
 
         if (!currentkey.name.Contains("AltControlBinding"))
         {
-            kbBool[blueprint] = axisName;
+            kbAxis[blueprint] = axisName;
             kbKey[blueprint] = KeyCode.Caret;
         }
         else
         {
             blueprint = blueprint.Replace("AltControlBinding", string.Empty);
-            kbBoolAlt[blueprint] = axisName;
+            kbAxisAlt[blueprint] = axisName;
             kbKeyAlt[blueprint] = KeyCode.Caret;
         }
 
@@ -1252,10 +1252,10 @@ public class MenuCreation : MonoBehaviour
             if (butt.GetComponent<buttonValues>().type == menuButton.buttonTypes.keyBind && butt.GetComponent<buttonValues>().menu == inWhatMenu)
             {
                 kbKey[butt.name] = butt.GetComponent<buttonValues>().defaultKey;
-                kbBool[butt.name] = butt.GetComponent<buttonValues>().defaultAxis;
+                kbAxis[butt.name] = butt.GetComponent<buttonValues>().defaultAxis;
 
                 kbKeyAlt[butt.name] = butt.GetComponent<buttonValues>().defaultKeyAlt;
-                kbBoolAlt[butt.name] = butt.GetComponent<buttonValues>().defaultAxisAlt;
+                kbAxisAlt[butt.name] = butt.GetComponent<buttonValues>().defaultAxisAlt;
 
                 // Caret is used as the "no key" value, so those slots display the axis name.
                 if (butt.GetComponent<buttonValues>().defaultKey != KeyCode.Caret)

@@ -50,7 +50,7 @@ public class ControlsTests
         host.Run("wait 20");
         host.Run("axis Mouse_X 0.8");
         Assert.Equal(KeyCode.Caret, MenuCreation.kbKey["Forward"]);
-        Assert.Equal("Mouse X+", MenuCreation.kbBool["Forward"]);
+        Assert.Equal("Mouse X+", MenuCreation.kbAxis["Forward"]);
         Assert.Equal("Mouse X+", Slot("KeybindForward"));
 
         host.Run("key W 2");
