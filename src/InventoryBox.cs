@@ -9,14 +9,14 @@ using UnityEngine.UI;
 public class InventoryBox : MonoBehaviour, IPointerEnterHandler
 {
     public int boxItemID = -1; // -1 = empty
-    public Text childTextQuanitity;
+    public Text childTextQuantity;
 
     void Awake()
     {
         // The box is added at run time, so it finds its own label: the first child with a Text.
-        for (int i = 0; i < transform.childCount && childTextQuanitity == null; i++)
+        for (int i = 0; i < transform.childCount && childTextQuantity == null; i++)
         {
-            childTextQuanitity = transform.GetChild(i).GetComponent<Text>();
+            childTextQuantity = transform.GetChild(i).GetComponent<Text>();
         }
     }
 

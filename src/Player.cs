@@ -778,7 +778,7 @@ public class Player : MonoBehaviour
                                 if (idbInternal.inventory[i] == itemValue)
                                 {
                                     mco.controllerBoxSelected = i;
-                                    mco.InventoryBoxList[i].GetComponent<InventoryBox>().childTextQuanitity.text = "x" + idbInternal.itemStacks[itemValue];
+                                    mco.InventoryBoxList[i].GetComponent<InventoryBox>().childTextQuantity.text = "x" + idbInternal.itemStacks[itemValue];
                                     break;
                                 }
                                 else if (idbInternal.inventory[i] == -1)
@@ -786,7 +786,7 @@ public class Player : MonoBehaviour
                                     value = i;
                                     idbInternal.inventory[value] = itemValue;
                                     mco.InventoryBoxList[value].GetComponent<InventoryBox>().boxItemID = itemValue;
-                                    mco.InventoryBoxList[value].GetComponent<InventoryBox>().childTextQuanitity.text = "x" + idbInternal.itemStacks[itemValue];
+                                    mco.InventoryBoxList[value].GetComponent<InventoryBox>().childTextQuantity.text = "x" + idbInternal.itemStacks[itemValue];
                                     mco.controllerBoxSelected = value;
 
                                     // Falls back to DefaultSprite when the item has no sprite at

@@ -78,7 +78,7 @@ public class InventoryTests
         Assert.True(item == null);
         InventoryBox box = GameHost.FindByName("Inventory Box 0:0").GetComponent<InventoryBox>();
         Assert.Equal(Boots, box.boxItemID);
-        Assert.Equal("x1", box.childTextQuanitity.text);
+        Assert.Equal("x1", box.childTextQuantity.text);
         Assert.Equal("Item 14", box.GetComponent<Image>().sprite.name);
         Assert.Equal("-Acquired 'Boots'-", Shown("Notification"));
         Assert.Equal("Increases your movement speed by 5%.", Shown("Tooltip"));
@@ -112,9 +112,9 @@ public class InventoryTests
         InventoryBox first = GameHost.FindByName("Inventory Box 0:0").GetComponent<InventoryBox>();
         InventoryBox second = GameHost.FindByName("Inventory Box 0:1").GetComponent<InventoryBox>();
         Assert.Equal(MagicalLamp, first.boxItemID);
-        Assert.Equal("x2", first.childTextQuanitity.text);
+        Assert.Equal("x2", first.childTextQuantity.text);
         Assert.Equal(Boots, second.boxItemID);
-        Assert.Equal("x1", second.childTextQuanitity.text);
+        Assert.Equal("x1", second.childTextQuantity.text);
         Assert.Equal(-1, GameHost.FindByName("Inventory Box 0:2").GetComponent<InventoryBox>().boxItemID);
         Assert.Equal(2, GameHost.FindByName("Player").GetComponent<PlayerStats>().extJumps);
         Assert.Contains(">+2 midair jumps", Shown("Ability Text"));
