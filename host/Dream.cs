@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Scene 2, the dream (scene-needs 2.2): everything shared with the town (World.Common), then the
+// Scene 2, the dream: everything shared with the town (World.Common), then the
 // timer, the "Falling asleep" caption, two pots, the labyrinth generator's prefabs and enemy
 // tables, the death trigger below and the Terror's pit with its boss.
 public static class Dream

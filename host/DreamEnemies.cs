@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The dream's enemy prefabs and what they spawn (scene-needs 3.2). Their Animators carry host
+// The dream's enemy prefabs and what they spawn. Their Animators carry host
 // clips that fire the animation events each AI waits for. Enemy.Start renames every enemy "Enemy"
 // (a mimic "Treasure"), so the prefab names only show in `find` before they wake.
 public class DreamEnemies
@@ -196,7 +196,7 @@ public class DreamEnemies
             color, isHatchling ? Enemy.DeathOptions.Shrink : Enemy.DeathOptions.Custom, Enemy.etier.normal);
         if (isHatchling)
         {
-            // Weapons, auras and other hatchlings skip it (scene-needs 5.8); it bites on contact.
+            // Weapons, auras and other hatchlings skip it; it bites on contact.
             root.tag = "Untagged";
             root.AddComponent<ColliderEffects>().TriggerOption = ColliderEffects.TriggerEnter.CArachnid;
         }

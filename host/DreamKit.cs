@@ -5,7 +5,7 @@ using UnityEngine;
 // clips come from World.Ui and World.Clip.
 internal static class DreamKit
 {
-    public const int IgnoreRaycast = 2;   // trigger volumes (scene-needs 0)
+    public const int IgnoreRaycast = 2;   // trigger volumes
     public const int EnemyLayer = 9;      // golem sight ray skips it (AIGolem.cs:128)
     public const int WispLayer = 14;      // wisp sight ray skips it (AIWisp.cs:310)
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The labyrinth generator's settings and prefabs (scene-needs 3.1): GenerateMap grows cells from
+// The labyrinth generator's settings and prefabs: GenerateMap grows cells from
 // the origin (GeneratedPieceData), MapData holds what walls, chests, racks and engravings use,
 // and the enemy tables SpawnEnemies rolls on.
 public static class DreamPrefabs

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Below the labyrinth (scene-needs 2.2-2.3, 3.4): the "DeathTrigger", and the Terror's pit with
+// Below the labyrinth: the "DeathTrigger", and the Terror's pit with
 // its platforms, flesh floor, boundary and the Terror itself with its HUD. The console's
 // "TransportPlayer TerrorPit" drops the player at (0, -152, -55), onto a platform.
 public static class DreamTerror
@@ -20,7 +20,7 @@ public static class DreamTerror
     }
 
     // A wide trigger far below everything (ColliderEffects.TLabyrinthDeathTrigger): it hurts the
-    // player who falls in and removes enemies. On layer 2, as scene-needs 0 asks, rays pass it:
+    // player who falls in and removes enemies. On layer 2 (Ignore Raycast), rays pass it:
     // SpawnPillar's 3000-unit ray then finds nothing under open void (GeneratedPieceData.cs:652).
     static void DeathTrigger()
     {

@@ -32,7 +32,7 @@ public static class Scenes
         });
     }
 
-    // Scene 0 (scene-needs 2.0): camera with TitleCameraScript, the Canvas with the menus,
+    // Scene 0: camera with TitleCameraScript, the Canvas with the menus,
     // UIManager (MenuCreation + ControlScheme), AudioManager, MapOptions and EveryWallMesh.
     public static void Title()
     {

@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The objects the scripts expect in the Town and the dream (scene-needs.md sections 1 and 2.1),
-// built in code. This file: the shared pieces and small builders. WorldUi.cs: the Canvas tree and
+// The objects the scripts expect in the Town and the dream, built in code. This file: the shared pieces and small builders. WorldUi.cs: the Canvas tree and
 // the UIManager; WorldPlayer.cs: the Player rig, its weapons and prefabs, MainControl;
 // WorldTown.cs: the Town scene.
 public static partial class World
@@ -20,7 +19,7 @@ public static partial class World
         public GameObject itemPrefab;
     }
 
-    // Everything of scene-needs section 1 for scenes 1 and 2. The order is the order the scripts'
+    // Everything scenes 1 and 2 share. The order is the order the scripts'
     // Start methods run in: the status overlay must start before Player (Player.Start hides it).
     public static Parts Common(Vector3 playerStart)
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The Player rig down to "Weapon Placement" and its weapons, the ladder hands, the player's
-// ability prefabs, the item pickup prefab and "MainControl" (scene-needs 1.1, 1.7, 1.8, 3.3, 3.5).
+// ability prefabs, the item pickup prefab and "MainControl".
 public static partial class World
 {
     // Player.playerheight: the camera sits half of it above the body's centre. The body's box has

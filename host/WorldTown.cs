@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Scene 1, "Town" (scene-needs 2.1): everything of World.Common, the ground, the townspeople, the
+// Scene 1, "Town": everything of World.Common, the ground, the townspeople, the
 // journal, a lamp, a door, the bed and two pots. The player starts at (0, 1, 0) facing +z. The
 // bed is one step to the left (x = -3), just ahead, the pots beyond it (x = -6 and -7.5).
 // The rest stand in a row at z = 10, one every 3 units along +x, so walking forward and then

@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The Canvas tree of scenes 1 and 2 (scene-needs 1.6) and the UIManager with its menu prefabs
-// (scene-needs 1.2 and 3.6).
+// The Canvas tree of scenes 1 and 2 and the UIManager with its menu prefabs.
 public static partial class World
 {
     // The parts of the Canvas that other builders wire into scripts.

@@ -2,7 +2,6 @@ using UnityEngine;
 using Xunit;
 using static Dreamer;
 
-// The members mended under the names their callers use, as the dream runs them.
 public class WispStrafeTests
 {
     // Enemy.etier.Samurai (AIWisp.MoveTowardsPlayer): once a wisp sees the player it closes in
