@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The objects the scripts expect in the Town and the dream, built in code. This file: the shared pieces and small builders. WorldUi.cs: the Canvas tree and
-// the UIManager; WorldPlayer.cs: the Player rig, its weapons and prefabs, MainControl;
-// WorldTown.cs: the Town scene.
+// The objects the scripts expect in the Town and the dream, built in code. This file: the shared
+// pieces and small builders. WorldUi.cs: the Canvas tree and the UIManager; WorldPlayer.cs: the
+// Player rig, its weapons and prefabs, MainControl; WorldTown.cs: the Town scene.
 public static partial class World
 {
     // What World.Common built, for the scene builders that add to it.
