@@ -4,11 +4,10 @@ using UnityEngine.UI;
 using Xunit;
 using static Dreamer;
 
-// The dream's enemies as the player meets them (and their timed bombs and eggs) and the
-// player's blows on them. The player wakes at the labyrinth's centre
-// facing north; an enemy of the dream's own tables is spawned on the piece to the south, the way
-// the generator fills a piece, and its own scripts run. The player's defense is 10, so a hit of
-// attack A takes A - 5.
+// The dream's enemies as the player meets them, with their timed bombs and eggs, and the player's
+// blows on them. The player wakes at the labyrinth's centre facing north; an enemy of the dream's
+// own tables is spawned on the piece to the south, the way the generator fills a piece, and its
+// own scripts run. The player's defense is 10, so a hit of attack A takes A - 5.
 public class EnemyTests
 {
     // A slime hops toward the player and lobs slime balls; one hits him for its attack.
