@@ -67,8 +67,7 @@ public class MenuCreation : MonoBehaviour
 
         Time.timeScale = 1.0f;
 
-        // This array is indexed by menuOccupy, so it needs one slot per menu; 11 covers indices 0
-        // to 10.
+        // This array is indexed by menuOccupy, so it needs one slot per menu.
         buttonCountForEachMenu = new int[(int)menuButton.menuOccupy.numberOfRealTypes];
         #region Title Menu
 
